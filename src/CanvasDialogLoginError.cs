@@ -1,0 +1,25 @@
+using UnityEngine;
+using UnityEngine.UI;
+
+public class CanvasDialogLoginError : DornelorDialog
+{
+    [SerializeField] private Text _text;
+    [SerializeField] private Button _btnClose;
+
+    // Use this for initialization
+    void Start()
+    {
+        _btnClose.onClick.AddListener(() =>
+        {
+            SoundManager.Instance.PlayClickSeFunc();
+            Destroy(this.gameObject);
+        });
+    }
+    /// <summary>
+    /// _text is serialized, so this works right after instantiation, before Start runs.
+    /// </summary>
+    public void LoginErrorFunc(string msg)
+    {
+        _text.text = msg;
+    }
+}

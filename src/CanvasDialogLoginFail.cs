@@ -1,0 +1,20 @@
+using UnityEngine;
+using UnityEngine.UI;
+
+/// <summary>
+/// Closing plays the click sound and destroys the whole dialog.
+/// </summary>
+public class CanvasDialogLoginFail : DornelorDialog
+{
+    [SerializeField] private Button _btnClose;
+
+    // Use this for initialization
+    void Start()
+    {
+        _btnClose.onClick.AddListener(() =>
+        {
+            SoundManager.Instance.PlayClickSeFunc();
+            Destroy(this.gameObject);
+        });
+    }
+}

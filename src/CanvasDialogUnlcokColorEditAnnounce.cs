@@ -1,0 +1,25 @@
+using UnityEngine;
+using UnityEngine.Events;
+using UnityEngine.UI;
+
+/// <summary>
+/// Colour-edit announcement. Closing only deactivates it, so the same object can be shown again.
+/// </summary>
+public class CanvasDialogUnlcokColorEditAnnounce : DornelorDialog {
+
+    [SerializeField]
+    private Button _btnClose;       // 閉じるボタン
+
+    private void Start() {
+        // Binds to the scene's "Main Camera", which must exist.
+        Canvas canvas = this.GetComponent<Canvas>();
+        Camera camera_ = GameObject.Find("Main Camera").GetComponent<Camera>();
+        canvas.worldCamera = camera_;
+        /* ボタン */
+        // 閉じるボタン
+        _btnClose.onClick.AddListener(() => {
+            SoundManager.Instance.PlayClickSeFunc();
+            this.gameObject.SetActive(false);
+        });
+    }
+}

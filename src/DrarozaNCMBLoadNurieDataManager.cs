@@ -1,0 +1,100 @@
+using System;
+using System.Collections;
+using System.Collections.Generic;
+using UnityEngine;
+using UnityEngine.UI;
+using DG.Tweening;
+
+/// <summary>
+/// Nifty版サーバー上にあるぬりえデータから端末に保存されている塗ったデータを取得
+/// </summary>
+public class DrarozaNCMBLoadNurieDataManager : MonoBehaviour {
+
+
+    // Use this for initialization
+    void Start() {
+
+    }
+
+
+    /// <summary>
+    /// Nifty版サーバー上にあるぬりえデータから端末に保存されている塗ったデータを取得
+    /// </summary>
+    /// <returns>The nurie data from server func.</returns>
+    /// <param name="nurieNum">Nurie number.</param>
+    /// <param name="action">Action.</param>
+    public IEnumerator LoadNurieDataFromServerFunc(int nurieNum, System.Action<int[]> action) {
+
+        string className = DornelorNCMBManager.NCMBNurieDataClassName;
+
+        bool isAsyncEnd = false;
+
+        Debug.Log("NCMBUser.CurrentUser.UserName : " + NCMB.NCMBUser.CurrentUser.UserName);
+
+        NCMB.NCMBQuery<NCMB.NCMBObject> query = new NCMB.NCMBQuery<NCMB.NCMBObject>(className);
+        // Looks up by the logged-in user name, so a user must be logged in before this is called.
+        query.WhereEqualTo("userName", NCMB.NCMBUser.CurrentUser.UserName);
+        query.WhereEqualTo("nurieNum", nurieNum);
+        query.FindAsync((List<NCMB.NCMBObject> objList, NCMB.NCMBException e) => {
+
+            if (e == null) {
+                //検索成功した場合の処理
+
+                Debug.Log("objList.Count:" + objList.Count);
+                foreach (NCMB.NCMBObject obj in objList) {
+                    Debug.Log("objectId:" + obj.ObjectId);
+                    Debug.Log("obj[clearBlockPartsArr]:" + obj["clearBlockPartsArr"]);
+                }
+
+                if (objList.Count > 0) {
+
+                    // If a record is found but has no color array, the action is never invoked, so
+                    // the caller gets no result at all, not even null.
+                    if (objList[0]["clearBlockPartsArr"] != null) {
+
+                        // The array is read back by splitting its text form on commas, so each
+                        // element must convert to an int or the conversion throws.
+                        string[] str = objList[0]["clearBlockPartsArr"].ToString().Split(',');
+
+                        int[] clearBlockParts = new int[str.Length];
+
+                        for (int i=0; i< str.Length; i++) {
+                            clearBlockParts[i] = System.Convert.ToInt32(str[i]);
+                        }
+
+                        if (action != null) action(clearBlockParts);
+
+                    }
+
+
+                } else {
+                    if (action != null) action(null);
+                }
+
+            } else {
+
+                //検索失敗した場合、エラー処理
+                Debug.LogWarning("e.Message:" + e.Message);
+
+                if (action != null) action(null);
+
+            }
+
+            isAsyncEnd = true;
+
+        });
+
+
+        // The callback runs outside this coroutine, so the flag keeps the coroutine alive until
+        // the query answers.
+        while (!isAsyncEnd) {
+
+            yield return null;
+
+        }
+
+
+    }
+
+
+}
