@@ -16,7 +16,7 @@ public class CanvasDialogSetting : DornelorDialog {
 
     private void Start() {
         // カメラセット
-        if (StatusManager.Instance.NowSceneStr == StatusManager.SceneNameEnum.Select) {
+        if (StatusManager.Instance.NowSceneStr == StatusManager.SceneNameEnum.SelectStage) {
             // On the select scene this camera gets a high depth so it draws over that scene's
             // other cameras.
             _camera.depth = 2000f;

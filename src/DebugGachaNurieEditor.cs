@@ -247,7 +247,7 @@ public class DebugGachaNurieEditor : MonoBehaviour {
     private IEnumerator LoadAssetBundleFunc() {
         // Always the premium gallery type; _selectGalleryNum is still 0 on first load, so only
         // gallery 0's bundles are fetched.
-        this._selectGalleryTypeNum = (int) StatusManager.GalleryTypeNum.PremiumGallery;
+        this._selectGalleryTypeNum = (int) StatusManager.GalleryNameEnum.Premium;
         Debug.Log("AssetBundleDownloadManager.NurieImageLoadedAssetBundleDataArr[_selectGalleryTypeNum] : " + AssetBundleDownloadManager.NurieImageLoadedAssetBundleDataArr[this._selectGalleryTypeNum].Length);
         Debug.Log("AssetBundleDownloadManager.NurieImageLoadedAssetBundleDataArr[_selectGalleryTypeNum][_selectGalleryNum] : " + AssetBundleDownloadManager.NurieImageLoadedAssetBundleDataArr[this._selectGalleryTypeNum][this._selectGalleryNum].Length);
 

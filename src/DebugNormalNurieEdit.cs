@@ -265,15 +265,15 @@ public class DebugNormalNurieEdit : MonoBehaviour {
         string infoGalleryTypeNum = "normal";
         // nurieDataClass is used here without a null check, unlike above, so a number with no data
         // throws at this point.
-        if (nurieDataClass.QGalleryTypeNum == (int)StatusManager.NurieQGalleryTypeNum.Sp) {
+        if (nurieDataClass.QGalleryTypeNum == (int)StatusManager.GalleryNameEnum.Special) {
             infoGalleryTypeNum = "sp";
         }
 
-        else if (nurieDataClass.QGalleryTypeNum == (int)StatusManager.NurieQGalleryTypeNum.Premium) {
+        else if (nurieDataClass.QGalleryTypeNum == (int)StatusManager.GalleryNameEnum.Premium) {
             infoGalleryTypeNum = "premium";
         }
 
-        else if (nurieDataClass.QGalleryTypeNum == (int)StatusManager.NurieQGalleryTypeNum.Collabo) {
+        else if (nurieDataClass.QGalleryTypeNum == (int)StatusManager.GalleryNameEnum.Collaboration) {
             infoGalleryTypeNum = "コラボ";
         }
         Debug.Log("nurieDataClass.QGalleryTypeNum : " + nurieDataClass.QGalleryTypeNum);

@@ -92,7 +92,7 @@ public class DornelorNCMBInstallationIdManager : MonoBehaviour {
 	///	InstallationIDを参照するには  NCMB.NCMBUser.InstallationIdAsync()
 	/// </summary>
 	/// <returns>The installation identifier func.</returns>
-	public IEnumerator GetLocalInstallationIdFunc(Action<string> action) {
+	public IEnumerator GetLocalInstallationIdFunc(Action<string> action = null) {
 		Debug.Log ("GetInstallationIdFunc----------- ");
 		Debug.Log ("DataManager.Instance : " + DataManager.Instance);
 		string installationObjectId = DataManager.Instance.GetInstallationIdFunc ();

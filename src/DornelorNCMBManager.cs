@@ -24,6 +24,12 @@ public class DornelorNCMBManager : MonoBehaviour
     private const int RETRY_COUNT = 10;
     private const int LOGIN_RETRY_COUNT = 3;
 
+    /// <summary>問い合わせキーでの検索の種類（リトライ回数の初期値として渡される）</summary>
+    public enum SelectInquiryKeyType
+    {
+        eAll,
+    }
+
     public int SaveAsyncSuccessCnt;
 
     //アプリケーションキー、クライアントキーは
@@ -57,7 +63,7 @@ public class DornelorNCMBManager : MonoBehaviour
     private DornelorNCMBDeviceChangeManager
         _dornelorNCMBDeviceChangeManager;
 
-    public bool IsSaveNiftyServer;
+    public bool IsSaveNiftyServer = true;
 
     private void Awake()
     {
@@ -650,7 +656,7 @@ public class DornelorNCMBManager : MonoBehaviour
     /// retryCnt goes up once per try, so a first call with 0 tries at most LOGIN_RETRY_COUNT (3)
     /// times before the error dialog.
     /// </summary>
-    public IEnumerator SaveAsyncDataFunc(NCMBObject obj, int retryCnt)
+    public IEnumerator SaveAsyncDataFunc(NCMBObject obj, int retryCnt = 0)
     {
         var isAsyncEnd = false;
         var isSuccess = false;
