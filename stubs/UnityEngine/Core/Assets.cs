@@ -211,9 +211,9 @@ namespace UnityEngine.StandIn
             Type rtype = FindType(string.Join(".", tm.Take(tm.Length - 1)));
             string method = tm[tm.Length - 1];
             string arg = parts.Length > 2 ? parts[2] : null;
-            Action<object[]> invoke = args =>
+            Action<GameObject, object[]> invoke = (receiverCopy, args) =>
             {
-                Component receiver = receiverGo ? receiverGo.GetComponent(rtype) : null;
+                Component receiver = receiverCopy ? receiverCopy.GetComponent(rtype) : null;
                 if (!receiver) return;
                 MethodInfo mi = rtype.GetMethods(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic)
                     .Where(x => x.Name == method && x.GetParameters().Length == (arg == null ? 0 : 1)).First();
@@ -221,7 +221,7 @@ namespace UnityEngine.StandIn
                 object r = mi.Invoke(receiver, a);
                 if (r is IEnumerator e && receiver is MonoBehaviour mb) mb.StartCoroutine(e);
             };
-            ev.GetType().GetMethod("AddPersistentListener").Invoke(ev, new object[] { invoke });
+            ev.GetType().GetMethod("AddPersistentCall").Invoke(ev, new object[] { receiverGo, invoke });
         }
 
         public static object Parse(Type type, string value, GameObject root, Func<string, Object> extraRef = null)

@@ -41,13 +41,14 @@ namespace UnityEngine.StandIn
                 if (!typeof(Object).IsAssignableFrom(ft)) continue;
                 if (f.GetValue(c) is Object current && current) continue;
                 Object value = null;
-                if (ft == typeof(GameObject))
+                if (ft == typeof(GameObject) || ft == typeof(Transform))
                 {
-                    value = Child(c, f.Name).gameObject;
+                    Transform child = Child(c, f.Name);
+                    value = ft == typeof(Transform) ? child : child.gameObject;
                 }
                 else if (typeof(Component).IsAssignableFrom(ft))
                 {
-                    value = ft == typeof(Transform) ? c.transform : c.GetComponent(ft);
+                    value = c.GetComponent(ft);
                     if (!value && IsGameType(ft)) value = Object.FindObjectOfType(ft);
                     if (!value && !ft.IsAbstract)
                     {

@@ -23,14 +23,9 @@ namespace UnityEngine.Events
 
         private List<PersistentCall> _persistent = new List<PersistentCall>();
 
-        // Not Unity API: the prefab reader wires a file's "=>" call through this.
-        public void AddPersistentListener(Action<object[]> call)
-        {
-            _persistent.Add(new PersistentCall { Call = (receiver, args) => call(args) });
-        }
-
-        // Not Unity API: as above, but the receiver is handed to the call, so a copy made by
-        // Instantiate calls the copy of the receiver when it lies inside the copied objects.
+        // Not Unity API: the prefab reader wires a file's "=>" call through this. The receiver is
+        // handed to the call, so a copy made by Instantiate calls the copy of the receiver when it
+        // lies inside the copied objects.
         public void AddPersistentCall(GameObject receiver, Action<GameObject, object[]> call)
         {
             _persistent.Add(new PersistentCall { Receiver = receiver, Call = call });

@@ -1,0 +1,49 @@
+using System.IO;
+using System.Text.RegularExpressions;
+using Xunit;
+
+[Collection("host")]
+public class StartupTests
+{
+    readonly ServerFixture _server;
+    public StartupTests(ServerFixture server) { _server = server; }
+
+    [Fact]
+    public void FirstStartCreatesAnAccountAndTheNextLogsIntoIt()
+    {
+        var device = new Device(_server);
+        string first = device.Run("wait 5\nshow\n");
+        Assert.Contains("[button] _btnStartNormal", first);
+        Assert.DoesNotContain("CanvasNowLoading", first);
+        Assert.DoesNotContain("[Exception]", device.LastErrors);
+        Assert.Single(Regex.Matches(device.Backend("user"), "\"userName\""));
+
+        string second = device.Run("wait 5\nshow\n");
+        Assert.Contains("[button] _btnStartNormal", second);
+        Assert.Single(Regex.Matches(device.Backend("user"), "\"userName\""));
+    }
+
+    [Fact]
+    public void WithTheServerDownStartUpShowsTheQuitOnlyErrorDialog()
+    {
+        var device = new Device(_server);
+        string output = device.Run("wait 4\nshow\nclick _btnAppQuit\nshow\n", serverUrl: "http://127.0.0.1:9");
+        Assert.Contains("== CanvasDialogCommon", output);
+        Assert.Contains("[button] _btnAppQuit", output);
+        Assert.DoesNotContain("[button] _btnClose", output);
+        Assert.Contains("[Quit]", output);
+    }
+
+    [Fact]
+    public void ANewerRemoteVersionShowsTheVersionDialog()
+    {
+        var device = new Device(_server);
+        string config = Path.Combine(device.DeviceDir, "..", "remote_config.json");
+        Directory.CreateDirectory(device.DeviceDir);
+        File.WriteAllText(config, "{\"version\": \"1.0.1\", \"isShowDeviceChangeBtn\": true}");
+        string output = device.Run("wait 5\nshow\nclick _btnOk\nclick _btnClose\n", remoteConfig: config);
+        Assert.Contains("== CanvasDialogCheckVersion", output);
+        Assert.Contains("[OpenURL] https://play.google.com/store/apps/details?id=", output);
+        Assert.Contains("[Quit]", output);
+    }
+}
