@@ -128,8 +128,7 @@ public class GameHost
                 break;
             case "tap":
                 Canvas canvas = go.GetComponentInParent<Canvas>();
-                Vector3 screen = canvas != null && canvas.worldCamera ? canvas.worldCamera.WorldToScreenPoint(go.transform.position) : new Camera().WorldToScreenPoint(go.transform.position);
-                Input.StandInPress(new Vector2(screen.x, screen.y));
+                Input.StandInPress(RectTransformUtility.WorldToScreenPoint(canvas != null ? canvas.worldCamera : null, go.transform.position));
                 Frame();
                 Input.StandInRelease();
                 break;

@@ -29,7 +29,7 @@ public class BtnContent : MonoBehaviour
     // Start is called before the first frame update
     void Start()
     {
-
+        StartCoroutine(InitFunc(transform.GetSiblingIndex() + 1));
     }
 
     private void OnEnable()
@@ -168,6 +168,7 @@ public class BtnContent : MonoBehaviour
         Debug.Log("BtnChangeSceneForGameFunc _galleryNum : " + _galleryNum);
         // SEを再生する
         SoundManager.Instance.PlayClickSeFunc();
+        StatusManager.SelectNurieAssetNum1St = _nurieNum;
         StatusManager.Instance.ChangeSceneFunc(StatusManager.SceneNameEnum.Game);
     }
 

@@ -67,7 +67,7 @@ public class BtnNameAndAdMovie : MonoBehaviour
             DateTime lastPlayAdMovieDateTime = DataManager.Instance.GetLastShowRewordAdMovieDateFunc (AdMovieManager.Instance.ConvertAdMovieTypeToStrFunc (adMovieType));
             // This time fetch runs as a separate coroutine, so a reset of showAdMovieCnt may land
             // after the limit check below has already used the old count.
-            StartCoroutine (TimeCheckManager.Instance.GetNowTimeFunc ((DateTime nowTime) => {
+            TimeCheckManager.Instance.StartCoroutine (TimeCheckManager.Instance.GetNowTimeFunc ((DateTime nowTime) => {
                 if (new DateTime (nowTime.Year, nowTime.Month, nowTime.Day, 0, 0, 0) > lastPlayAdMovieDateTime) {
                     showAdMovieCnt = 0;
                     DataManager.Instance.SetCntNumFunc (keyStr, 0);

@@ -61,11 +61,11 @@ public class CanvasDialogConformUnlockAdMovie : DornelorDialog {
                 
             });
 
-            // Both this dialog and the caller's object are destroyed as soon as the ad is
+            // This dialog is destroyed and the caller's object hidden as soon as the ad is
             // requested, before the callback runs, so the callback must not touch this dialog's
             // fields; it only reads the captured asset number.
             if (_targetDestroyGo) {
-                Destroy(_targetDestroyGo);
+                _targetDestroyGo.SetActive(false);
             }
             Destroy(gameObject);
         });

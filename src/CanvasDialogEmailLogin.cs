@@ -2,7 +2,8 @@ using UnityEngine;
 using UnityEngine.UI;
 
 /// <summary>
-/// Holds field references only. No listeners are added, so its buttons do nothing from this class.
+/// Only the password-reset button is wired here, to the typed email; the other buttons do nothing
+/// from this class.
 /// </summary>
 public class CanvasDialogEmailLogin : DornelorDialog
 {
@@ -12,4 +13,9 @@ public class CanvasDialogEmailLogin : DornelorDialog
     [SerializeField] private Button _btnLogin;
     [SerializeField] private Button _btnResetPassword;
     [SerializeField] private Text _textStatus;
+
+    void Start()
+    {
+        _btnResetPassword.onClick.AddListener(() => DornelorNCMBManager.Instance.ResetPasswordFunc(_inputFieldLoginEmail.text, null));
+    }
 }

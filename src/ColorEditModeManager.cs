@@ -76,9 +76,8 @@ public class ColorEditModeManager : MonoBehaviour
         _btnColorArr [btnNum].transform.Find ("imageColor").GetComponent<Image> ().color = _nurieColorManager.NurieColorArr [btnNum];
         /// ペンのやつ
         for (int i = 0; i < _btnColorArr.Length; i++) {
-            // The selection markers are taken from btnNum, not from i.
-            Transform tfBtnImageSelectPen = _btnColorArr [btnNum].transform.Find ("imageSelectPen");
-            Transform tfBtnImageSelectText = _btnColorArr [btnNum].transform.Find ("imageSelectText");
+            Transform tfBtnImageSelectPen = _btnColorArr [i].transform.Find ("imageSelectPen");
+            Transform tfBtnImageSelectText = _btnColorArr [i].transform.Find ("imageSelectText");
             if (i == btnNum) {
                 tfBtnImageSelectPen.gameObject.SetActive (true);
                 tfBtnImageSelectText.gameObject.SetActive (true);

@@ -881,13 +881,12 @@ public class DataManager : MonoBehaviour {
 	/// </summary>
 	public void SetTotalInkNumFunc(int inkNum){
 
-		// A negative argument is raised to 0 before it reaches the item store, so this call never
-		// lowers the count.
+		// A negative argument is raised to 0 before it reaches the item store.
 		if(inkNum < 0){
 			inkNum = 0;
 		}
 
-		AppC.ItemStore.AddItemCount (StatusManager.ConsumableId, inkNum);
+		AppC.ItemStore.SetItemCount (StatusManager.ConsumableId, inkNum);
 	}
 
 	/**

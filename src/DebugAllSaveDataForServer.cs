@@ -15,6 +15,7 @@ public class DebugAllSaveDataForServer : MonoBehaviour {
     void AllSaveDataForSaverFunc() {
         Debug.Log("AllSaveDataForSaverFunc");
         GameObject gObj = (GameObject)Instantiate(Resources.Load<GameObject>("Prefabs/Common/CanvasNowLoading"));
+        gObj.name = "CanvasNowLoading";
         gObj.SetActive(true);
 
         for (int i = 0; i < StatusManager.NurieAllDataClassArr.Length;i++) {

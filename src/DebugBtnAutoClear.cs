@@ -373,6 +373,7 @@ public class DebugBtnAutoClear : MonoBehaviour
 
                     foreach (int targetNum in _blockPartsContactInfoArr[oldMax])
                     {
+                        if (targetNum == 0) continue;
                         Color thisColor = _blockPartsGOArr[_blockNum].GetComponent<Image>().color;
                         GameObject targetGO = _blockPartsRootGO.transform.Find("blockParts" + targetNum).gameObject;
                         if (thisColor != Color.white && thisColor == targetGO.GetComponent<Image>().color)
@@ -383,7 +384,7 @@ public class DebugBtnAutoClear : MonoBehaviour
                     }
                     if (contactNumberArr.Length != 0)
                     {
-                        _blockNum = contactNumberArr.Min();
+                        _blockNum = contactNumberArr.Min() - 1;
                         ResetColorArrFunc(_blockNum + 1);
 
 

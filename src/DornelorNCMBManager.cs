@@ -396,8 +396,8 @@ public class DornelorNCMBManager : MonoBehaviour
         {
             var nurieNum = Convert.ToInt32(allNurieDataClassArr[i].QId
                 .Replace("id", ""));
-            // Only entries with QGalleryNum equal to 2 have their unlock data reset.
-            if (allNurieDataClassArr[i].QGalleryNum == 2)
+            // Only premium entries (QGalleryTypeNum 2) have their unlock data reset.
+            if (allNurieDataClassArr[i].QGalleryTypeNum == 2)
             {
                 yield return StartCoroutine(
                     _saveNurieDataManager
@@ -842,7 +842,22 @@ public class DornelorNCMBManager : MonoBehaviour
 
     public IEnumerator SetUsePushFunc(bool isUsePush)
     {
-        yield return null;
+        if (NCMBUser.CurrentUser == null)
+        {
+            Debug.LogWarning("ログインして下さい");
+            yield break;
+        }
+
+        NCMBObject obj = null;
+        yield return StartCoroutine(IsExitUserDataInServerFunc(NCMBUserDataClassName, 0, data => obj = data));
+        if (obj == null)
+        {
+            obj = new NCMBObject(NCMBUserDataClassName);
+        }
+
+        SetCommonDataFunc(obj);
+        obj["usePush"] = isUsePush;
+        yield return StartCoroutine(SaveAsyncDataFunc(obj));
     }
 
     #region MyRegion

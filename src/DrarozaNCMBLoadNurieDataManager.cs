@@ -43,22 +43,21 @@ public class DrarozaNCMBLoadNurieDataManager : MonoBehaviour {
                 Debug.Log("objList.Count:" + objList.Count);
                 foreach (NCMB.NCMBObject obj in objList) {
                     Debug.Log("objectId:" + obj.ObjectId);
-                    Debug.Log("obj[clearBlockPartsArr]:" + obj["clearBlockPartsArr"]);
                 }
 
                 if (objList.Count > 0) {
 
                     // If a record is found but has no color array, the action is never invoked, so
                     // the caller gets no result at all, not even null.
-                    if (objList[0]["clearBlockPartsArr"] != null) {
+                    if (objList[0].ContainsKey("clearBlockPartsArr")) {
 
-                        // The array is read back by splitting its text form on commas, so each
-                        // element must convert to an int or the conversion throws.
-                        string[] str = objList[0]["clearBlockPartsArr"].ToString().Split(',');
+                        // The array comes back as an ArrayList, so each element must convert to
+                        // an int or the conversion throws.
+                        ArrayList str = (ArrayList)objList[0]["clearBlockPartsArr"];
 
-                        int[] clearBlockParts = new int[str.Length];
+                        int[] clearBlockParts = new int[str.Count];
 
-                        for (int i=0; i< str.Length; i++) {
+                        for (int i=0; i< str.Count; i++) {
                             clearBlockParts[i] = System.Convert.ToInt32(str[i]);
                         }
 

@@ -27,18 +27,6 @@ public class DrarozaNCMBSaveNurieDataManager : MonoBehaviour {
 
 		GameObject nowLoadingGo = ShowNowLoadingFunc();
 
-		// Joined as comma-separated digits, e.g. {3,7,12} becomes "3,7,12"; an empty array stores
-		// "".
-		string saveClearBlockPartsStr = "";
-
-		for(int i = 0; i < clearBlockPartsNumArr.Length; i++){
-			saveClearBlockPartsStr += clearBlockPartsNumArr[i];
-
-			if(i != clearBlockPartsNumArr.Length - 1){
-				saveClearBlockPartsStr += ",";
-			}
-		}
-
 		string dataClassName = DornelorNCMBManager.NCMBNurieDataClassName;
 
 		NCMBObject dataClass = null;
@@ -62,7 +50,7 @@ public class DrarozaNCMBSaveNurieDataManager : MonoBehaviour {
 		DornelorNCMBManager.Instance.SetCommonDataFunc(dataClass);
 
 		dataClass["nurieNum"] = nurieNum;
-		dataClass["clearBlockPartsArr"] = saveClearBlockPartsStr;
+		dataClass["clearBlockPartsArr"] = clearBlockPartsNumArr;
 		dataClass["isClear"] = true;
 		dataClass["galleryTypeNum"] = StatusManager.Instance.ConvertGalleryTypeToNumFunc(StatusManager.SelectGalleryTypeName);
 		dataClass["clearBestTime"] = DataManager.Instance.GetStageClearBestTimeFunc(nurieNum);
@@ -128,10 +116,11 @@ public class DrarozaNCMBSaveNurieDataManager : MonoBehaviour {
 		DornelorNCMBManager.Instance.SetCommonDataFunc(dataClass);
 
 		dataClass["nurieNum"] = nurieNum;
-		// Unlike the clear list, the unlock numbers are stored as the array itself; the joined
+		// Like the clear list, the unlock numbers are stored as the array itself; the joined
 		// string is not saved.
 		dataClass["unlockNumArr"] = unlockNumArr;
 		dataClass["canPlay"] = canPlay;
+		dataClass["galleryTypeNum"] = StatusManager.Instance.ConvertGalleryTypeToNumFunc(StatusManager.SelectGalleryTypeName);
 
 		dataClass.ACL = DornelorNCMBManager.Instance.GetACLFunc();
 
@@ -216,6 +205,7 @@ public class DrarozaNCMBSaveNurieDataManager : MonoBehaviour {
 
 		dataClass["nurieNum"] = nurieNum;
 		dataClass["canPlay"] = canPlay;
+		dataClass["galleryTypeNum"] = StatusManager.Instance.ConvertGalleryTypeToNumFunc(StatusManager.SelectGalleryTypeName);
 
 		dataClass.ACL = DornelorNCMBManager.Instance.GetACLFunc();
 

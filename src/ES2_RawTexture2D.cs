@@ -16,6 +16,9 @@ public sealed class ES2_RawTexture2D : ES2Type
 		writer.writer.Write((byte)6);
 			
 		byte[] rawData = tex.GetRawTextureData();
+		writer.writer.Write(tex.width);
+		writer.writer.Write(tex.height);
+		writer.writer.Write((int)tex.format);
 		writer.writer.Write(rawData.Length);
 		writer.writer.Write(rawData);
 		writer.writer.Write((int)tex.filterMode);
@@ -43,6 +46,7 @@ public sealed class ES2_RawTexture2D : ES2Type
 			switch(i)
 			{
 				case 0:
+					tex.Reinitialize(reader.reader.ReadInt32(), reader.reader.ReadInt32(), (TextureFormat)reader.reader.ReadInt32(), false);
 					tex.LoadRawTextureData(reader.reader.ReadBytes(reader.reader.ReadInt32()));
 					tex.Apply();
 					break;

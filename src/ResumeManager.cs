@@ -186,6 +186,7 @@ public class ResumeManager : MonoBehaviour
     void ResumeRetryFunc(string msg)
     {
         Debug.LogWarning("ResumeManager リジューム　リトライ : " + msg);
+        _resumeCheckDate = DateTime.Now.AddHours(-1);
         StopAllCoroutines();
         StartCoroutine(ResumeFunc());
     }

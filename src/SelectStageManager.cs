@@ -136,7 +136,7 @@ public class SelectStageManager : MonoBehaviour
         // Reuses an existing overlay so repeated gallery changes don't create more copies.
         if (!_nowLoadingGo)
         {
-            _nowLoadingGo = StatusManager.Instance.ShowNowLoadingFunc();
+            ShowNowLoadingFunc();
             _nowLoadingGo.SetActive(true);
         }
 

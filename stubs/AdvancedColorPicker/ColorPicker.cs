@@ -1,5 +1,6 @@
 // Stand-in for Advanced Color Picker (AdvancedColorPicker): ColorPicker holds the current colour
-// and reports changes; PreviewGraphic, while enabled, paints its Graphic in the picker's colour.
+// and reports changes; a press on its rectangle picks the colour there (hue across, brightness up,
+// full saturation). PreviewGraphic, while enabled, paints its Graphic in the picker's colour.
 using System;
 using UnityEngine;
 using UnityEngine.UI;
@@ -28,6 +29,29 @@ namespace AdvancedColorPicker
                     onValueChanged(value);
                 }
             }
+        }
+
+        void Update()
+        {
+            RectTransform rt = transform as RectTransform;
+            if (rt == null || !Input.GetMouseButton(0))
+            {
+                return;
+            }
+            Canvas canvas = GetComponentInParent<Canvas>();
+            Vector2 local;
+            RectTransformUtility.ScreenPointToLocalPointInRectangle(rt, Input.mousePosition, canvas != null ? canvas.worldCamera : null, out local);
+            Rect r = rt.rect;
+            if (r.Contains(local))
+            {
+                CurrentColor = Hsv((local.x - r.xMin) / r.width, (local.y - r.yMin) / r.height);
+            }
+        }
+
+        static Color Hsv(float h, float v)
+        {
+            float k(float n) { float x = (n + h * 6f) % 6f; return v - v * Math.Max(0f, Math.Min(Math.Min(x, 4f - x), 1f)); }
+            return new Color(k(5f), k(3f), k(1f), 1f);
         }
     }
 

@@ -5,18 +5,17 @@ using System.Collections.Generic;
 using System.IO;
 using System.Text.Json;
 using UnityEngine;
+using UnityEngine.UI;
 
 // Device file: <persistentDataPath>/appc.json = {"InquiryKey", "DeviceId", "Items": {id: count}}.
 // Backend (shared by devices): <NURIE_BACKEND_DIR>/appc/codes/<code>.json holds {"InquiryKey",
 // "Items"} until redeemed; <NURIE_BACKEND_DIR>/appc/owners/<inquiryKey> holds the DeviceId that
 // owns the key. A device whose key now belongs to another device is reset (new key, no items) at
 // its next setup, and the game gets RecoverReset.
+// The restore view stands in for the native one as a scene object: the player types the code into
+// AppCRecoverRestoreView/InputTransferCode and clicks BtnRestore.
 public static class AppC
 {
-    // There is no native restore view: the host or a test sets the transfer code here before
-    // OpenRecoverRestoreView.
-    public static string StandInRestoreCode;
-
     private const string CodeChars = "ABCDEFGHJKLMNPQRSTUVWXYZ23456789";
 
     public static string GetInquiryKey()
@@ -38,8 +37,20 @@ public static class AppC
 
     public static void OpenRecoverRestoreView()
     {
-        string code = (StandInRestoreCode ?? "").Trim().ToUpperInvariant();
-        StandInRestoreCode = null;
+        GameObject view = UnityEngine.StandIn.Assets.Build("/AppCRecoverRestoreView @size=1080,1920\n  +UnityEngine.Canvas\n"
+            + "  /InputTransferCode\n    +UnityEngine.UI.InputField\n  /BtnRestore\n    +UnityEngine.UI.Button\n", false)[0];
+        InputField input = view.transform.Find("InputTransferCode").GetComponent<InputField>();
+        view.transform.Find("BtnRestore").GetComponent<Button>().onClick.AddListener(() =>
+        {
+            UnityEngine.Object.Destroy(view);
+            Restore(input.text);
+        });
+        Console.WriteLine("[AppC] restore view opened");
+    }
+
+    private static void Restore(string typed)
+    {
+        string code = typed.Trim().ToUpperInvariant();
         string codeFile = Path.Combine(BackendDir("codes"), code + ".json");
         if (code.Length == 0 || !File.Exists(codeFile))
         {

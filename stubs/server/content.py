@@ -41,8 +41,9 @@ GALLERIES = [
     ("collaboration", 1, 1, "コラボ", "Collaboration", [(40001, 0, 2, 2), (40002, 0, 3, 2)]),
 ]
 # Daily bonus sheets of 7 stamps: "item:value". Ink values pick the ink icon prefab (1-based).
+# Picture 1 is open from the start (stamp count rule), so the first sheet's 7th stamp gives 2.
 DAILY_SHEETS = [
-    ["ink:1", "ink:2", "gachaTicket:1", "ink:1", "ink:3", "gachaTicket:1", "nurie1:1"],
+    ["ink:1", "ink:2", "gachaTicket:1", "ink:1", "ink:3", "gachaTicket:1", "nurie2:1"],
     ["ink:2", "gachaTicket:1", "ink:1", "ink:3", "gachaTicket:2", "ink:2", "nurie2:1"],
 ]
 PALETTES = [

@@ -250,7 +250,7 @@ namespace Common.Manager
             {
                 // If a reward dialog is already open, the whole reward is skipped, including the
                 // ink and the counter. This guards against a second reward callback.
-                if (GameObject.Find("DialogGetRewardItemNum"))
+                if (GameObject.Find("CanvasDialogResultReward"))
                 {
                     return;
                 }

@@ -134,6 +134,12 @@ namespace UnityEngine
             return true;
         }
 
+        public bool Reinitialize(int width, int height, TextureFormat format, bool hasMipMap)
+        {
+            this.format = format;
+            return Reinitialize(width, height);
+        }
+
         private int BytesPerPixel
         {
             get { return format == TextureFormat.RGB24 ? 3 : 4; }

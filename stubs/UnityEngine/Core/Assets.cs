@@ -4,6 +4,7 @@
 //   +TypeName                                      a component on the last GameObject
 //   .field = value                                 a field or property of the last component
 //   .event => REF Type.Method [arg]                a persistent call wired to a UnityEvent field
+//                                                  (Type: a component's, or GameObject: GameObject.SetActive false)
 // Values: numbers, true/false, enum names, "text" (\n for new lines), x,y[,z[,w]] for vectors,
 // rects and colours, [a; b; c] for arrays and lists, and references: child:path/in/this/file
 // (. for the root), find:path (a scene object), prefab:Resources/path, sprite:name or asset:name
@@ -213,7 +214,7 @@ namespace UnityEngine.StandIn
             string arg = parts.Length > 2 ? parts[2] : null;
             Action<GameObject, object[]> invoke = (receiverCopy, args) =>
             {
-                Component receiver = receiverCopy ? receiverCopy.GetComponent(rtype) : null;
+                Object receiver = !receiverCopy ? null : rtype == typeof(GameObject) ? receiverCopy : receiverCopy.GetComponent(rtype);
                 if (!receiver) return;
                 MethodInfo mi = rtype.GetMethods(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic)
                     .Where(x => x.Name == method && x.GetParameters().Length == (arg == null ? 0 : 1)).First();
@@ -279,7 +280,7 @@ namespace UnityEngine.StandIn
                 default: throw new Exception("prefab: unknown reference " + value);
             }
             if (go == null) throw new Exception("prefab: no object at " + value);
-            if (type == typeof(GameObject)) return go;
+            if (type == typeof(GameObject) || type == typeof(Object)) return go;
             if (type == typeof(Transform)) return go.transform;
             Component c = go.GetComponent(type);
             if (c == null) throw new Exception("prefab: no " + type.Name + " on " + value);

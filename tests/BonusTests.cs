@@ -1,0 +1,95 @@
+using System;
+using System.IO;
+using System.Reflection;
+using System.Text.RegularExpressions;
+using Xunit;
+
+[Collection("host")]
+public class BonusTests
+{
+    readonly ServerFixture _server;
+    public BonusTests(ServerFixture server) { _server = server; }
+
+    const string Stamps = "gameDataRoot/common/dailyBonusStampTotalNum", LastPlay = "gameDataRoot/common/lastPlayAppDate";
+
+    // Sets a saved value in the device folder (an ES3 JSON file), as the debug tools do.
+    internal static void Save(Device d, string file, string key, string json)
+    {
+        Directory.CreateDirectory(Path.GetDirectoryName(Path.Combine(d.DeviceDir, file)));
+        File.WriteAllText(Path.Combine(d.DeviceDir, file), "{\"" + key + "\":" + json + "}");
+    }
+
+    static string Sheet(string output) { int i = output.LastIndexOf("== CanvasDailyBonus"); return i < 0 ? "" : output.Substring(i); }
+
+    [Fact]
+    public void TheFirstStartOfADayStampsTheSheetAndTheLastPlayDateBringsItBack()
+    {
+        var device = new Device(_server);
+        Assert.Contains("\"1枚目!\"\n    [button] btnInk\n        \"001\"", Sheet(device.Run("wait 4\nshow\n")));
+        Assert.Contains("\"dailyBonusStampNum\": 1", device.Backend("UserData"));
+        Assert.Equal("", Sheet(device.Run("wait 4\nshow\n")));
+
+        // Back two days, as the debug "last play date" tool does; the third stamp is a ticket.
+        Save(device, LastPlay, "lastPlayAppDate", "\"" + DateTime.Now.AddDays(-2).ToString("s") + "\"");
+        Save(device, Stamps, "dailyBonusStampTotalNum", "2");
+        Assert.Contains("\"001\"\n        \"001\"", Sheet(device.Run("wait 4\nshow\n")));
+        Assert.Contains("\"gachaTicketNum\": 1", device.Backend("UserData"));
+    }
+
+    // 7th stamp: the sheet's picture, or nothing on a sheet without one (the one after the last).
+    [Theory]
+    [InlineData(6, 2, "\"2枚目!\"")]
+    [InlineData(20, 0, "btnClose")]
+    public void TheSeventhStampUnlocksTheSheetsPictureAndOpensTheNextSheet(int stamps, int picture, string next)
+    {
+        var device = new Device(_server);
+        Save(device, Stamps, "dailyBonusStampTotalNum", stamps.ToString());
+        Assert.Contains(next, Sheet(device.Run("wait 5\nshow\n")));
+        Assert.Equal(picture > 0, device.File("gameDataRoot/game/isUnlockSpNurieNum" + picture) != null);
+        Assert.Equal(picture > 0, device.Backend("NurieData").Contains("\"nurieNum\": " + picture));
+    }
+
+    // A second ad while the reward dialog is open gives nothing.
+    [Fact]
+    public void TheBonusScreensAdButtonGivesOneInkAndTheRewardDialog()
+    {
+        var device = new Device(_server);
+        string output = device.Run("wait 4\nclick btnAdMovie\nwait 2\nclick btnAdMovie\nwait 2\nshow\n");
+        Assert.Contains("[Ads] rewarded video shown", output);
+        Assert.Single(Regex.Matches(output, "== CanvasDialogResultReward\n    \"x1\""));
+        Assert.Contains("\"002\"", Sheet(output));
+    }
+
+    [Fact]
+    public void TheInkCounterOpensTheItemStoreWhichClosesWithNoPurchase()
+    {
+        var device = new Device(_server);
+        Directory.CreateDirectory(device.DeviceDir);
+        string output = device.Run("wait 4\nclick btnInk\nwait 1\nshow\n", debug: true);
+        Assert.Contains("[AppC] item store opened", output);
+        Assert.Contains("ClosedItemstoreView", File.ReadAllText(Path.Combine(device.DeviceDir, "..", "unity.log")));
+        Assert.Contains("\"001\"", Sheet(output));
+    }
+
+    // In-process (the host's own command loop): the hour since the last check is its date moved back.
+    [Fact]
+    public void AResumeAnHourAfterTheLastCheckReRunsTheChecksAndTheOverlayGoes()
+    {
+        var device = new Device(_server);
+        Environment.SetEnvironmentVariable("NURIE_SERVER", _server.Url);
+        Environment.SetEnvironmentVariable("NURIE_DEVICE_DIR", device.DeviceDir);
+        Environment.SetEnvironmentVariable("NURIE_BACKEND_DIR", device.BackendDir);
+        Directory.SetCurrentDirectory(ServerFixture.Root);
+        var host = new GameHost(false);
+        host.Start();
+        string Run(string script) { foreach (string l in script.Split('\n')) host.Run(l); return host.Show(); }
+        Run("wait 4\nclick btnClose\npause\nresume\nwait 2");
+        Save(device, LastPlay, "lastPlayAppDate", "\"2000-01-01T00:00:00\"");
+        Assert.Equal("", Sheet(Run("pause\nresume\nwait 2")));
+
+        typeof(ResumeManager).GetField("_resumeCheckDate", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(ResumeManager.Instance, DateTime.Now.AddHours(-1));
+        string shown = Run("pause\nresume\nwait 3");
+        Assert.Contains("\"1枚目!\"", Sheet(shown));
+        Assert.DoesNotContain("CanvasNowLoading", shown);
+    }
+}
