@@ -36,6 +36,7 @@ public class GameHost
     const float FrameSeconds = 1f / 30f;
     readonly bool _debug;
     readonly string _scenesDir;
+    DateTime _nextFrame = DateTime.UtcNow;
 
     public GameHost(bool debug)
     {
@@ -87,9 +88,12 @@ public class GameHost
         return true;
     }
 
+    /// <summary>One frame of 1/30 s, paced to the real clock so game time keeps up with the network.</summary>
     void Frame()
     {
-        Thread.Sleep(5);
+        int rest = (int)(_nextFrame - DateTime.UtcNow).TotalMilliseconds;
+        if (rest > 0) Thread.Sleep(rest);
+        _nextFrame = DateTime.UtcNow.AddSeconds(FrameSeconds);
         Engine.Step(FrameSeconds);
     }
 

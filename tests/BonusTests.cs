@@ -44,7 +44,7 @@ public class BonusTests
     {
         var device = new Device(_server);
         Save(device, Stamps, "dailyBonusStampTotalNum", stamps.ToString());
-        Assert.Contains(next, Sheet(device.Run("wait 5\nshow\n")));
+        Assert.Contains(next, Sheet(device.Run("wait 9\nshow\n")));
         Assert.Equal(picture > 0, device.File("gameDataRoot/game/isUnlockSpNurieNum" + picture) != null);
         Assert.Equal(picture > 0, device.Backend("NurieData").Contains("\"nurieNum\": " + picture));
     }

@@ -38,6 +38,8 @@ namespace UnityEngine.StandIn
             foreach (FieldInfo f in SerializedFields(c.GetType()))
             {
                 Type ft = f.FieldType;
+                if ((ft.IsArray || (ft.IsGenericType && ft.GetGenericTypeDefinition() == typeof(List<>))) && f.GetValue(c) == null)
+                    f.SetValue(c, ft.IsArray ? Array.CreateInstance(ft.GetElementType(), 0) : Activator.CreateInstance(ft));
                 if (!typeof(Object).IsAssignableFrom(ft)) continue;
                 if (f.GetValue(c) is Object current && current) continue;
                 Object value = null;

@@ -166,7 +166,8 @@ namespace UnityEngine
         {
             if (!unityLogger.logEnabled) return;
             string path = Environment.GetEnvironmentVariable("NURIE_LOG");
-            if (string.IsNullOrEmpty(path)) { Directory.CreateDirectory(".data"); path = Path.Combine(".data", "unity.log"); }
+            if (string.IsNullOrEmpty(path)) path = Path.Combine(".data", "unity.log");
+            Directory.CreateDirectory(Path.GetDirectoryName(Path.GetFullPath(path)));
             Directory.CreateDirectory(Path.GetDirectoryName(Path.GetFullPath(path)));
             lock (s_lock) File.AppendAllText(path, kind + message + Environment.NewLine);
         }
