@@ -86,7 +86,7 @@ public class DebugTests
     {
         var device = new Device(_server);
         string output = device.Run("wait 5\nclick _btnStartNormal\nwait 4\nclick _btnNurieImage\nwait 5\nshow\nclick BtnShowBlockPartsNum\n"
-            + "click BtnOpenEditWindow\n" + Set("Ink", 20) + "click BtnAutoClear\nwait 1\nclick btnNurieColor2\ntap blockParts1\nwait 2\nshow\n", debug: true);
+            + "click BtnOpenEditWindow\n" + Set("Ink", 20) + "click BtnAutoClear\nwait 1\nclick btnNurieColor2\ntap blockParts1\nwait 4\nshow\n", debug: true);
         Assert.Single(Regex.Matches(output, "\"6\""));
         Assert.Contains("\"020\"", output);
         Assert.Contains("[button] btnOk", output);

@@ -9,7 +9,7 @@ public class GameTests
     public GameTests(ServerFixture server) { _server = server; }
 
     // Title -> Normal -> the first card: nurie10001, regions 1 2 / 3 4, a palette of 4 colours.
-    const string Card = "click CanvasNurie/GridNurie/Content/CellNurie(Clone)/_btnNurieName\nwait 3\n";
+    const string Card = "click CanvasNurie/GridNurie/Content/CellNurie(Clone)/_btnNurieName\nwait 4\n";
     const string Open = "wait 5\nclick _btnStartNormal\nwait 3\n" + Card;
     // 1 and 4 in colour 0, the touching 2 and 3 in colour 1.
     const string Clear = "click btnNurieColor0\ntap blockParts1\nclick btnNurieColor1\ntap blockParts2\ntap blockParts3\nclick btnNurieColor0\ntap blockParts4\nwait 4\n";
@@ -74,7 +74,7 @@ public class GameTests
     {
         var device = new Device(_server);
         string output = device.Run(Open + Clear + "click btnOk\nwait 3\n" + Card + "show\nclick _btnBrowse\nwait 1\nclick btnBrowseTwitter\nwait 2\n"
-            + "click _btnClose\nclick btnBrowseTwitter\nwait 2\nclick btnBrowseCameraRoll\nwait 1\nshow\n");
+            + "click _btnClose\nclick btnBrowseTwitter\nwait 3\nclick btnBrowseCameraRoll\nwait 1\nshow\n");
         Assert.Contains("== CanvasDialogCleared", output);
         Assert.Equal(2, Regex.Matches(output, @"\[Share\] Twitter").Count);
         MatchCollection ink = Regex.Matches(output, "InkRootGo\n *\"(\\d+)\"");

@@ -96,8 +96,7 @@ namespace UnityEngine.StandIn
             {
                 copy = CopyTree(srcGo, map);
                 copy.name = srcGo.name + "(Clone)";
-                foreach (var pair in map.ToList()) if (pair.Key is Component sc) CopyFields(sc, (Component)pair.Value, map);
-                copy.transform._parent = null; // the copy's root is made a root, not a child of the original's parent
+                foreach (var pair in map.ToList()) if (pair.Key is Component sc && !(sc is Transform)) CopyFields(sc, (Component)pair.Value, map);
                 if (parent != null) copy.transform.SetParent(parent, false);
                 if (position.HasValue) copy.transform.position = position.Value;
             }

@@ -168,7 +168,6 @@ namespace UnityEngine
             string path = Environment.GetEnvironmentVariable("NURIE_LOG");
             if (string.IsNullOrEmpty(path)) path = Path.Combine(".data", "unity.log");
             Directory.CreateDirectory(Path.GetDirectoryName(Path.GetFullPath(path)));
-            Directory.CreateDirectory(Path.GetDirectoryName(Path.GetFullPath(path)));
             lock (s_lock) File.AppendAllText(path, kind + message + Environment.NewLine);
         }
 
