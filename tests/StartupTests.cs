@@ -46,4 +46,16 @@ public class StartupTests
         Assert.Contains("[OpenURL] https://play.google.com/store/apps/details?id=", output);
         Assert.Contains("[Quit]", output);
     }
+
+    [Fact]
+    public void ACatalogueWithANewerPictureThanTheCachedOneShowsTheUpdateNotice()
+    {
+        var device = new Device(_server);
+        Assert.DoesNotContain("CanvasDialogUpdateNurie", device.Run("wait 5\nshow\n"));
+        string cache = Path.Combine(device.DeviceDir, "gameDataRoot/cache/localNurieJsonData");
+        File.WriteAllText(cache, Regex.Replace(File.ReadAllText(cache), "(\"QId\":\"id40002\".*?\"QVersion\":\")1", "${1}0"));
+        string output = device.Run("wait 5\nshow\nclick _btnClose\nshow\n");
+        Assert.Contains("== CanvasDialogUpdateNurie", output);
+        Assert.Contains("コラボぬりえ 1枚", output);
+    }
 }
