@@ -326,15 +326,10 @@ namespace UnityEngine
             return Assets.Placeholder(type == typeof(Object) ? typeof(Sprite) : type, Path.GetFileName(path));
         }
 
-        public static T[] LoadAll<T>(string path) where T : Object { T one = Load<T>(path); return one == null ? new T[0] : new[] { one }; }
-        public static ResourceRequest LoadAsync<T>(string path) where T : Object { var r = new ResourceRequest { asset = Load<T>(path) }; r.Finish(); return r; }
         public static AsyncOperation UnloadUnusedAssets() { var op = new AsyncOperation(); op.Finish(); return op; }
-        public static void UnloadAsset(Object assetToUnload) { }
     }
 
-    public sealed class ResourceRequest : AsyncOperation { public Object asset { get; internal set; } }
     public sealed class AssetBundleCreateRequest : AsyncOperation { public AssetBundle assetBundle { get; internal set; } }
-    public sealed class AssetBundleRequest : AsyncOperation { public Object asset { get; internal set; } public Object[] allAssets { get; internal set; } }
 
     /// <summary>Stand-in bundles: the text format described at the top of this file.</summary>
     public sealed class AssetBundle : Object
@@ -375,9 +370,7 @@ namespace UnityEngine
             return r;
         }
 
-        public static AssetBundle LoadFromFile(string path) { return File.Exists(path) ? LoadFromMemory(File.ReadAllBytes(path)) : null; }
         public static void UnloadAllAssetBundles(bool unloadAllObjects) { foreach (AssetBundle b in s_loaded.ToList()) b.Unload(unloadAllObjects); }
-        public static IEnumerable<AssetBundle> GetAllLoadedAssetBundles() { return s_loaded.ToArray(); }
 
         public bool Contains(string name) { return _assets.ContainsKey(name); }
         public string[] GetAllAssetNames() { return _assets.Keys.ToArray(); }
@@ -394,10 +387,6 @@ namespace UnityEngine
             return type.IsInstanceOfType(o) ? o : null;
         }
 
-        public AssetBundleRequest LoadAssetAsync<T>(string name) where T : Object { return LoadAssetAsync(name, typeof(T)); }
-        public AssetBundleRequest LoadAssetAsync(string name, Type type) { var r = new AssetBundleRequest { asset = LoadAsset(name, type) }; r.Finish(); return r; }
-        public T[] LoadAllAssets<T>() where T : Object { return _assets.Keys.Select(k => LoadAsset(k, typeof(T))).OfType<T>().ToArray(); }
-        public Object[] LoadAllAssets() { return _assets.Keys.Select(k => LoadAsset(k, typeof(Object))).ToArray(); }
 
         public void Unload(bool unloadAllLoadedObjects)
         {

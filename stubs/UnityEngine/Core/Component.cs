@@ -19,7 +19,6 @@ namespace UnityEngine
         public T GetComponent<T>() { return _go.GetComponent<T>(); }
         public Component GetComponent(Type type) { return _go.GetComponent(type); }
         public Component GetComponent(string type) { return _go.GetComponent(type); }
-        public bool TryGetComponent<T>(out T component) { return _go.TryGetComponent(out component); }
         public T[] GetComponents<T>() { return _go.GetComponents<T>(); }
         public Component[] GetComponents(Type type) { return _go.GetComponents(type); }
         public T GetComponentInChildren<T>() { return _go.GetComponentInChildren<T>(); }
@@ -31,7 +30,6 @@ namespace UnityEngine
         public void SendMessage(string methodName) { _go.SendMessage(methodName); }
         public void SendMessage(string methodName, object value) { _go.SendMessage(methodName, value); }
         public void SendMessage(string methodName, object value, SendMessageOptions options) { _go.SendMessage(methodName, value, options); }
-        public void BroadcastMessage(string methodName, object parameter = null, SendMessageOptions options = SendMessageOptions.RequireReceiver) { _go.BroadcastMessage(methodName, parameter, options); }
     }
 
     public class Behaviour : Component
@@ -91,10 +89,6 @@ namespace UnityEngine
         public void StopAllCoroutines() { Coroutines.Stop(this, c => true); }
 
         public void Invoke(string methodName, float time) { Engine.Invoke(this, methodName, time, -1f); }
-        public void InvokeRepeating(string methodName, float time, float repeatRate) { Engine.Invoke(this, methodName, time, repeatRate); }
-        public void CancelInvoke() { Engine.CancelInvoke(this, null); }
-        public void CancelInvoke(string methodName) { Engine.CancelInvoke(this, methodName); }
-        public bool IsInvoking(string methodName) { return Engine.IsInvoking(this, methodName); }
     }
 
     [AttributeUsage(AttributeTargets.Field)] public sealed class SerializeField : Attribute { }

@@ -207,8 +207,6 @@ namespace UnityEngine.StandIn
             s_invokes.Add(new Invocation { Owner = mb, Method = method, At = Time.time + delay, Repeat = repeat });
         }
 
-        internal static void CancelInvoke(MonoBehaviour mb, string method) { s_invokes.RemoveAll(i => i.Owner == mb && (method == null || i.Method == method)); }
-        internal static bool IsInvoking(MonoBehaviour mb, string method) { return s_invokes.Any(i => i.Owner == mb && i.Method == method); }
 
         /// <summary>Runs one frame of dt seconds in Unity's order.</summary>
         public static void Step(float dt)
@@ -300,7 +298,7 @@ namespace UnityEngine.StandIn
                 if (w is WaitForSeconds && Time.time < co.WaitUntilTime) continue;
                 if (w is Coroutine other && !other.Done) continue;
                 if (w is AsyncOperation op && !op.isDone) continue;
-                if (w is WaitForSeconds || w is Coroutine || w is AsyncOperation || w is WaitForEndOfFrame || w == null || w is WaitForFixedUpdate)
+                if (w is WaitForSeconds || w is Coroutine || w is AsyncOperation || w is WaitForEndOfFrame || w == null)
                     Advance(co);
             }
         }

@@ -25,7 +25,6 @@ namespace UnityEngine
             get { return FindObjectsOfType<Camera>().FirstOrDefault(c => c.enabled && c.gameObject.CompareTag("MainCamera")); }
         }
 
-        public static Camera[] allCameras { get { return FindObjectsOfType<Camera>(); } }
         public int pixelWidth { get { return Screen.width; } }
         public int pixelHeight { get { return Screen.height; } }
 
@@ -43,8 +42,6 @@ namespace UnityEngine
 
         public Vector3 WorldToScreenPoint(Vector3 position) { return ToScreen(this, position); }
         public Vector3 ScreenToWorldPoint(Vector3 position) { return ToWorld(this, position); }
-        public Vector3 WorldToViewportPoint(Vector3 position) { Vector3 s = ToScreen(this, position); return new Vector3(s.x / Screen.width, s.y / Screen.height, s.z); }
-        public Vector3 ViewportToWorldPoint(Vector3 position) { return ToWorld(this, new Vector3(position.x * Screen.width, position.y * Screen.height, position.z)); }
         public void Render() { }
     }
 
@@ -54,12 +51,8 @@ namespace UnityEngine
     {
         public static int width { get; set; } = 1080;
         public static int height { get; set; } = 1920;
-        public static float dpi { get { return 420f; } }
         public static Rect safeArea { get; set; } = new Rect(0, 0, 1080, 1920);
         public static ScreenOrientation orientation { get; set; } = ScreenOrientation.Portrait;
-        public static int sleepTimeout { get; set; }
-        public static bool fullScreen { get; set; } = true;
-        public static void SetResolution(int w, int h, bool full) { width = w; height = h; }
     }
 
     public class Display
@@ -87,7 +80,6 @@ namespace UnityEngine
 
     public enum TouchPhase { Began, Moved, Stationary, Ended, Canceled }
     public struct Touch { public Vector2 position; public TouchPhase phase; public int fingerId; }
-    public enum KeyCode { None = 0, Escape = 27, Space = 32 }
 
     public static class Input
     {
@@ -96,10 +88,6 @@ namespace UnityEngine
         public static bool GetMouseButtonDown(int button) { return button == 0 && s_down; }
         public static bool GetMouseButton(int button) { return button == 0 && s_held; }
         public static bool GetMouseButtonUp(int button) { return button == 0 && s_up; }
-        public static bool GetKeyDown(KeyCode key) { return false; }
-        public static bool GetKey(KeyCode key) { return false; }
-        public static int touchCount { get { return s_held ? 1 : 0; } }
-        public static bool multiTouchEnabled { get; set; }
 
         /// <summary>Host side: press at a screen point this frame, release a later frame.</summary>
         public static void StandInPress(Vector2 screenPoint) { mousePosition = new Vector3(screenPoint.x, screenPoint.y, 0); s_down = true; s_held = true; }
@@ -109,7 +97,8 @@ namespace UnityEngine
 
     public enum RuntimePlatform { OSXEditor = 0, WindowsEditor = 7, IPhonePlayer = 8, Android = 11, LinuxPlayer = 13, WebGLPlayer = 17 }
     public enum NetworkReachability { NotReachable, ReachableViaCarrierDataNetwork, ReachableViaLocalAreaNetwork }
-    public enum SystemLanguage { Japanese = 22, English = 10, Chinese = 6, Unknown = 43 }
+
+    public enum SystemLanguage { Japanese = 22 }
 
     public static class Application
     {
@@ -125,9 +114,6 @@ namespace UnityEngine
             }
         }
 
-        public static string temporaryCachePath { get { string p = Path.Combine(persistentDataPath, "tmp"); Directory.CreateDirectory(p); return p; } }
-        public static string dataPath { get { return AppContext.BaseDirectory; } }
-        public static string streamingAssetsPath { get { return Path.Combine(AppContext.BaseDirectory, "StreamingAssets"); } }
 
         public static string version
         {
@@ -135,15 +121,9 @@ namespace UnityEngine
         }
 
         public static string identifier { get { return "com.example.nuriepuzzle"; } }
-        public static string productName { get { return "nurie"; } }
         public static RuntimePlatform platform { get { return RuntimePlatform.Android; } }
-        public static bool isEditor { get { return false; } }
         public static bool isPlaying { get { return true; } }
-        public static bool isMobilePlatform { get { return true; } }
         public static NetworkReachability internetReachability { get { return NetworkReachability.ReachableViaLocalAreaNetwork; } }
-        public static SystemLanguage systemLanguage { get { return SystemLanguage.Japanese; } }
-        public static int targetFrameRate { get; set; } = 30;
-        public static bool runInBackground { get; set; }
 
         public static void OpenURL(string url) { Console.WriteLine("[OpenURL] " + url); }
         public static void Quit() { Engine.QuitRequested = true; Console.WriteLine("[Quit]"); }
@@ -159,7 +139,6 @@ namespace UnityEngine
 
         static readonly object s_lock = new object();
         public static ILogger unityLogger { get; } = new Logger();
-        public static bool isDebugBuild { get { return true; } }
 
         /// <summary>Where Debug output goes: NURIE_LOG, else .data/unity.log (never the command output).</summary>
         internal static void Write(string kind, object message)
@@ -173,17 +152,13 @@ namespace UnityEngine
 
         public static void Log(object message) { Write("", message); }
         public static void Log(object message, Object context) { Write("", message); }
-        public static void LogFormat(string format, params object[] args) { Write("", string.Format(format, args)); }
         public static void LogWarning(object message) { Write("[Warning] ", message); }
         public static void LogWarning(object message, Object context) { Write("[Warning] ", message); }
-        public static void LogWarningFormat(string format, params object[] args) { Write("[Warning] ", string.Format(format, args)); }
         public static void LogError(object message) { Write("[Error] ", message); }
         public static void LogError(object message, Object context) { Write("[Error] ", message); }
-        public static void LogErrorFormat(string format, params object[] args) { Write("[Error] ", string.Format(format, args)); }
         public static void LogException(Exception exception) { Write("[Exception] ", exception); }
         public static void Break() { }
         public static void Assert(bool condition) { if (!condition) Write("[Assert] ", "failed"); }
-        public static void DrawLine(Vector3 a, Vector3 b, Color c) { }
     }
 
     public static class PlayerPrefs
@@ -238,7 +213,6 @@ namespace UnityEngine
     }
 
     public sealed class WaitForEndOfFrame : YieldInstruction { }
-    public sealed class WaitForFixedUpdate : YieldInstruction { }
 
     public abstract class CustomYieldInstruction : System.Collections.IEnumerator
     {
@@ -248,12 +222,6 @@ namespace UnityEngine
         public void Reset() { }
     }
 
-    public sealed class WaitForSecondsRealtime : CustomYieldInstruction
-    {
-        readonly float _until;
-        public WaitForSecondsRealtime(float time) { _until = Time.realtimeSinceStartup + time; }
-        public override bool keepWaiting { get { return Time.realtimeSinceStartup < _until; } }
-    }
 
     public sealed class WaitUntil : CustomYieldInstruction
     {
@@ -262,12 +230,6 @@ namespace UnityEngine
         public override bool keepWaiting { get { return !_predicate(); } }
     }
 
-    public sealed class WaitWhile : CustomYieldInstruction
-    {
-        readonly Func<bool> _predicate;
-        public WaitWhile(Func<bool> predicate) { _predicate = predicate; }
-        public override bool keepWaiting { get { return _predicate(); } }
-    }
 
     public class AsyncOperation : YieldInstruction
     {

@@ -22,7 +22,6 @@ namespace UnityEngine
 
         public Vector3 localPosition { get { return _localPosition; } set { _localPosition = value; hasChanged = true; } }
         public Vector3 localScale { get { return _localScale; } set { _localScale = value; } }
-        public Quaternion localRotation { get { return _localRotation; } set { _localRotation = value; } }
         public Vector3 localEulerAngles { get { return _localRotation.eulerAngles; } set { _localRotation = Quaternion.Euler(value); } }
         public Quaternion rotation { get { return _parent == null ? _localRotation : _parent.rotation * _localRotation; } set { _localRotation = _parent == null ? value : Quaternion.Inverse(_parent.rotation) * value; } }
         public Vector3 eulerAngles { get { return rotation.eulerAngles; } set { rotation = Quaternion.Euler(value); } }
@@ -50,10 +49,6 @@ namespace UnityEngine
             return new Vector3(s.x == 0 ? 0 : d.x / s.x, s.y == 0 ? 0 : d.y / s.y, s.z == 0 ? 0 : d.z / s.z);
         }
 
-        public void Translate(Vector3 translation) { position += translation; }
-        public void Translate(float x, float y, float z) { position += new Vector3(x, y, z); }
-        public void Rotate(Vector3 eulers) { _localRotation = _localRotation * Quaternion.Euler(eulers); }
-        public void Rotate(float x, float y, float z) { Rotate(new Vector3(x, y, z)); }
 
         public void SetParent(Transform p) { SetParent(p, true); }
 
@@ -94,16 +89,10 @@ namespace UnityEngine
             return cur;
         }
 
-        public Transform FindChild(string n) { return Find(n); }
 
-        public bool IsChildOf(Transform p) { for (Transform t = this; t != null; t = t._parent) if (t == p) return true; return false; }
 
         public int GetSiblingIndex() { return _parent == null ? 0 : _parent._children.IndexOf(this); }
-        public void SetSiblingIndex(int index) { if (_parent == null) return; _parent._children.Remove(this); _parent._children.Insert(Math.Max(0, Math.Min(index, _parent._children.Count)), this); }
-        public void SetAsLastSibling() { SetSiblingIndex(int.MaxValue); }
-        public void SetAsFirstSibling() { SetSiblingIndex(0); }
         public void DetachChildren() { foreach (Transform c in _children.ToArray()) c.SetParent(null); }
-        public void LookAt(Transform target) { }
 
         public IEnumerator GetEnumerator() { return _children.ToArray().GetEnumerator(); }
 
@@ -127,9 +116,6 @@ namespace UnityEngine
 
     public sealed class RectTransform : Transform
     {
-        public enum Edge { Left, Right, Top, Bottom }
-        public enum Axis { Horizontal, Vertical }
-
         public Vector2 sizeDelta { get; set; } = new Vector2(100, 100);
         public Vector2 pivot { get; set; } = new Vector2(0.5f, 0.5f);
         public Vector2 anchorMin { get; set; } = new Vector2(0.5f, 0.5f);
@@ -143,24 +129,10 @@ namespace UnityEngine
 
         public Vector3 anchoredPosition3D { get { return localPosition; } set { localPosition = value; } }
 
-        public Vector2 offsetMin
-        {
-            get { return anchoredPosition - Vector2.Scale(sizeDelta, pivot); }
-            set { Vector2 max = offsetMax; sizeDelta = max - value; anchoredPosition = value + Vector2.Scale(sizeDelta, pivot); }
-        }
 
-        public Vector2 offsetMax
-        {
-            get { return anchoredPosition + Vector2.Scale(sizeDelta, Vector2.one - pivot); }
-            set { Vector2 min = offsetMin; sizeDelta = value - min; anchoredPosition = min + Vector2.Scale(sizeDelta, pivot); }
-        }
 
         public Rect rect { get { return new Rect(-pivot.x * sizeDelta.x, -pivot.y * sizeDelta.y, sizeDelta.x, sizeDelta.y); } }
 
-        public void SetSizeWithCurrentAnchors(Axis axis, float size)
-        {
-            sizeDelta = axis == Axis.Horizontal ? new Vector2(size, sizeDelta.y) : new Vector2(sizeDelta.x, size);
-        }
 
         public void GetLocalCorners(Vector3[] fourCornersArray)
         {
@@ -194,11 +166,6 @@ namespace UnityEngine
             return true;
         }
 
-        public static bool ScreenPointToWorldPointInRectangle(RectTransform rect, Vector2 screenPoint, Camera cam, out Vector3 worldPoint)
-        {
-            worldPoint = Camera.ToWorld(cam, new Vector3(screenPoint.x, screenPoint.y, 0));
-            return true;
-        }
 
         public static bool RectangleContainsScreenPoint(RectTransform rect, Vector2 screenPoint) { return RectangleContainsScreenPoint(rect, screenPoint, null); }
 
