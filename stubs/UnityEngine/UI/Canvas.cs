@@ -6,20 +6,9 @@ namespace UnityEngine
 {
     public class Canvas : Behaviour
     {
-        private Camera _worldCamera;
-        private float _planeDistance = 100f;
+        public Camera worldCamera { get; set; }
 
-        public Camera worldCamera
-        {
-            get { return _worldCamera; }
-            set { _worldCamera = value; }
-        }
-
-        public float planeDistance
-        {
-            get { return _planeDistance; }
-            set { _planeDistance = value; }
-        }
+        public float planeDistance { get; set; } = 100f;
     }
 
     // Draws nothing here; it only carries the Object members (hideFlags) the ES2 type saves.
@@ -39,20 +28,9 @@ namespace UnityEngine.UI
             ConstantPhysicalSize
         }
 
-        private ScaleMode _uiScaleMode = ScaleMode.ConstantPixelSize;
-        private float _matchWidthOrHeight;
-
-        public ScaleMode uiScaleMode
-        {
-            get { return _uiScaleMode; }
-            set { _uiScaleMode = value; }
-        }
+        public ScaleMode uiScaleMode { get; set; } = ScaleMode.ConstantPixelSize;
 
         // 0 scales by width, 1 by height.
-        public float matchWidthOrHeight
-        {
-            get { return _matchWidthOrHeight; }
-            set { _matchWidthOrHeight = value; }
-        }
+        public float matchWidthOrHeight { get; set; }
     }
 }

@@ -41,12 +41,6 @@ namespace UnityEngine.UI
     public class Text : MaskableGraphic
     {
         private string _text = "";
-        private Font _font;
-        private int _fontSize = 14;
-        private FontStyle _fontStyle = FontStyle.Normal;
-        private TextAnchor _alignment = TextAnchor.UpperLeft;
-        private HorizontalWrapMode _horizontalOverflow = HorizontalWrapMode.Wrap;
-        private VerticalWrapMode _verticalOverflow = VerticalWrapMode.Truncate;
 
         // Unity keeps an empty string rather than null.
         public virtual string text
@@ -55,40 +49,16 @@ namespace UnityEngine.UI
             set { _text = value ?? ""; }
         }
 
-        public Font font
-        {
-            get { return _font; }
-            set { _font = value; }
-        }
+        public Font font { get; set; }
 
-        public int fontSize
-        {
-            get { return _fontSize; }
-            set { _fontSize = value; }
-        }
+        public int fontSize { get; set; } = 14;
 
-        public FontStyle fontStyle
-        {
-            get { return _fontStyle; }
-            set { _fontStyle = value; }
-        }
+        public FontStyle fontStyle { get; set; } = FontStyle.Normal;
 
-        public TextAnchor alignment
-        {
-            get { return _alignment; }
-            set { _alignment = value; }
-        }
+        public TextAnchor alignment { get; set; } = TextAnchor.UpperLeft;
 
-        public HorizontalWrapMode horizontalOverflow
-        {
-            get { return _horizontalOverflow; }
-            set { _horizontalOverflow = value; }
-        }
+        public HorizontalWrapMode horizontalOverflow { get; set; } = HorizontalWrapMode.Wrap;
 
-        public VerticalWrapMode verticalOverflow
-        {
-            get { return _verticalOverflow; }
-            set { _verticalOverflow = value; }
-        }
+        public VerticalWrapMode verticalOverflow { get; set; } = VerticalWrapMode.Truncate;
     }
 }
