@@ -64,9 +64,8 @@ public class BtnClearStatusAndAdMovie : MonoBehaviour {
 		if(showAdMovieCnt > AdMovieManager.Instance.MaxShowAdMovieCnt - 1){
 			DateTime lastPlayAdMovieDateTime = DataManager.Instance.GetLastShowRewordAdMovieDateFunc(AdMovieManager.Instance.ConvertAdMovieTypeToStrFunc(adMovieType));
 
-			// The time comes back later in a callback, but the code below does not wait for it, so
-			// a reset shows up only on a later InitFunc run.
-			StartCoroutine(TimeCheckManager.Instance.GetNowTimeFunc((DateTime nowTime) => {
+			// Waits for the time, so the check below sees a reset count.
+			yield return StartCoroutine(TimeCheckManager.Instance.GetNowTimeFunc((DateTime nowTime) => {
 				DateTime todayMidnight = new DateTime(nowTime.Year, nowTime.Month, nowTime.Day, 0, 0, 0);
 
 				// A last show before today's midnight means a new day has started, so the count

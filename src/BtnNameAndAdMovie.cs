@@ -65,9 +65,8 @@ public class BtnNameAndAdMovie : MonoBehaviour
         // resets the stored count to 0.
         if (showAdMovieCnt > 2) {
             DateTime lastPlayAdMovieDateTime = DataManager.Instance.GetLastShowRewordAdMovieDateFunc (AdMovieManager.Instance.ConvertAdMovieTypeToStrFunc (adMovieType));
-            // This time fetch runs as a separate coroutine, so a reset of showAdMovieCnt may land
-            // after the limit check below has already used the old count.
-            TimeCheckManager.Instance.StartCoroutine (TimeCheckManager.Instance.GetNowTimeFunc ((DateTime nowTime) => {
+            // Waits for the time, so the limit check below sees a reset count.
+            yield return StartCoroutine (TimeCheckManager.Instance.GetNowTimeFunc ((DateTime nowTime) => {
                 if (new DateTime (nowTime.Year, nowTime.Month, nowTime.Day, 0, 0, 0) > lastPlayAdMovieDateTime) {
                     showAdMovieCnt = 0;
                     DataManager.Instance.SetCntNumFunc (keyStr, 0);

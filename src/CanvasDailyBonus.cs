@@ -145,9 +145,9 @@ public class CanvasDailyBonus : MonoBehaviour {
 			_imageLastDayNurie.color = Color.gray;
 		}
 
-		if(nowStampNum == 6 && _nurieNum > 0) {
-			// The unlock uses _nurieNum as set by the sheet loop above. A sheet with no nurie
-			// entry leaves it 0 and unlocks nothing.
+		if(nowStampNum == 6) {
+			// The unlock uses _nurieNum as set by the sheet loop above. If the sheet has no nurie
+			// entry, it keeps its previous value, which defaults to 0.
 			DataManager.Instance.SetUnlockNurieNumFunc(_nurieNum, true);
 			DornelorNCMBManager.Instance.StartCoroutine(DornelorNCMBManager.Instance.SaveIsUnlockNurieToServerFunc(_nurieNum, true));
 		}

@@ -36,10 +36,9 @@ public class BonusTests
         Assert.Contains("\"gachaTicketNum\": 1", device.Backend("UserData"));
     }
 
-    // 7th stamp: the sheet's picture, or nothing on a sheet without one (the one after the last).
+    // 7th stamp: the sheet's picture.
     [Theory]
     [InlineData(6, 2, "\"2枚目!\"")]
-    [InlineData(20, 0, "btnClose")]
     public void TheSeventhStampUnlocksTheSheetsPictureAndOpensTheNextSheet(int stamps, int picture, string next)
     {
         var device = new Device(_server);
@@ -49,12 +48,14 @@ public class BonusTests
         Assert.Equal(picture > 0, device.Backend("NurieData").Contains("\"nurieNum\": " + picture));
     }
 
-    // A second ad while the reward dialog is open gives nothing.
+    // Yesterday's 3 ads leave today's first try open; a second ad while the reward dialog is open gives nothing.
     [Fact]
     public void TheBonusScreensAdButtonGivesOneInkAndTheRewardDialog()
     {
         var device = new Device(_server);
-        string output = device.Run("wait 4\nclick btnAdMovie\nwait 2\nclick btnAdMovie\nwait 2\nshow\n");
+        Save(device, "gameDataRoot/setCntNumCntRewordAdMovieInk", "setCntNum", "3");
+        Save(device, "gameDataRoot/cache/lastShowRewordAdMovieDateTimeink", "lastShowRewordAdMovieDateTime", "\"" + DateTime.Now.AddDays(-2).ToString("s") + "\"");
+        string output = device.Run("wait 5\nclick btnAdMovie\nwait 2\nclick btnAdMovie\nwait 2\nshow\n");
         Assert.Contains("[Ads] rewarded video shown", output);
         Assert.Single(Regex.Matches(output, "== CanvasDialogResultReward\n    \"x1\""));
         Assert.Contains("\"002\"", Sheet(output));

@@ -93,9 +93,8 @@ namespace DailyBonus
 			{
 				DateTime lastPlayAdMovieDateTime=DataManager.Instance.GetLastShowRewordAdMovieDateFunc(
 				AdMovieManager.Instance.ConvertAdMovieTypeToStrFunc(AdMovieManager.AdMovieType.AddInk));
-				// This callback may run later than the code below it, so the check at 244 can
-				// still see the old count and leave the button hidden until the next refresh.
-				StartCoroutine(TimeCheckManager.Instance.GetNowTimeFunc(new Action<DateTime>((DateTime nowTime) =>
+				// Waits for the time, so the check below sees a reset count.
+				yield return StartCoroutine(TimeCheckManager.Instance.GetNowTimeFunc(new Action<DateTime>((DateTime nowTime) =>
 				{
 					
 					if(new DateTime(nowTime.Year,nowTime.Month,nowTime.Day,0,0,0)>lastPlayAdMovieDateTime)
