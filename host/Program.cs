@@ -1,7 +1,8 @@
 // The console host: it does Unity's part. It builds scenes from the scene table (host/scenes/),
 // runs frames and delivers the commands read from standard input, one a line:
 //   show | click NAME | type NAME TEXT | toggle NAME | tap NAME | wait SECONDS | pause | resume | quit
-// Start: dotnet run --project host [-- --debug]   (--debug adds DEBUG_ROOT_GO: dev server, logging on)
+// Start: bash start.sh [--debug]   (the stand-in server and this host; --debug adds the Title's
+// DEBUG_ROOT_GO: dev server, logging on)
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -54,12 +55,13 @@ public class GameHost
         throw new DirectoryNotFoundException("host/scenes");
     }
 
-    /// <summary>Builds a scene: its table file, plus the debug objects when started with --debug.</summary>
+    /// <summary>Builds a scene: its table file, plus its debug objects. The Title's turn debug mode on, so
+    /// they come only with --debug; the others remove themselves when it is off.</summary>
     void BuildScene(string name)
     {
         Assets.Build(File.ReadAllText(Path.Combine(_scenesDir, name + ".scene")), false);
         string debug = Path.Combine(_scenesDir, "Debug" + name + ".scene");
-        if (_debug && File.Exists(debug)) Assets.Build(File.ReadAllText(debug), false);
+        if ((_debug || name != "Title") && File.Exists(debug)) Assets.Build(File.ReadAllText(debug), false);
     }
 
     public void Start()

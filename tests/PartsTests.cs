@@ -16,7 +16,7 @@ public class PartsTests
     {
         var device = new Device(_server);
         string output = device.Run("wait 5\nclick BtnJumpURL\nclick _btnTutorial\nwait 1\nshow\nclick _btnBack\nwait 1\nshow\n"
-            + "click _btnStartNormal\nwait 4\nshow\nclick _imageNurie\nwait 4\ntap blockParts6\nwait 1\n");
+            + "click _btnStartNormal\nwait 4\nshow\nclick _imageNurie\nwait 4\ntap blockParts6\nwait 1\n", debug: true);
         Assert.Contains("[OpenURL] https://play.google.com/store/apps/details?id=com.example.nuriepuzzle", output);
         string tutorial = output.Substring(output.IndexOf("== CanvasTutorial"));
         Assert.Contains("[button] _btnBack", tutorial);
