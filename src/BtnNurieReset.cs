@@ -10,7 +10,7 @@ public class BtnNurieReset : MonoBehaviour
     
     void Start ()
     {
-        Canvas _canvas = gameObject.GetComponentInParent<Canvas>();
+        Canvas _canvas = gameObject.GetComponent<Canvas>();
         // Needs a scene object named "Camera_Dialog"; without it Find returns null and Start
         // throws.
         Camera _canvasCamera_Dialog = GameObject.Find("Camera_Dialog").GetComponent<Camera>();

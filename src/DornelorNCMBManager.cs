@@ -396,8 +396,8 @@ public class DornelorNCMBManager : MonoBehaviour
         {
             var nurieNum = Convert.ToInt32(allNurieDataClassArr[i].QId
                 .Replace("id", ""));
-            // Only premium entries (QGalleryTypeNum 2) have their unlock data reset.
-            if (allNurieDataClassArr[i].QGalleryTypeNum == 2)
+            // Only entries with QGalleryNum equal to 2 have their unlock data reset.
+            if (allNurieDataClassArr[i].QGalleryNum == 2)
             {
                 yield return StartCoroutine(
                     _saveNurieDataManager

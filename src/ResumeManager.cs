@@ -98,8 +98,8 @@ public class ResumeManager : MonoBehaviour
 
         if (ts.TotalHours < 1) yield break;
 
-        // The timestamp moves before the refresh begins, so a refresh that fails still waits
-        // another hour before the next resume retries.
+        // The timestamp moves before the refresh begins; when a step times out, ResumeRetryFunc
+        // moves it back an hour so the retried pass refreshes again.
         _resumeCheckDate = DateTime.Now;
 
         Debug.Log("1 ResumeFunc");
