@@ -31,13 +31,14 @@ public class DebugEditGachaTicketNum : MonoBehaviour
             {
                 SoundManager.Instance.PlayClickSeFunc();
                 int gachaTicketNum = Convert.ToInt32(txt);
-                // This stores the value as the ink total, then refreshes every InkManager.
-                DataManager.Instance.SetTotalInkNumFunc(gachaTicketNum);
+                // The gacha ticket is the ticket TicketManager shows: this sets its total, then
+                // refreshes every TicketManager.
+                DataManager.Instance.SetTotalTicketNumFunc(gachaTicketNum);
 
-                InkManager[] inkManagers = FindObjectsOfType<InkManager>();
-                foreach (InkManager manager in inkManagers)
+                TicketManager[] ticketManagers = FindObjectsOfType<TicketManager>();
+                foreach (TicketManager manager in ticketManagers)
                 {
-                    manager.UpdateInkNumFunc();
+                    manager.UpdateTicketNumFunc();
                 }
             }
         });

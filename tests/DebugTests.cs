@@ -16,10 +16,12 @@ public class DebugTests
     {
         var device = new Device(_server);
         string first = device.Run("wait 5\nclick BtnOpenEditWindow\n" + Set("Ink", 50) + Set("Ink", 20) + Set("Ticket", 7)
-            + "show\nclick _btnSheetNumNext\nclick " + Window + "DailySheet/_btnDecide\nclick BtnLastPlayDay1DayAgo\n", debug: true);
+            + "show\n" + Set("GachaTicket", 9) + "show\nclick _btnSheetNumNext\nclick " + Window + "DailySheet/_btnDecide\nclick BtnLastPlayDay1DayAgo\n", debug: true);
         Assert.Contains("\"1枚目!\"", first);
         Assert.Contains("\"020\"", first);
         Assert.Contains("\"007\"", first);
+        Assert.Contains("\"009\"", first);
+        Assert.Contains(":9}", device.File("gameDataRoot/totalTicketNum"));
         Assert.Contains("\"hamnurieCoin\":20", device.File("appc.json"));
 
         Assert.Contains("\"2枚目!\"", device.Run("wait 5\nshow\n", debug: true));
@@ -62,7 +64,11 @@ public class DebugTests
     public void WithoutDebugNoToolsAndWithItLogInAsAnIdTestTheBackendResendClearsAndLogOut()
     {
         var first = new Device(_server);
-        Assert.DoesNotContain("DEBUG_ROOT_GO", first.Run("wait 5\nshow\n"));
+        string release = first.Run("wait 5\nshow\nclick btnClose\nclick _btnStartNormal\nwait 4\nshow\nclick _btnNurieImage\nwait 4\nshow\n");
+        Assert.Contains("[button] btnNurieColor0", release);
+        Assert.DoesNotContain("DEBUG_ROOT_GO", release);
+        Assert.DoesNotContain("_imageNurie", release);
+        Assert.DoesNotContain("[Exception]", first.LastErrors);
         string id = Regex.Match(first.Backend("user"), "\"userName\": \"(\\w+)\"").Groups[1].Value;
 
         var second = new Device(_server, first.BackendDir);

@@ -24,6 +24,16 @@ public class StartupTests
     }
 
     [Fact]
+    public void SpecialAndCollaborationOpenTheStageSelectOnTheirOwnGalleries()
+    {
+        var device = new Device(_server);
+        string output = device.Run("wait 5\nclick btnClose\nclick _btnStartSpecial\nwait 4\nshow\nclick BtnBack\nwait 2\nclick _btnStartCollaboration\nwait 4\nshow\n");
+        int collaboration = output.LastIndexOf("== CanvasNurie");
+        Assert.Contains("[button] BtnSelectGallery\n          \"デイリーボーナス\"", output.Substring(0, collaboration));
+        Assert.Contains("[button] BtnSelectGallery\n          \"コラボ\"", output.Substring(collaboration));
+    }
+
+    [Fact]
     public void WithTheServerDownStartUpShowsTheQuitOnlyErrorDialog()
     {
         var device = new Device(_server);
