@@ -5,7 +5,6 @@ namespace BestHTTP
     public enum HTTPRequestStates
     {
         Initial,
-        Queued,
         Processing,
         Finished,
         Error,

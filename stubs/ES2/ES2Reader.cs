@@ -34,18 +34,8 @@ public class ES2Reader : IDisposable
     {
         if (t.IsEnum) return Enum.ToObject(t, reader.ReadInt64());
         if (t == typeof(bool)) return reader.ReadBoolean();
-        if (t == typeof(byte)) return reader.ReadByte();
-        if (t == typeof(sbyte)) return reader.ReadSByte();
-        if (t == typeof(char)) return reader.ReadChar();
-        if (t == typeof(short)) return reader.ReadInt16();
-        if (t == typeof(ushort)) return reader.ReadUInt16();
         if (t == typeof(int)) return reader.ReadInt32();
-        if (t == typeof(uint)) return reader.ReadUInt32();
-        if (t == typeof(long)) return reader.ReadInt64();
-        if (t == typeof(ulong)) return reader.ReadUInt64();
         if (t == typeof(float)) return reader.ReadSingle();
-        if (t == typeof(double)) return reader.ReadDouble();
-        if (t == typeof(decimal)) return reader.ReadDecimal();
         if (t == typeof(string)) return reader.ReadBoolean() ? reader.ReadString() : null;
         if (t.IsArray)
         {
@@ -62,13 +52,9 @@ public class ES2Reader : IDisposable
             }
             return a;
         }
-        if (t == typeof(Vector2)) return new Vector2(reader.ReadSingle(), reader.ReadSingle());
         if (t == typeof(Vector3)) return new Vector3(reader.ReadSingle(), reader.ReadSingle(), reader.ReadSingle());
         if (t == typeof(Vector4)) return new Vector4(reader.ReadSingle(), reader.ReadSingle(), reader.ReadSingle(), reader.ReadSingle());
-        if (t == typeof(Quaternion)) return new Quaternion(reader.ReadSingle(), reader.ReadSingle(), reader.ReadSingle(), reader.ReadSingle());
         if (t == typeof(Color)) return ReadColor();
-        if (t == typeof(Color32)) return new Color32(reader.ReadByte(), reader.ReadByte(), reader.ReadByte(), reader.ReadByte());
-        if (t == typeof(Rect)) return new Rect(reader.ReadSingle(), reader.ReadSingle(), reader.ReadSingle(), reader.ReadSingle());
         if (t == typeof(Gradient))
         {
             if (!reader.ReadBoolean())

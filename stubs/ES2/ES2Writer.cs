@@ -5,9 +5,9 @@ using System.IO;
 using UnityEngine;
 using ES2Internal;
 
-// The format: numbers, bools and chars as BinaryWriter writes them; enums as Int64; a string or
-// array starts with a bool or Int32 count (-1 for null); Vector2/3/4, Quaternion, Color and Rect as
-// their floats; Color32 as four bytes; a Gradient as its colour and alpha keys. A UnityEngine.Object
+// The format: numbers and bools as BinaryWriter writes them; enums as Int64; a string or
+// array starts with a bool or Int32 count (-1 for null); Vector3/4 and Color as their floats;
+// a Gradient as its colour and alpha keys. A UnityEngine.Object
 // starts with a byte: 0 null, 1 written by the ES2Type registered for the declared type, 2 a
 // reference by name (read back by finding a live object of that name).
 public class ES2Writer : IDisposable
@@ -42,18 +42,8 @@ public class ES2Writer : IDisposable
             writer.Write(Convert.ToInt64(v));
         }
         else if (t == typeof(bool)) writer.Write((bool)v);
-        else if (t == typeof(byte)) writer.Write((byte)v);
-        else if (t == typeof(sbyte)) writer.Write((sbyte)v);
-        else if (t == typeof(char)) writer.Write((char)v);
-        else if (t == typeof(short)) writer.Write((short)v);
-        else if (t == typeof(ushort)) writer.Write((ushort)v);
         else if (t == typeof(int)) writer.Write((int)v);
-        else if (t == typeof(uint)) writer.Write((uint)v);
-        else if (t == typeof(long)) writer.Write((long)v);
-        else if (t == typeof(ulong)) writer.Write((ulong)v);
         else if (t == typeof(float)) writer.Write((float)v);
-        else if (t == typeof(double)) writer.Write((double)v);
-        else if (t == typeof(decimal)) writer.Write((decimal)v);
         else if (t == typeof(string))
         {
             writer.Write(v != null);
@@ -75,11 +65,6 @@ public class ES2Writer : IDisposable
                 }
             }
         }
-        else if (t == typeof(Vector2))
-        {
-            Vector2 x = (Vector2)v;
-            Floats(x.x, x.y);
-        }
         else if (t == typeof(Vector3))
         {
             Vector3 x = (Vector3)v;
@@ -90,25 +75,10 @@ public class ES2Writer : IDisposable
             Vector4 x = (Vector4)v;
             Floats(x.x, x.y, x.z, x.w);
         }
-        else if (t == typeof(Quaternion))
-        {
-            Quaternion x = (Quaternion)v;
-            Floats(x.x, x.y, x.z, x.w);
-        }
         else if (t == typeof(Color))
         {
             Color x = (Color)v;
             Floats(x.r, x.g, x.b, x.a);
-        }
-        else if (t == typeof(Color32))
-        {
-            Color32 x = (Color32)v;
-            writer.Write(new byte[] { x.r, x.g, x.b, x.a });
-        }
-        else if (t == typeof(Rect))
-        {
-            Rect x = (Rect)v;
-            Floats(x.x, x.y, x.width, x.height);
         }
         else if (t == typeof(Gradient))
         {

@@ -2,7 +2,6 @@
 // that plays the Firebase console (NURIE_REMOTE_CONFIG, default stubs/Firebase/remote_config.json).
 using System;
 using System.Collections.Generic;
-using System.Globalization;
 using System.IO;
 using System.Text.Json;
 using System.Threading.Tasks;
@@ -19,8 +18,8 @@ namespace Firebase.RemoteConfig
             get { return Default; }
         }
 
-        // Reads the file and makes its values the active ones. The result is true when the
-        // values changed; the task fails when the file is missing or is not a JSON object.
+        // Reads the file and makes its values the active ones. The task fails when the file is
+        // missing or is not a JSON object.
         public Task<bool> FetchAndActivateAsync()
         {
             try
@@ -33,13 +32,11 @@ namespace Firebase.RemoteConfig
                         fetched[p.Name] = p.Value.ValueKind == JsonValueKind.String ? p.Value.GetString() : p.Value.GetRawText();
                     }
                 }
-                bool changed;
                 lock (this)
                 {
-                    changed = !Same(fetched, _active);
                     _active = fetched;
                 }
-                return Task.FromResult(changed);
+                return Task.FromResult(true);
             }
             catch (Exception e)
             {
@@ -56,23 +53,6 @@ namespace Firebase.RemoteConfig
                 _active.TryGetValue(key, out value);
             }
             return new ConfigValue(value ?? "");
-        }
-
-        private static bool Same(Dictionary<string, string> a, Dictionary<string, string> b)
-        {
-            if (a.Count != b.Count)
-            {
-                return false;
-            }
-            foreach (KeyValuePair<string, string> kv in a)
-            {
-                string other;
-                if (!b.TryGetValue(kv.Key, out other) || other != kv.Value)
-                {
-                    return false;
-                }
-            }
-            return true;
         }
 
         // The setting if given; otherwise stubs/Firebase/remote_config.json in the current folder
@@ -118,16 +98,6 @@ namespace Firebase.RemoteConfig
             {
                 string v = StringValue.Trim().ToLowerInvariant();
                 return v == "true" || v == "1" || v == "yes" || v == "on" || v == "t" || v == "y";
-            }
-        }
-
-        // 0 when the value is not a whole number.
-        public long LongValue
-        {
-            get
-            {
-                long n;
-                return long.TryParse(StringValue.Trim(), NumberStyles.Integer, CultureInfo.InvariantCulture, out n) ? n : 0;
             }
         }
     }

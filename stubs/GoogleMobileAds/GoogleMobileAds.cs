@@ -36,8 +36,6 @@ namespace GoogleMobileAds.Api
 
     public class Reward : EventArgs
     {
-        public string Type { get; set; }
-        public double Amount { get; set; }
     }
 
     public class InterstitialAd
@@ -117,7 +115,7 @@ namespace GoogleMobileAds.Api
             return _loaded;
         }
 
-        // Plays a loaded video to the end: opening and started, then rewarded (one "coin"), then
+        // Plays a loaded video to the end: opening and started, then rewarded, then
         // closed, each on its own frame. It must be loaded again before the next show.
         public void Show()
         {
@@ -133,10 +131,7 @@ namespace GoogleMobileAds.Api
                 Raise(OnAdStarted, EventArgs.Empty);
                 MainThread.Post(() =>
                 {
-                    Reward reward = new Reward();
-                    reward.Type = "coin";
-                    reward.Amount = 1;
-                    Raise(OnAdRewarded, reward);
+                    Raise(OnAdRewarded, new Reward());
                     MainThread.Post(() => Raise(OnAdClosed, EventArgs.Empty));
                 });
             });

@@ -33,7 +33,7 @@ namespace DarkTonic.MasterAudio
                 return null;
             }
             Console.WriteLine("[Sound] play " + sType);
-            return new PlaySoundResult { SoundPlayed = true };
+            return new PlaySoundResult();
         }
 
         public static void StopBus(string busName)
@@ -48,6 +48,5 @@ namespace DarkTonic.MasterAudio
 
     public class PlaySoundResult
     {
-        public bool SoundPlayed;
     }
 }

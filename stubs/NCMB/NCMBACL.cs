@@ -11,7 +11,6 @@ namespace NCMB
 
         public bool PublicReadAccess
         {
-            get { return Get("*", "read"); }
             set { Set("*", "read", value); }
         }
 
@@ -23,12 +22,6 @@ namespace NCMB
         public void SetWriteAccess(string objectId, bool allowed)
         {
             Set(objectId, "write", allowed);
-        }
-
-        bool Get(string who, string right)
-        {
-            Dictionary<string, object> rights;
-            return _access.TryGetValue(who, out rights) && rights.ContainsKey(right);
         }
 
         void Set(string who, string right, bool allowed)

@@ -1,5 +1,5 @@
 // Stand-in for NCMB.NCMBException (NIFCLOUD mobile backend SDK): the error a backend call hands to
-// its callback, with the server's error code (e.g. "E401002") and message.
+// its callback, with the server's message (its error code, e.g. "E401002", is not kept).
 using System;
 
 namespace NCMB
@@ -8,10 +8,7 @@ namespace NCMB
     {
         public NCMBException(string errorCode, string errorMessage) : base(errorMessage)
         {
-            ErrorCode = errorCode;
         }
-
-        public string ErrorCode { get; private set; }
 
         public string ErrorMessage
         {

@@ -18,8 +18,6 @@ namespace Com.TheFallenGames.OSA.DataHelpers
         /// <summary>The models; after changing it directly call NotifyListChangedExternally.</summary>
         public List<T> List { get; private set; }
 
-        public int Count { get { return List.Count; } }
-
         public T this[int index] { get { return List[index]; } }
 
         public void NotifyListChangedExternally(bool contentPanEndEdgeStationary = false)

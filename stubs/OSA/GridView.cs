@@ -42,14 +42,7 @@ namespace Com.TheFallenGames.OSA.CustomAdapters.GridView
 
         readonly List<TCellVH> _cells = new List<TCellVH>();
 
-        public TParams Parameters { get { return _Params; } }
-
         public bool IsInitialized { get; private set; }
-
-        public int CellsCount { get { return _cells.Count; } }
-
-        /// <summary>The item index the last ScrollTo or SmoothScrollTo asked for (-1: none).</summary>
-        public int ScrolledToIndex { get; private set; } = -1;
 
         protected virtual void Start()
         {
@@ -85,13 +78,6 @@ namespace Com.TheFallenGames.OSA.CustomAdapters.GridView
 
         public virtual void ScrollTo(int itemIndex, float normalizedOffsetFromViewportStart = 0f, float normalizedPositionOfItemPivotToUse = 0f)
         {
-            ScrolledToIndex = itemIndex;
-        }
-
-        public virtual bool SmoothScrollTo(int itemIndex, float duration, float normalizedOffsetFromViewportStart = 0f, float normalizedPositionOfItemPivotToUse = 0f)
-        {
-            ScrolledToIndex = itemIndex;
-            return true;
         }
 
         /// <summary>Makes the cell for one item from the cell prefab.</summary>

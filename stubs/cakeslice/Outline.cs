@@ -5,7 +5,5 @@ namespace cakeslice
 {
     public class Outline : MonoBehaviour
     {
-        public int color;
-        public bool eraseRenderer;
     }
 }

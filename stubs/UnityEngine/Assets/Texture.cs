@@ -4,17 +4,12 @@ namespace UnityEngine
 {
     public enum FilterMode
     {
-        Point = 0,
-        Bilinear = 1,
-        Trilinear = 2
+        Bilinear = 1
     }
 
     public enum TextureWrapMode
     {
-        Repeat = 0,
-        Clamp = 1,
-        Mirror = 2,
-        MirrorOnce = 3
+        Repeat = 0
     }
 
     // Only the pixel layouts the stand-in keeps; the numbers are Unity's.

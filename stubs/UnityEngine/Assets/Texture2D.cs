@@ -49,25 +49,21 @@ namespace UnityEngine
             return c;
         }
 
-        private static int Wrap(int v, int size, TextureWrapMode mode)
+        private static int Wrap(int v, int size)
         {
-            if (mode == TextureWrapMode.Clamp)
-            {
-                return v < 0 ? 0 : (v >= size ? size - 1 : v);
-            }
             int m = v % size;
             return m < 0 ? m + size : m;
         }
 
-        // Coordinates outside the texture wrap or clamp as wrapMode says.
+        // Coordinates outside the texture wrap around (wrapMode is always Repeat here).
         public Color GetPixel(int x, int y)
         {
             if (_width == 0 || _height == 0)
             {
                 return Color.clear;
             }
-            x = Wrap(x, _width, wrapMode);
-            y = Wrap(y, _height, wrapMode);
+            x = Wrap(x, _width);
+            y = Wrap(y, _height);
             return _pixels[y * _width + x];
         }
 
@@ -81,11 +77,6 @@ namespace UnityEngine
             return colors;
         }
 
-        public Color32[] GetPixels32()
-        {
-            return (Color32[])_pixels.Clone();
-        }
-
         // Writes outside the texture are ignored.
         public void SetPixel(int x, int y, Color color)
         {
@@ -97,15 +88,6 @@ namespace UnityEngine
         }
 
         public void SetPixels(Color[] colors)
-        {
-            CheckLength(colors == null ? -1 : colors.Length);
-            for (int i = 0; i < _pixels.Length; i++)
-            {
-                _pixels[i] = Store(colors[i]);
-            }
-        }
-
-        public void SetPixels32(Color32[] colors)
         {
             CheckLength(colors == null ? -1 : colors.Length);
             for (int i = 0; i < _pixels.Length; i++)

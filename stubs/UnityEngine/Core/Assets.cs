@@ -107,7 +107,7 @@ namespace UnityEngine.StandIn
                     else if (line[0] == '+')
                     {
                         Type t = FindType(line.Substring(1).Trim());
-                        comp = t == typeof(Transform) || t == typeof(RectTransform) ? go.AddComponent(t) : go.GetComponent(t) != null && t.GetCustomAttribute<DisallowMultipleComponent>() != null ? go.GetComponent(t) : go.AddComponent(t);
+                        comp = go.AddComponent(t);
                     }
                     else if (line[0] == '.')
                     {
@@ -307,23 +307,10 @@ namespace UnityEngine
 
         public static Object Load(string path, Type type)
         {
-            if (type == typeof(GameObject) || type == typeof(Object) || typeof(Component).IsAssignableFrom(type))
-            {
-                string file = FindFile(path, ".prefab");
-                if (file != null)
-                {
-                    GameObject go = Assets.Build(File.ReadAllText(file), true)[0];
-                    return typeof(Component).IsAssignableFrom(type) ? go.GetComponent(type) : go;
-                }
-                if (type != typeof(Object)) return null;
-            }
-            if (type == typeof(TextAsset))
-            {
-                string file = FindFile(path, ".txt") ?? FindFile(path, ".json") ?? FindFile(path, ".bytes");
-                if (file == null) return null;
-                return new TextAsset(File.ReadAllText(file)) { name = Path.GetFileNameWithoutExtension(path) };
-            }
-            return Assets.Placeholder(type == typeof(Object) ? typeof(Sprite) : type, Path.GetFileName(path));
+            string file = FindFile(path, ".prefab");
+            if (file != null) return Assets.Build(File.ReadAllText(file), true)[0];
+            if (type != typeof(Object)) return null;
+            return Assets.Placeholder(typeof(Sprite), Path.GetFileName(path));
         }
 
         public static AsyncOperation UnloadUnusedAssets() { var op = new AsyncOperation(); op.Finish(); return op; }
@@ -373,9 +360,7 @@ namespace UnityEngine
         public static void UnloadAllAssetBundles(bool unloadAllObjects) { foreach (AssetBundle b in s_loaded.ToList()) b.Unload(unloadAllObjects); }
 
         public bool Contains(string name) { return _assets.ContainsKey(name); }
-        public string[] GetAllAssetNames() { return _assets.Keys.ToArray(); }
 
-        public Object LoadAsset(string name) { return LoadAsset(name, typeof(Object)); }
         public T LoadAsset<T>(string name) where T : Object { return (T)LoadAsset(name, typeof(T)); }
 
         public Object LoadAsset(string name, Type type)

@@ -1,10 +1,9 @@
 // Stand-in engine core (not Unity API): the scene roots, the frame loop with Unity's message
-// order, coroutines, Invoke, deferred destruction and main-thread callbacks.
+// order, coroutines, deferred destruction and main-thread callbacks.
 using System;
 using System.Collections;
 using System.Collections.Concurrent;
 using System.Collections.Generic;
-using System.Diagnostics;
 using System.Linq;
 using System.Reflection;
 
@@ -52,7 +51,7 @@ namespace UnityEngine.StandIn
             try
             {
                 object r = m.Invoke(mb, args);
-                if (r is IEnumerator e && mb && mb.gameObject.activeInHierarchy) Coroutines.Start(mb, e, null);
+                if (r is IEnumerator e && mb && mb.gameObject.activeInHierarchy) Coroutines.Start(mb, e);
             }
             catch (TargetInvocationException ex) { Engine.Report(ex.InnerException); }
         }
@@ -63,9 +62,6 @@ namespace UnityEngine.StandIn
         static readonly List<GameObject> s_roots = new List<GameObject>();
         static readonly List<MonoBehaviour> s_behaviours = new List<MonoBehaviour>();
         static readonly List<(Object obj, float at)> s_destroyLater = new List<(Object, float)>();
-        static readonly List<Invocation> s_invokes = new List<Invocation>();
-        internal static readonly Stopwatch Clock = Stopwatch.StartNew();
-        internal static float LevelLoadTime;
         internal static int Building;
         internal static bool CreatingAsset;
         static readonly List<MonoBehaviour> s_pendingAwake = new List<MonoBehaviour>();
@@ -75,8 +71,6 @@ namespace UnityEngine.StandIn
         public static readonly List<Exception> Errors = new List<Exception>();
         /// <summary>Set by the host: writes exceptions where a person sees them.</summary>
         public static Action<Exception> OnError = e => Console.Error.WriteLine("[Exception] " + e);
-
-        class Invocation { public MonoBehaviour Owner; public string Method; public float At; public float Repeat; }
 
         internal static void Report(Exception e)
         {
@@ -194,17 +188,11 @@ namespace UnityEngine.StandIn
                     if (mb._enabledSent) { mb._enabledSent = false; Messages.Send(mb, "OnDisable"); }
                     if (mb._awoken) Messages.Send(mb, "OnDestroy");
                     s_behaviours.Remove(mb);
-                    s_invokes.RemoveAll(i => i.Owner == mb);
                 }
                 comp._destroyed = true;
                 comp.gameObject._components.Remove(comp);
             }
             else obj._destroyed = true;
-        }
-
-        internal static void Invoke(MonoBehaviour mb, string method, float delay, float repeat)
-        {
-            s_invokes.Add(new Invocation { Owner = mb, Method = method, At = Time.time + delay, Repeat = repeat });
         }
 
 
@@ -221,12 +209,6 @@ namespace UnityEngine.StandIn
                 if (!mb._started && mb && mb.isActiveAndEnabled) { mb._started = true; Messages.Send(mb, "Start"); }
             foreach (MonoBehaviour mb in live) if (mb && mb.isActiveAndEnabled && mb._started) Messages.Send(mb, "FixedUpdate");
             foreach (MonoBehaviour mb in live) if (mb && mb.isActiveAndEnabled && mb._started) Messages.Send(mb, "Update");
-
-            foreach (Invocation inv in s_invokes.Where(i => i.At <= Time.time).ToList())
-            {
-                if (inv.Repeat > 0) inv.At += inv.Repeat; else s_invokes.Remove(inv);
-                if (inv.Owner && inv.Owner.isActiveAndEnabled) Messages.Send(inv.Owner, inv.Method);
-            }
 
             Coroutines.Tick(false);
             foreach (MonoBehaviour mb in live) if (mb && mb.isActiveAndEnabled && mb._started) Messages.Send(mb, "LateUpdate");
@@ -252,7 +234,7 @@ namespace UnityEngine.StandIn
         public static void Reset()
         {
             foreach (GameObject r in s_roots.ToList()) DestroyNow(r);
-            s_roots.Clear(); s_behaviours.Clear(); s_destroyLater.Clear(); s_invokes.Clear(); s_pendingAwake.Clear();
+            s_roots.Clear(); s_behaviours.Clear(); s_destroyLater.Clear(); s_pendingAwake.Clear();
             Coroutines.Clear();
             MainThread.RunPending();
             Time.time = 0; Time.frameCount = 0; Building = 0; QuitRequested = false;
@@ -262,7 +244,6 @@ namespace UnityEngine.StandIn
         internal static void DestroyScene()
         {
             foreach (GameObject r in Roots().ToList()) if (!r._dontDestroy) DestroyNow(r);
-            LevelLoadTime = Time.time;
         }
     }
 
@@ -271,9 +252,9 @@ namespace UnityEngine.StandIn
     {
         static readonly List<Coroutine> s_all = new List<Coroutine>();
 
-        internal static Coroutine Start(MonoBehaviour owner, IEnumerator routine, string methodName)
+        internal static Coroutine Start(MonoBehaviour owner, IEnumerator routine)
         {
-            Coroutine co = new Coroutine { Owner = owner, Root = routine, MethodName = methodName };
+            Coroutine co = new Coroutine { Owner = owner };
             co.Stack.Push(routine);
             s_all.Add(co);
             Advance(co);

@@ -18,8 +18,6 @@ namespace UnityEngine
         public virtual string name { get { return _name; } set { _name = value; } }
         public HideFlags hideFlags { get; set; }
 
-        public int GetInstanceID() { return _id; }
-
         internal static bool Alive(Object o) { return !ReferenceEquals(o, null) && !o._destroyed; }
 
         public static implicit operator bool(Object o) { return Alive(o); }
@@ -68,14 +66,9 @@ namespace UnityEngine
         public static T Instantiate<T>(T original) where T : Object { return (T)Instantiate((Object)original); }
         public static T Instantiate<T>(T original, Transform parent) where T : Object { return (T)Instantiate((Object)original, parent, false); }
         public static T Instantiate<T>(T original, Transform parent, bool worldPositionStays) where T : Object { return (T)Instantiate((Object)original, parent, worldPositionStays); }
-        public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation) where T : Object { return (T)Instantiate((Object)original, position, rotation); }
-        public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation, Transform parent) where T : Object { return (T)Instantiate((Object)original, position, rotation, parent); }
 
-        public static Object Instantiate(Object original) { return Instantiator.Copy(original, null, null); }
-        public static Object Instantiate(Object original, Transform parent) { return Instantiator.Copy(original, parent, null); }
-        public static Object Instantiate(Object original, Transform parent, bool instantiateInWorldSpace) { return Instantiator.Copy(original, parent, null); }
-        public static Object Instantiate(Object original, Vector3 position, Quaternion rotation) { return Instantiator.Copy(original, null, position); }
-        public static Object Instantiate(Object original, Vector3 position, Quaternion rotation, Transform parent) { return Instantiator.Copy(original, parent, position); }
+        public static Object Instantiate(Object original) { return Instantiator.Copy(original, null); }
+        public static Object Instantiate(Object original, Transform parent, bool instantiateInWorldSpace) { return Instantiator.Copy(original, parent); }
 
         public static Object FindObjectOfType(Type type) { return Engine.SceneComponents(type).FirstOrDefault(); }
         public static T FindObjectOfType<T>() where T : Object { return (T)FindObjectOfType(typeof(T)); }
@@ -92,11 +85,10 @@ namespace UnityEngine
     }
 
     [Flags]
-    public enum HideFlags { None = 0, HideInHierarchy = 1, DontSave = 52, HideAndDontSave = 61 }
+    public enum HideFlags { HideInHierarchy = 1, DontSave = 52 }
 
     public class UnityException : Exception
     {
-        public UnityException() { }
         public UnityException(string message) : base(message) { }
     }
 }

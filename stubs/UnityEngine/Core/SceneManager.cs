@@ -5,33 +5,23 @@ using UnityEngine.StandIn;
 
 namespace UnityEngine.SceneManagement
 {
-    public enum LoadSceneMode { Single, Additive }
+    public enum LoadSceneMode { }
 
-    public struct Scene
-    {
-        public string name { get; internal set; }
-        public int buildIndex { get; internal set; }
-    }
+    public struct Scene { }
 
     public static class SceneManager
     {
-        static Scene s_active;
         static string s_pending;
 
         /// <summary>Set by the host: builds the named scene's root objects.</summary>
         public static Action<string> SceneBuilder;
 
-        public static Scene GetActiveScene() { return s_active; }
-
         public static void LoadScene(string sceneName) { s_pending = sceneName; }
-
-        enum StatusNames { Title, SelectStage, Game, Tutorial }
 
         /// <summary>Loads a scene now (the host's first scene).</summary>
         public static void LoadNow(string sceneName)
         {
             Engine.DestroyScene();
-            s_active = new Scene { name = sceneName, buildIndex = (int)Enum.Parse(typeof(StatusNames), sceneName) };
             SceneBuilder(sceneName);
         }
 

@@ -84,7 +84,7 @@ namespace UnityEngine.StandIn
     {
         const BindingFlags Fields = BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly;
 
-        internal static Object Copy(Object original, Transform parent, Vector3? position)
+        internal static Object Copy(Object original, Transform parent)
         {
             if (original == null) throw new ArgumentException("The Object you want to instantiate is null.");
             GameObject srcGo = original as GameObject ?? (original as Component)?.gameObject;
@@ -98,7 +98,6 @@ namespace UnityEngine.StandIn
                 copy.name = srcGo.name + "(Clone)";
                 foreach (var pair in map.ToList()) if (pair.Key is Component sc && !(sc is Transform)) CopyFields(sc, (Component)pair.Value, map);
                 if (parent != null) copy.transform.SetParent(parent, false);
-                if (position.HasValue) copy.transform.position = position.Value;
             }
             finally { Engine.EndBuild(null); }
             return (Object)map[original];

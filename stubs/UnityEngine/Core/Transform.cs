@@ -15,16 +15,13 @@ namespace UnityEngine
         internal Vector3 _localScale = Vector3.one;
         internal Quaternion _localRotation = Quaternion.identity;
 
-        public Transform parent { get { return _parent; } set { SetParent(value, true); } }
+        public Transform parent { get { return _parent; } }
         public Transform root { get { Transform t = this; while (t._parent != null) t = t._parent; return t; } }
         public int childCount { get { return _children.Count; } }
-        public bool hasChanged { get; set; }
 
-        public Vector3 localPosition { get { return _localPosition; } set { _localPosition = value; hasChanged = true; } }
+        public Vector3 localPosition { get { return _localPosition; } set { _localPosition = value; } }
         public Vector3 localScale { get { return _localScale; } set { _localScale = value; } }
         public Vector3 localEulerAngles { get { return _localRotation.eulerAngles; } set { _localRotation = Quaternion.Euler(value); } }
-        public Quaternion rotation { get { return _parent == null ? _localRotation : _parent.rotation * _localRotation; } set { _localRotation = _parent == null ? value : Quaternion.Inverse(_parent.rotation) * value; } }
-        public Vector3 eulerAngles { get { return rotation.eulerAngles; } set { rotation = Quaternion.Euler(value); } }
 
         public Vector3 lossyScale
         {
@@ -34,12 +31,8 @@ namespace UnityEngine
         public Vector3 position
         {
             get { return _parent == null ? _localPosition : _parent.TransformPoint(_localPosition); }
-            set { _localPosition = _parent == null ? value : _parent.InverseTransformPoint(value); hasChanged = true; }
+            set { _localPosition = _parent == null ? value : _parent.InverseTransformPoint(value); }
         }
-
-        public Vector3 right { get { return rotation * Vector3.right; } }
-        public Vector3 up { get { return rotation * Vector3.up; } }
-        public Vector3 forward { get { return rotation * Vector3.forward; } }
 
         public Vector3 TransformPoint(Vector3 local) { return position + Vector3.Scale(lossyScale, local); }
 
@@ -121,15 +114,6 @@ namespace UnityEngine
         public Vector2 anchorMin { get; set; } = new Vector2(0.5f, 0.5f);
         public Vector2 anchorMax { get; set; } = new Vector2(0.5f, 0.5f);
 
-        public Vector2 anchoredPosition
-        {
-            get { return new Vector2(localPosition.x, localPosition.y); }
-            set { localPosition = new Vector3(value.x, value.y, localPosition.z); }
-        }
-
-        public Vector3 anchoredPosition3D { get { return localPosition; } set { localPosition = value; } }
-
-
 
         public Rect rect { get { return new Rect(-pivot.x * sizeDelta.x, -pivot.y * sizeDelta.y, sizeDelta.x, sizeDelta.y); } }
 
@@ -166,8 +150,6 @@ namespace UnityEngine
             return true;
         }
 
-
-        public static bool RectangleContainsScreenPoint(RectTransform rect, Vector2 screenPoint) { return RectangleContainsScreenPoint(rect, screenPoint, null); }
 
         public static bool RectangleContainsScreenPoint(RectTransform rect, Vector2 screenPoint, Camera cam)
         {

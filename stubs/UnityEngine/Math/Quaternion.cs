@@ -40,16 +40,6 @@ namespace UnityEngine
             return Euler(euler.x, euler.y, euler.z);
         }
 
-        public static Quaternion Inverse(Quaternion q)
-        {
-            float n = q.x * q.x + q.y * q.y + q.z * q.z + q.w * q.w;
-            if (n <= 0f)
-            {
-                return identity;
-            }
-            return new Quaternion(-q.x / n, -q.y / n, -q.z / n, q.w / n);
-        }
-
         public Vector3 eulerAngles
         {
             get
@@ -80,10 +70,6 @@ namespace UnityEngine
                 }
                 return new Vector3(Degrees(ax), Degrees(ay), Degrees(az));
             }
-            set
-            {
-                this = Euler(value);
-            }
         }
 
         private static float Degrees(double radians)
@@ -105,23 +91,6 @@ namespace UnityEngine
                 a.w * b.z + a.z * b.w + a.x * b.y - a.y * b.x,
                 a.w * b.w - a.x * b.x - a.y * b.y - a.z * b.z);
         }
-
-        public static Vector3 operator *(Quaternion q, Vector3 v)
-        {
-            // v' = v + 2w(u x v) + 2u x (u x v), with u the vector part.
-            Vector3 u = new Vector3(q.x, q.y, q.z);
-            Vector3 t = 2f * Vector3.Cross(u, v);
-            return v + q.w * t + Vector3.Cross(u, t);
-        }
-
-        // Like Unity, == holds when the two rotations are (almost) the same.
-        public static bool operator ==(Quaternion a, Quaternion b)
-        {
-            float dot = a.x * b.x + a.y * b.y + a.z * b.z + a.w * b.w;
-            return dot > 0.999999f;
-        }
-
-        public static bool operator !=(Quaternion a, Quaternion b) { return !(a == b); }
 
         public bool Equals(Quaternion other)
         {

@@ -1,4 +1,4 @@
-// Stand-in for UnityEngine.Random: one shared pseudo-random source for Range and value.
+// Stand-in for UnityEngine.Random: one shared pseudo-random source for Range.
 using System;
 
 namespace UnityEngine
@@ -33,11 +33,6 @@ namespace UnityEngine
         public static float Range(float min, float max)
         {
             return min + (max - min) * (float)Next();
-        }
-
-        public static float value
-        {
-            get { return (float)Next(); }
         }
     }
 }

@@ -19,21 +19,19 @@ namespace UnityEngine
             _height = height;
         }
 
-        public float x { get { return _x; } set { _x = value; } }
-        public float y { get { return _y; } set { _y = value; } }
-        public float width { get { return _width; } set { _width = value; } }
-        public float height { get { return _height; } set { _height = value; } }
+        public float x { get { return _x; } }
+        public float y { get { return _y; } }
+        public float width { get { return _width; } }
+        public float height { get { return _height; } }
 
         public Vector2 position
         {
             get { return new Vector2(_x, _y); }
-            set { _x = value.x; _y = value.y; }
         }
 
         public Vector2 size
         {
             get { return new Vector2(_width, _height); }
-            set { _width = value.x; _height = value.y; }
         }
 
         public float xMin { get { return Math.Min(_x, _x + _width); } }
@@ -46,13 +44,6 @@ namespace UnityEngine
         {
             return point.x >= xMin && point.x < xMax && point.y >= yMin && point.y < yMax;
         }
-
-        public static bool operator ==(Rect a, Rect b)
-        {
-            return a._x == b._x && a._y == b._y && a._width == b._width && a._height == b._height;
-        }
-
-        public static bool operator !=(Rect a, Rect b) { return !(a == b); }
 
         public bool Equals(Rect other)
         {

@@ -1,5 +1,5 @@
 // Stand-in for UnityEngine.Vector4: a 4D float vector (the ES2 LineRenderer type reads and writes
-// it; Color converts to and from it).
+// it; Color converts to it).
 using System;
 using System.Globalization;
 
@@ -27,11 +27,6 @@ namespace UnityEngine
         // Like Unity, == is approximate (squared distance under 1e-10); Equals is exact.
         public static bool operator ==(Vector4 a, Vector4 b) { return (a - b).sqrMagnitude < 1e-10f; }
         public static bool operator !=(Vector4 a, Vector4 b) { return !(a == b); }
-
-        public static implicit operator Vector4(Vector3 v) { return new Vector4(v.x, v.y, v.z, 0f); }
-        public static implicit operator Vector3(Vector4 v) { return new Vector3(v.x, v.y, v.z); }
-        public static implicit operator Vector4(Vector2 v) { return new Vector4(v.x, v.y, 0f, 0f); }
-        public static implicit operator Vector2(Vector4 v) { return new Vector2(v.x, v.y); }
 
         public bool Equals(Vector4 other)
         {

@@ -28,16 +28,5 @@ namespace UnityEngine.StandIn
             builder.Port = target.Port;
             return builder.Uri;
         }
-
-        public static string Rewrite(string url)
-        {
-            Uri uri;
-            if (!Uri.TryCreate(url, UriKind.Absolute, out uri))
-            {
-                return url;
-            }
-            Uri rewritten = Rewrite(uri);
-            return ReferenceEquals(rewritten, uri) ? url : rewritten.AbsoluteUri;
-        }
     }
 }

@@ -59,11 +59,6 @@ namespace UnityEngine
             get { return _error; }
         }
 
-        public byte[] bytes
-        {
-            get { return _bytes; }
-        }
-
         public string text
         {
             get { return Encoding.UTF8.GetString(_bytes); }

@@ -24,8 +24,7 @@ namespace UnityEngine.UI
         public enum ScaleMode
         {
             ConstantPixelSize,
-            ScaleWithScreenSize,
-            ConstantPhysicalSize
+            ScaleWithScreenSize
         }
 
         public ScaleMode uiScaleMode { get; set; } = ScaleMode.ConstantPixelSize;

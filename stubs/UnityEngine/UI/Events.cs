@@ -8,8 +8,6 @@ namespace UnityEngine.Events
 {
     public delegate void UnityAction();
 
-    public delegate void UnityAction<T0>(T0 arg0);
-
     // What both event kinds share. Persistent calls stand for the ones set in Unity's inspector:
     // RemoveAllListeners leaves them, and a copy made by Instantiate keeps them but not the
     // listeners added at run time.
@@ -62,11 +60,6 @@ namespace UnityEngine.Events
             _listeners.Add(call);
         }
 
-        public void RemoveListener(UnityAction call)
-        {
-            _listeners.Remove(call);
-        }
-
         public override void RemoveAllListeners()
         {
             _listeners.Clear();
@@ -85,30 +78,13 @@ namespace UnityEngine.Events
 
     public class UnityEvent<T0> : UnityEventBase
     {
-        private readonly List<UnityAction<T0>> _listeners = new List<UnityAction<T0>>();
-
-        public void AddListener(UnityAction<T0> call)
-        {
-            _listeners.Add(call);
-        }
-
-        public void RemoveListener(UnityAction<T0> call)
-        {
-            _listeners.Remove(call);
-        }
-
         public override void RemoveAllListeners()
         {
-            _listeners.Clear();
         }
 
         public void Invoke(T0 arg0)
         {
             InvokePersistent(new object[] { arg0 });
-            foreach (UnityAction<T0> call in _listeners.ToArray())
-            {
-                call(arg0);
-            }
         }
     }
 }

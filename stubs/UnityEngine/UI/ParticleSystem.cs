@@ -1,5 +1,5 @@
-// Stand-in for UnityEngine.ParticleSystem: keeps its main-module settings and whether it was told
-// to play; no particles are simulated.
+// Stand-in for UnityEngine.ParticleSystem: keeps its main-module settings; no particles are
+// simulated.
 namespace UnityEngine
 {
     public class ParticleSystem : Component
@@ -52,21 +52,14 @@ namespace UnityEngine
         private bool _playOnAwake = true;
         private bool _loop = true;
         private MinMaxCurve _startDelay;
-        private bool _isPlaying;
 
         public MainModule main
         {
             get { return new MainModule(this); }
         }
 
-        public bool isPlaying
-        {
-            get { return _isPlaying; }
-        }
-
         public void Play()
         {
-            _isPlaying = true;
         }
     }
 }

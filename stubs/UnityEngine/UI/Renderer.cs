@@ -6,22 +6,17 @@ namespace UnityEngine.Rendering
 {
     public enum ShadowCastingMode
     {
-        Off,
-        On,
-        TwoSided,
-        ShadowsOnly
+        On = 1
     }
 
     public enum LightProbeUsage
     {
-        Off,
-        BlendProbes
+        BlendProbes = 1
     }
 
     public enum ReflectionProbeUsage
     {
-        Off,
-        BlendProbes
+        BlendProbes = 1
     }
 }
 
@@ -31,21 +26,17 @@ namespace UnityEngine
 
     public enum MotionVectorGenerationMode
     {
-        Camera,
-        Object,
-        ForceNoMotion
+        Object = 1
     }
 
     public enum LineTextureMode
     {
-        Stretch,
-        Tile
+        Stretch
     }
 
     public enum LineAlignment
     {
-        View,
-        TransformZ
+        View
     }
 
     public struct GradientColorKey
@@ -206,11 +197,6 @@ namespace UnityEngine
         {
             get { return _positions.Length; }
             set { Array.Resize(ref _positions, Math.Max(0, value)); }
-        }
-
-        public void SetPosition(int index, Vector3 position)
-        {
-            _positions[index] = position;
         }
 
         public Vector3 GetPosition(int index)

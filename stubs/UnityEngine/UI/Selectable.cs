@@ -1,5 +1,5 @@
-// Stand-in for UnityEngine.UI.Selectable and Button: the interactable flag and the click event
-// the host fires for a tap on the button.
+// Stand-in for UnityEngine.UI.Selectable and Button: the click event the host fires for a tap on
+// the button.
 using UnityEngine.Events;
 using UnityEngine.EventSystems;
 
@@ -7,17 +7,9 @@ namespace UnityEngine.UI
 {
     public class Selectable : UIBehaviour
     {
-        private bool _interactable = true;
-
-        public bool interactable
-        {
-            get { return _interactable; }
-            set { _interactable = value; }
-        }
-
         public virtual bool IsInteractable()
         {
-            return _interactable;
+            return true;
         }
     }
 
@@ -39,7 +31,6 @@ namespace UnityEngine.UI
                 }
                 return _onClick;
             }
-            set { _onClick = value; }
         }
     }
 }

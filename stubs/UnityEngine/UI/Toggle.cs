@@ -24,7 +24,6 @@ namespace UnityEngine.UI
                 }
                 return _onValueChanged;
             }
-            set { _onValueChanged = value; }
         }
 
         public bool isOn
