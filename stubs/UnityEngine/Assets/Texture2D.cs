@@ -1,6 +1,10 @@
 // Stand-in for UnityEngine.Texture2D: a texture whose pixels live in memory as Color32 (row 0 at
-// the bottom); new pixels are opaque white, the engine's blank placeholder. PNG in and out is real.
+// the bottom); new pixels are opaque white, the engine's blank placeholder. PNG in and out is real
+// (StbImageWriteSharp encodes, StbImageSharp decodes).
 using System;
+using System.IO;
+using StbImageSharp;
+using StbImageWriteSharp;
 
 namespace UnityEngine
 {
@@ -195,26 +199,59 @@ namespace UnityEngine
             }
         }
 
-        // An 8-bit PNG: RGB for RGB24 textures, RGBA otherwise.
+        // An 8-bit PNG: RGB for RGB24 textures, RGBA otherwise. A PNG stores the top row first.
         public byte[] EncodeToPNG()
         {
-            return Png.Encode(_width, _height, _pixels, format != TextureFormat.RGB24);
+            bool alpha = format != TextureFormat.RGB24;
+            int bpp = alpha ? 4 : 3;
+            byte[] data = new byte[_pixels.Length * bpp];
+            for (int y = 0; y < _height; y++)
+            {
+                for (int x = 0; x < _width; x++)
+                {
+                    Color32 c = _pixels[(_height - 1 - y) * _width + x];
+                    int o = (y * _width + x) * bpp;
+                    data[o] = c.r;
+                    data[o + 1] = c.g;
+                    data[o + 2] = c.b;
+                    if (alpha)
+                    {
+                        data[o + 3] = c.a;
+                    }
+                }
+            }
+            MemoryStream png = new MemoryStream();
+            new ImageWriter().WritePng(data, _width, _height,
+                alpha ? StbImageWriteSharp.ColorComponents.RedGreenBlueAlpha : StbImageWriteSharp.ColorComponents.RedGreenBlue, png);
+            return png.ToArray();
         }
 
-        // Reads an 8-bit RGB or RGBA PNG into this texture, taking its size; the format becomes
-        // ARGB32. Returns false, leaving the texture as it was, for anything else.
+        // Reads a PNG (or another image StbImageSharp reads) into this texture, taking its size;
+        // the format becomes ARGB32. Returns false, leaving the texture as it was, for data it
+        // cannot read.
         public bool LoadImage(byte[] data)
         {
-            int w;
-            int h;
-            Color32[] pixels;
-            if (!Png.Decode(data, out w, out h, out pixels))
+            ImageResult image;
+            try
+            {
+                image = ImageResult.FromMemory(data, StbImageSharp.ColorComponents.RedGreenBlueAlpha);
+            }
+            catch (Exception)
             {
                 return false;
             }
+            Color32[] pixels = new Color32[image.Width * image.Height];
+            for (int y = 0; y < image.Height; y++)
+            {
+                for (int x = 0; x < image.Width; x++)
+                {
+                    int o = ((image.Height - 1 - y) * image.Width + x) * 4;
+                    pixels[y * image.Width + x] = new Color32(image.Data[o], image.Data[o + 1], image.Data[o + 2], image.Data[o + 3]);
+                }
+            }
             format = TextureFormat.ARGB32;
-            _width = w;
-            _height = h;
+            _width = image.Width;
+            _height = image.Height;
             _pixels = pixels;
             return true;
         }
