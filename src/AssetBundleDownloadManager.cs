@@ -132,9 +132,9 @@ public class AssetBundleDownloadManager : MonoBehaviour
 
     /// <summary>
     /// Looks in the local DataManager store first and only downloads when nothing is stored for
-    /// this exact URI string.
+    /// this exact URI string. A failed download gives action null.
     /// </summary>
-    public IEnumerator DownloadAssetBundle(Uri uri, Action<AssetBundle> action)
+    public IEnumerator DownloadAssetBundle(Uri uri, Action<AssetBundle> action, int retryCnt = 0)
     {
         byte[] byteData = DataManager.Instance.GetAssetBundleFunc(uri.ToString());
 
@@ -181,9 +181,16 @@ public class AssetBundleDownloadManager : MonoBehaviour
                     Debug.LogWarning("uri : " + uri);
                     Debug.LogWarning(logWarning);
 
-                    // A server error response retries the same URI at once, with no limit or
-                    // delay, until it succeeds.
-                    yield return StartCoroutine(DownloadAssetBundle(uri, action));
+                    // A server error response retries the same URI up to 3 times, a second apart.
+                    if (retryCnt < 3)
+                    {
+                        yield return new WaitForSeconds(1f);
+                        yield return StartCoroutine(DownloadAssetBundle(uri, action, retryCnt + 1));
+                    }
+                    else if (action != null)
+                    {
+                        action(null);
+                    }
                 }
                 break;
 
@@ -208,6 +215,11 @@ public class AssetBundleDownloadManager : MonoBehaviour
             case HTTPRequestStates.TimedOut:
                 Debug.LogError("Processing the request Timed Out!");
                 break;
+        }
+
+        if (request.State != HTTPRequestStates.Finished && action != null)
+        {
+            action(null);
         }
     }
 }

@@ -13,9 +13,11 @@ public class BtnJumpURL : MonoBehaviour
 		this.GetComponent<Button>().onClick.AddListener(() =>
 		{
 			SoundManager.Instance.PlayClickSeFunc();
-			// Only the Android address is opened, whatever the platform; the iOS field is not read
-			// here.
+#if UNITY_IOS
+			Application.OpenURL(_urlIOS);
+#else
 			Application.OpenURL(_urlAndroid);
+#endif
 		});
 	}
 }

@@ -144,7 +144,7 @@ public class CanvasDialogUpdateNurie : DornelorDialog {
     }
 
 
-    private void LoadAssetBundleFunc(Image image,  int nurieNum) {
+    private void LoadAssetBundleFunc(Image image,  int nurieNum, int retryCnt = 0) {
         // ディレクトリパス取得
         string tmpStr = "";
  
@@ -156,14 +156,14 @@ public class CanvasDialogUpdateNurie : DornelorDialog {
 
         Debug.Log("URI : " + URI);
 
-        StartCoroutine(DownloadAssetBundle(image, nurieNum));
+        StartCoroutine(DownloadAssetBundle(image, nurieNum, retryCnt));
     }
 
     /// <summary>
     /// アセットバンドル読込処理
     /// </summary>
     /// <returns></returns>
-    private IEnumerator DownloadAssetBundle(Image image, int nurieNum) {
+    private IEnumerator DownloadAssetBundle(Image image, int nurieNum, int retryCnt) {
         // GET送信を使ってサーバーからファイルのダウンロード
         var request = new HTTPRequest(URI);
         request.Send();
@@ -175,17 +175,16 @@ public class CanvasDialogUpdateNurie : DornelorDialog {
         switch (request.State) {
             case HTTPRequestStates.Finished:
                 if (request.Response.IsSuccess) {
-                    // Every bundle is kept in _assetBundleList, so a sprite from the same picture
-                    // loaded again later would conflict with the one already loaded.
+                    // Every bundle is kept in _assetBundleList until the dialog is destroyed.
                     var bundle = AssetBundle.LoadFromMemoryAsync(request.Response.Data);
                     yield return bundle;
                     // アセットバンドルを切り出して生成したUIImageに描画して、ルートオブジェクトに格納
                     _assetBundleList.Add(bundle.assetBundle);
                     image.sprite = bundle.assetBundle.LoadAsset<Sprite>("nurie" + nurieNum + "_waku136x136");
-                } else {
-                    // A failed response retries immediately with no limit or delay, so a missing
-                    // file retries until the dialog is disabled.
-                    LoadAssetBundleFunc(image, nurieNum);
+                } else if (retryCnt < 3) {
+                    // A failed response retries up to 3 times, a second apart; then the placeholder sprite stays.
+                    yield return new WaitForSeconds(1f);
+                    LoadAssetBundleFunc(image, nurieNum, retryCnt + 1);
                 }
                 // 座標のみ再調整
                 _rootGo.GetComponent<RectTransform>().localPosition = Vector3.zero;
@@ -212,6 +211,16 @@ public class CanvasDialogUpdateNurie : DornelorDialog {
     private void OnDisable()
     {
         StopAllCoroutines();
+    }
+
+    /// <summary>
+    /// 同じ塗り絵のアイコンを次回また読み込めるように、破棄時にアセットバンドルを解放する
+    /// </summary>
+    private void OnDestroy()
+    {
+        foreach (AssetBundle assetBundle in _assetBundleList) {
+            assetBundle.Unload(false);
+        }
     }
 
 }

@@ -141,10 +141,20 @@ public class NurieJsonLoadManager : MonoBehaviour
 
                     string t = resp.DataAsText;
 
-                    string RemoveBOM = new Regex("\\s+").Replace(t, "");
+                    string RemoveBOM = new Regex("\\uFEFF").Replace(t, "");
                     Debug.LogWarning("t : " + RemoveBOM);
 
-                    JsonData jsonData = JsonMapper.ToObject(RemoveBOM);
+                    JsonData jsonData;
+                    try
+                    {
+                        jsonData = JsonMapper.ToObject(RemoveBOM);
+                    }
+                    catch (JsonException)
+                    {
+                        textErr = goName + " load error.\nデータエラー。";
+                        StatusManager.Instance.ShowCommonDialogFunc(textErr, true);
+                        break;
+                    }
 
                     Debug.LogWarning("jsonData : " + jsonData["version"]);
 
@@ -191,6 +201,8 @@ public class NurieJsonLoadManager : MonoBehaviour
                     break;
                 }
 
+                textErr = goName + " load error.\nネットワークエラー" + resp.StatusCode + "。";
+                StatusManager.Instance.ShowCommonDialogFunc(textErr, true);
                 break;
 
             // The request finished with an unexpected error. The request's Exception property may contain more info about the error.

@@ -637,14 +637,16 @@ public class StatusManager : MonoBehaviour
 
       for (int i = 0; i < AssetBundleDownloadManager.NurieImageLoadedAssetBundleDataArr.Length; i++)
       {
+        // i はギャラリータイプ番号（ConvertGalleryTypeToNumFunc の順）
+        NurieDataClass[][] typeGalleryInNurieDataArr = new[] { NurieByNormalGalleryDataArr, NurieBySpecialGalleryDataArr, NurieByPremiumGalleryDataArr, NurieByCollaborationGalleryDataArr }[i];
         for (int j = 0; j < AssetBundleDownloadManager.NurieImageLoadedAssetBundleDataArr[i].Length; j++)
         {
-          for (int k = 0; k < SelectTypeGalleryInNurieDataArr.Length; k++)
+          for (int k = 0; k < AssetBundleDownloadManager.NurieImageLoadedAssetBundleDataArr[i][j].Length; k++)
           {
 
             if (AssetBundleDownloadManager.NurieImageLoadedAssetBundleDataArr[i][j][k])
             {
-              string targetNurieNum = SelectTypeGalleryInNurieDataArr[i][j].QId.Replace("id", "");
+              string targetNurieNum = typeGalleryInNurieDataArr[j][k].QId.Replace("id", "");
               Debug.LogWarning("targetNurieNum1 : " + targetNurieNum);
               for (int l = 0; l < updateNurieList.Count; l++)
               {

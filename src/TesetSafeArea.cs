@@ -25,9 +25,8 @@ public class TesetSafeArea : MonoBehaviour
     void ApplySafeArea()
     {
         var safeArea = Screen.safeArea;
-        var mainDisplay = Display.displays[0];
-
-        Vector2Int screenSize = new Vector2Int(mainDisplay.systemWidth, mainDisplay.systemHeight);
+        // safeArea は描画解像度のピクセルなので、同じ解像度の Screen の大きさで割る
+        Vector2Int screenSize = new Vector2Int(Screen.width, Screen.height);
 
         // 正規化
         var anchorMin = safeArea.position;

@@ -84,13 +84,19 @@ public class BonusTests
         var host = new GameHost(false);
         host.Start();
         string Run(string script) { foreach (string l in script.Split('\n')) host.Run(l); return host.Show(); }
-        Run("wait 4\nclick btnClose\npause\nresume\nwait 2");
+        Run("wait 4\nclick btnClose\npause\nresume\nwait 2\nclick _btnStartNormal\nwait 4");
         Save(device, LastPlay, "lastPlayAppDate", "\"2000-01-01T00:00:00\"");
         Assert.Equal("", Sheet(Run("pause\nresume\nwait 2")));
 
+        // Gallery 1's cards are loaded and the cached catalogue has an older picture 10003: its bundles go.
+        string cache = Path.Combine(device.DeviceDir, "gameDataRoot/cache/localNurieJsonData");
+        string waku = Path.Combine(device.DeviceDir, "gameDataRoot/cache/assetBundleFileName/Android/selectstage/wakuimage/nurie1000");
+        File.WriteAllText(cache, Regex.Replace(File.ReadAllText(cache), "(\"QId\":\"id10003\".*?\"QVersion\":\")1", "${1}0"));
         typeof(ResumeManager).GetField("_resumeCheckDate", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(ResumeManager.Instance, DateTime.Now.AddHours(-1));
         string shown = Run("pause\nresume\nwait 3");
         Assert.Contains("\"1枚目!\"", Sheet(shown));
         Assert.DoesNotContain("CanvasNowLoading", shown);
+        Assert.Contains("通常ぬりえ 1枚", shown);
+        Assert.Equal((false, true), (File.Exists(waku + "3_waku"), File.Exists(waku + "4_waku")));
     }
 }

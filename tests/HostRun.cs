@@ -1,7 +1,9 @@
 // Test helper: runs the console host as a player would (a piped script), against one stand-in
 // server started for the whole test run, with its own device and backend folders.
 using System;
+using System.Collections.Generic;
 using System.Diagnostics;
+using System.Linq;
 using System.IO;
 using System.Runtime.CompilerServices;
 using System.Text.RegularExpressions;
@@ -11,14 +13,28 @@ public sealed class ServerFixture : IDisposable
 {
     public static string Root { get; } = FindRoot();
     readonly Process _server;
+    readonly List<string> _log = new List<string>();
     public string Url { get; }
 
-    public ServerFixture()
+    public ServerFixture() : this(null) { }
+
+    /// <summary>A second server on its own copy of the content files, which the test may then change.</summary>
+    public static ServerFixture OwnFiles(out string www)
     {
-        _server = Process.Start(new ProcessStartInfo("python3", "stubs/server/server.py 0")
+        www = Path.Combine(Path.GetTempPath(), "nurie-tests", Guid.NewGuid().ToString("N"), "www");
+        return new ServerFixture(www);
+    }
+
+    ServerFixture(string www)
+    {
+        var psi = new ProcessStartInfo("python3", "stubs/server/server.py 0")
         {
             WorkingDirectory = Root, RedirectStandardOutput = true, RedirectStandardError = true, UseShellExecute = false,
-        });
+        };
+        if (www != null) { psi.Environment["NURIE_WWW"] = www; psi.Environment["NURIE_SERVER_LOG"] = "1"; }
+        _server = Process.Start(psi);
+        _server.ErrorDataReceived += (_, e) => { lock (_log) _log.Add(e.Data ?? ""); };
+        _server.BeginErrorReadLine();
         string line = _server.StandardOutput.ReadLine();
         Url = Regex.Match(line ?? "", @"http://127\.0\.0\.1:\d+").Value;
         Assert.False(string.IsNullOrEmpty(Url), "the stand-in server did not start: " + line);
@@ -29,6 +45,9 @@ public sealed class ServerFixture : IDisposable
     {
         return Path.GetFullPath(Path.Combine(Path.GetDirectoryName(thisFile), ".."));
     }
+
+    /// <summary>How many requests for a path containing this text the own-files server has logged.</summary>
+    public int Requests(string path) { lock (_log) return _log.Count(l => l.Contains(path)); }
 
     public void Dispose() { try { _server.Kill(); } catch (InvalidOperationException) { } }
 }

@@ -34,6 +34,15 @@ public class SelectStageTests
     }
 
     [Fact]
+    public void APictureBundleTheServerLacksLeavesTheOtherCardsShown()
+    {
+        using var own = ServerFixture.OwnFiles(out string www);
+        System.IO.File.Delete(System.IO.Path.Combine(www, "game/unity/nurieApp/release/Android/selectstage/wakuimage/nurie10002_waku"));
+        string output = new Device(_server).Run(Open + "wait 4\nshow\n", serverUrl: own.Url);
+        Assert.Equal(4, Count(Cards(output)[0], "[button] _btnNurieImage"));
+    }
+
+    [Fact]
     public void ThreeAdsGiveAnInkEachAndAnInkUnlockSpendsThePrice()
     {
         var device = new Device(_server);

@@ -29,12 +29,12 @@ public class StartupTests
         var device = new Device(_server);
         string output = device.Run("wait 5\nclick btnClose\nclick _btnStartSpecial\nwait 4\nshow\nclick BtnBack\nwait 2\nclick _btnStartCollaboration\nwait 4\nshow\n");
         int collaboration = output.LastIndexOf("== CanvasNurie");
-        Assert.Contains("[button] BtnSelectGallery\n          \"デイリーボーナス\"", output.Substring(0, collaboration));
+        Assert.Contains("[button] BtnSelectGallery\n          \"デイリー ボーナス\"", output.Substring(0, collaboration));
         Assert.Contains("[button] BtnSelectGallery\n          \"コラボ\"", output.Substring(collaboration));
     }
 
     [Fact]
-    public void WithTheServerDownStartUpShowsTheQuitOnlyErrorDialog()
+    public void WithTheServerDownOrABadCatalogueStartUpShowsTheQuitOnlyErrorDialog()
     {
         var device = new Device(_server);
         string output = device.Run("wait 4\nshow\nclick _btnAppQuit\nshow\n", serverUrl: "http://127.0.0.1:9");
@@ -42,6 +42,14 @@ public class StartupTests
         Assert.Contains("[button] _btnAppQuit", output);
         Assert.DoesNotContain("[button] _btnClose", output);
         Assert.Contains("[Quit]", output);
+
+        // A catalogue file the server lacks, then one it serves cut short.
+        using var own = ServerFixture.OwnFiles(out string www);
+        string json = Path.Combine(www, "game/unity/nurieApp/release/json/");
+        File.Delete(json + "nurie_json.txt");
+        Assert.Contains("nurie load error.\\nネットワークエラー404。", new Device(_server).Run("wait 4\nshow\n", serverUrl: own.Url));
+        File.WriteAllText(json + "gallery_json.txt", "{\"version\": ");
+        Assert.Contains("gallery load error.\\nデータエラー。", new Device(_server).Run("wait 4\nshow\n", serverUrl: own.Url));
     }
 
     [Fact]
@@ -60,12 +68,15 @@ public class StartupTests
     [Fact]
     public void ACatalogueWithANewerPictureThanTheCachedOneShowsTheUpdateNotice()
     {
+        using var own = ServerFixture.OwnFiles(out string www);
+        File.Delete(Path.Combine(www, "game/unity/nurieApp/dev/Android/icon/nuriewaku136x136/nurie40002_waku136x136"));
         var device = new Device(_server);
-        Assert.DoesNotContain("CanvasDialogUpdateNurie", device.Run("wait 5\nshow\n"));
+        Assert.DoesNotContain("CanvasDialogUpdateNurie", device.Run("wait 5\nshow\n", serverUrl: own.Url));
         string cache = Path.Combine(device.DeviceDir, "gameDataRoot/cache/localNurieJsonData");
         File.WriteAllText(cache, Regex.Replace(File.ReadAllText(cache), "(\"QId\":\"id40002\".*?\"QVersion\":\")1", "${1}0"));
-        string output = device.Run("wait 5\nshow\nclick _btnClose\nshow\n");
+        string output = device.Run("wait 5\nshow\nclick _btnClose\nshow\n", serverUrl: own.Url);
         Assert.Contains("== CanvasDialogUpdateNurie", output);
         Assert.Contains("コラボぬりえ 1枚", output);
+        Assert.Equal(4, own.Requests("nurie40002_waku136x136"));   // the icon the server lacks: a try and 3 retries
     }
 }

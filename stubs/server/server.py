@@ -2,7 +2,7 @@
 # Stand-in for the game's content/API server: serves the files under www/ by URL path and answers
 # any path ending in time.php with the current Unix seconds as plain text (what TimeCheckManager parses).
 # Usage: python3 server.py [PORT]   (else env NURIE_PORT, else 8931; 0 picks a free port)
-# Set NURIE_SERVER_LOG to log each request to stderr.
+# Set NURIE_SERVER_LOG to log each request to stderr, NURIE_WWW to serve another folder than www/.
 import mimetypes
 import os
 import sys
@@ -12,7 +12,7 @@ from http.server import BaseHTTPRequestHandler, ThreadingHTTPServer
 
 import content
 
-ROOT = os.path.join(os.path.dirname(os.path.abspath(__file__)), "www")
+ROOT = os.path.abspath(os.environ.get("NURIE_WWW") or os.path.join(os.path.dirname(os.path.abspath(__file__)), "www"))
 
 
 class Handler(BaseHTTPRequestHandler):

@@ -255,11 +255,10 @@ namespace Common.Manager
                     _serverTimeUrl = "https://api.example/appli/api/dev/time.php";
                 }
 
+                _deltaTime = 0f;
                 var www = new WWW(_serverTimeUrl);
                 while (www.isDone == false)
                 {
-                    // _deltaTime is not reset before this loop, so time left over from an earlier
-                    // call shortens this timeout.
                     _deltaTime += Time.deltaTime;
                     //一定時間接続できなかったら、タイムアウトとして終了
                     if (_deltaTime > 10f)

@@ -44,13 +44,6 @@ namespace UnityEngine
         public static ScreenOrientation orientation { get; set; } = ScreenOrientation.Portrait;
     }
 
-    public class Display
-    {
-        public static Display[] displays { get; } = { new Display() };
-        public int systemWidth { get { return Screen.width; } }
-        public int systemHeight { get { return Screen.height; } }
-    }
-
     public static class Time
     {
         public static float time { get; internal set; }
