@@ -355,17 +355,16 @@ public class BlockPartsManager : MonoBehaviour
     { Tag = contactTextName };
     request.Send();
 
-    // Waits until the download callback fills the text; on any failure it stays empty and this
-    // loop never ends.
+    // Waits until the download callback fills the text; on any failure (an empty body included)
+    // the callback shows the quit-only error dialog instead and this loop keeps waiting.
     while (string.IsNullOrEmpty(_blockPartsContactStr))
     {
       yield return null;
     }
 
-    // Text ending with a newline yields an empty last element, hence the row array is one shorter
-    // than the split.
+    // One row per line; an empty line (e.g. after a final newline) leaves its row null.
     string[] blockPartsStrArr = _blockPartsContactStr.Split('\n');
-    _blockPartsContactInfoArr = new int[blockPartsStrArr.Length - 1][];
+    _blockPartsContactInfoArr = new int[blockPartsStrArr.Length][];
     for (int y = 0; y < blockPartsStrArr.Length; y++)
     {
       // 改行文字は消しておく
@@ -407,7 +406,7 @@ public class BlockPartsManager : MonoBehaviour
     {
       // The request finished without any problem.
       case BestHTTP.HTTPRequestStates.Finished:
-        if (resp.IsSuccess)
+        if (resp.IsSuccess && !string.IsNullOrEmpty(resp.DataAsText))
         {// Everything went as expected!
           _blockPartsContactStr = resp.DataAsText;
         }
@@ -418,6 +417,8 @@ public class BlockPartsManager : MonoBehaviour
             resp.StatusCode,
             resp.Message,
             resp.DataAsText));
+          error = name + " json load error.\n";
+          StatusManager.Instance.ShowCommonDialogFunc(error, true);
         }
         break;
 

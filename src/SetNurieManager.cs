@@ -105,13 +105,14 @@ public class SetNurieManager : MonoBehaviour
     }
 
     /// <summary>
-    /// One palette entry per line, each "r,g,b" in 0 to 255. Every line, including the last, needs
-    /// three numbers or the parse throws. For example, "255,128,0" becomes (1, 0.502, 0, 1).
+    /// One palette entry per line, each "r,g,b" in 0 to 255; empty lines (e.g. after a final
+    /// newline) are skipped. Every other line needs three numbers or the parse throws. For example,
+    /// "255,128,0" becomes (1, 0.502, 0, 1).
     /// </summary>
     private void SetColorArrFunc()
     {
         var colorDataText = _colorTextFile;
-        var colorRows = colorDataText.Split('\n');
+        var colorRows = colorDataText.Split(new[] { '\n' }, StringSplitOptions.RemoveEmptyEntries);
         Debug.Log("colorDataText : " + colorDataText);
         var newColorArr = new Color[colorRows.Length];
         for (var i = 0; i < colorRows.Length; i++)
@@ -123,8 +124,9 @@ public class SetNurieManager : MonoBehaviour
     }
     
     /// <summary>
-    /// Stores the body only on a finished, successful response. Every other handled state shows the
-    /// common dialog with a message starting "nurieColors". States not listed are ignored.
+    /// Stores the body only on a finished, successful response with a body. Every other handled
+    /// case shows the common dialog with a message starting "nurieColors". States not listed are
+    /// ignored.
     /// </summary>
     void ColorTextFileDownloaded(HTTPRequest req, HTTPResponse resp)
     {
@@ -134,7 +136,7 @@ public class SetNurieManager : MonoBehaviour
         {
                 // The request finished without any problem.
             case HTTPRequestStates.Finished:
-                if (resp.IsSuccess)
+                if (resp.IsSuccess && !string.IsNullOrEmpty(resp.DataAsText))
                 {
                     _colorTextFile = resp.DataAsText;
                 }

@@ -21,8 +21,11 @@ public class GameTests
     public void ACardLoadsThePictureWithItsSavedColours()
     {
         var device = new Device(_server);
-        string output = device.Run(Open + "click btnNurieColor2\ntap blockParts1\nclick btnBack\nwait 3\n" + Card + Hint);
+        // The last card, nurie10004, has a palette ending with a newline and contact rows without one.
+        string output = device.Run(Open + "click btnNurieColor2\ntap blockParts1\nclick btnBack\nwait 3\n" + Card + Hint
+            + "click btnBack\nwait 3\nclick _btnNurieImage\nwait 4\n" + Hint);
         Assert.Contains("塗り残しが3個あります", output);
+        Assert.Contains("同じ色が0箇所隣合っています\\n塗り残しが6個あります", output);
         Assert.DoesNotContain("[Exception]", device.LastErrors);
     }
 

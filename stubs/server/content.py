@@ -12,6 +12,7 @@
 #   B/D/json/dailyBonusSheet_json.txt         bonus sheets     DailyBonus/DailyBonusManager
 #   B/D/json/game/nurie/nuriePuzzleColor{N}.txt    palette, "r,g,b" a line, no final newline  SetNurieManager
 #   B/D/json/game/nurie/nurieBlockPartsInfo{N}.txt contact rows "k:a/b/c", final newline     BlockPartsManager
+#     (picture OTHER_ENDINGS the other way round: the palette ends with a newline, the contact not)
 #   B/D/nurieClearText/nurieClearData{N}.txt  a cleared colouring "c1,c2,..."  NurieManager (debug restore)
 #   B/D/Android/game/nurie{N}                 bundle: prefab nurie{N}Go (+ parts sprites, contact text)  LoadAssetBundleManager
 #   B/D/Android/selectstage/wakuimage/nurie{N}_waku          sprite nurie{N}_waku          SelectNurieClass
@@ -52,6 +53,7 @@ PALETTES = [
     [(200, 60, 60), (60, 120, 200), (240, 220, 90), (120, 180, 90)],
 ]
 BG_COLORS = ("255,255,255,255", "250,240,220,255")
+OTHER_ENDINGS = 10004
 TYPES = ["normal", "special", "premium", "collaboration"]  # index = GalleryTypeNum
 GALLERY_ID = {"normal": "id_g_", "special": "id_g_sp_", "premium": "id_g_premium_", "collaboration": "id_g_collaboration_"}
 DIRS = ["dev", "release"]
@@ -132,8 +134,11 @@ def files():
                 palette = PALETTES[pic_index % len(PALETTES)]
                 pic_index += 1
                 contact = "".join("%d:%s\n" % (k, "/".join(map(str, near))) for k, _, _, near in grid(cols, rows))
+                colours = "\n".join("%d,%d,%d" % c for c in palette)
+                if n == OTHER_ENDINGS:
+                    contact, colours = contact.rstrip("\n"), colours + "\n"
                 per_dir += [
-                    ("json/game/nurie/nuriePuzzleColor%d.txt" % n, "\n".join("%d,%d,%d" % c for c in palette)),
+                    ("json/game/nurie/nuriePuzzleColor%d.txt" % n, colours),
                     ("json/game/nurie/nurieBlockPartsInfo%d.txt" % n, contact),
                     ("nurieClearText/nurieClearData%d.txt" % n, ",".join(map(str, clear_colouring(cols, rows)))),
                     ("Android/game/nurie%d" % n, bundle("nurie%d" % n,
