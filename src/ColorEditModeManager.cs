@@ -78,7 +78,7 @@ public class ColorEditModeManager : MonoBehaviour
         for (int i = 0; i < _btnColorArr.Length; i++) {
             Transform tfBtnImageSelectPen = _btnColorArr [i].transform.Find ("imageSelectPen");
             Transform tfBtnImageSelectText = _btnColorArr [i].transform.Find ("imageSelectText");
-            if (i == btnNum) {
+            if (i == _selectBtnNum) {
                 tfBtnImageSelectPen.gameObject.SetActive (true);
                 tfBtnImageSelectText.gameObject.SetActive (true);
             } else {

@@ -89,8 +89,13 @@ public class GameTests
     public void ColourEditChangesAndKeepsAPaletteColourAndTheBackground()
     {
         var device = new Device(_server);
-        device.Run("wait 5\nclick _btnStartNormal\nwait 3\nclick CanvasNurie/GridNurie/Content/CellNurie(Clone)/_btnColorEdit\nwait 1\nclick _btnUse\nwait 1\nclick _btnClose\n"
-            + Card + "click btnColorEdit\nwait 1\nclick btnEditColor1\ntap ColorPicker\nclick btnBgColor\nclick btnDecide\nwait 1\n");
+        const string Pen = "CanvasGame/ColorEditModeRoot/btnEditColor";
+        string output = device.Run("wait 5\nclick _btnStartNormal\nwait 3\nclick CanvasNurie/GridNurie/Content/CellNurie(Clone)/_btnColorEdit\nwait 1\nclick _btnUse\nwait 1\nclick _btnClose\n"
+            + Card + "click btnColorEdit\nwait 1\nclick btnEditColor1\nclick btnDefColor\nclick " + Pen + "1/imageSelectPen\nclick " + Pen + "3/imageSelectPen\n"
+            + "tap ColorPicker\nclick btnBgColor\nclick btnDecide\nwait 1\n");
+        // The default palette keeps the selection marker on the selected slot.
+        Assert.Contains(Pen + "1/imageSelectPen is not a button", output);
+        Assert.Contains("no active object named " + Pen + "3/imageSelectPen", output);
         Assert.Contains("{\"r\":0,\"g\":0.5,\"b\":0.5,\"a\":1}", Saved(device, "colorByEditModeColor"));
         Assert.Contains(":1}", Saved(device, "colorByEditModeColorBgNum"));
     }
