@@ -90,8 +90,8 @@ public class CanvasDialogNurieClearTime : DornelorDialog {
         _imageLetsChallengeText.gameObject.SetActive(false);
         // 新記録文字
         _imageNewRecordText.gameObject.SetActive(false);
-        // 新記録
-        if (clearTime < bestTime) {
+        // 新記録 (the first clear, with no best yet, is one too)
+        if (bestTime <= 0f || clearTime < bestTime) {
             _imageNewRecordText.gameObject.SetActive(true);
         } else {
             _imageLetsChallengeText.gameObject.SetActive(true);

@@ -190,11 +190,12 @@ public class GameClearManager : MonoBehaviour
                 this._imageInstaRewardGo.SetActive(true);
             }
 
-            // The best time is cut to a whole number before it is compared. A stored best of 0 or
-            // less counts as having no record, so the first clear always sets it.
-            var bestTime = (int)DataManager.Instance.GetStageClearBestTimeFunc(this._nurieNum);
+            // The best time is compared with its fraction; only the copy for the dialog is cut to a
+            // whole number. A stored best of 0 or less counts as having no record, so the first
+            // clear always sets it.
+            var bestTime = DataManager.Instance.GetStageClearBestTimeFunc(this._nurieNum);
             StatusManager.TmpStageClearTime = playTime;
-            StatusManager.TmpStageClearBestTime = bestTime;
+            StatusManager.TmpStageClearBestTime = (int)bestTime;
 
             Debug.LogWarning("_nurieNum : " + this._nurieNum);
             Debug.LogWarning("playTime : " + playTime);
@@ -247,16 +248,17 @@ public class GameClearManager : MonoBehaviour
 
             // 画像完成時はアニメーションが終わったらOKボタンを押す
             bool hasWhiteBlock = false;
-            // Every block is checked on every frame, but hasWhiteBlock is overwritten for each
-            // block, so only the last block that has an Image decides whether the loop continues.
+            // Every block is checked on every frame; the loop continues while any block that has an
+            // Image is still white.
             do
             {
+                hasWhiteBlock = false;
                 foreach (var blockGo in this._nurieManager.BlockPartsGoArr)
                 {
                     Image img = blockGo.GetComponent<Image>();
                     if (img)
                     {
-                        hasWhiteBlock = (img.color == Color.white);
+                        hasWhiteBlock |= (img.color == Color.white);
                     }
                 }
                 yield return null;
@@ -423,8 +425,7 @@ public class GameClearManager : MonoBehaviour
 
         StartCoroutine(this.SaveClearImagePngFunc(0, tex =>
         {
-            // The lock is released only when the save succeeds. If it fails, _canBtnTouch stays
-            // false and share and save taps are ignored from then on.
+            // The lock is released when the save result arrives, whether it succeeded or failed.
             this._canBtnTouch = false;
             UM_GalleryService service = UM_Application.GalleryService;
             service.SaveImage(tex, nurieName, SaveResult);
@@ -440,6 +441,7 @@ public class GameClearManager : MonoBehaviour
         if (result.IsFailed)
         {
             AN_Logger.Log("Filed:  " + result.Error.Message);
+            this._canBtnTouch = true;
         }
         else
         {
@@ -494,9 +496,9 @@ public class GameClearManager : MonoBehaviour
         {
             wh = Screen.width;
         }
-        // The rect is centred on the picture's screen position using half the screen width, not
-        // half of wh, so it starts half a screen width left of and below that point.
-        Rect rect = new Rect(screenPos.x - Screen.width / 2, screenPos.y - Screen.width / 2, wh, wh);
+        // The rect is centred on the picture's screen position: it starts half of wh left of and
+        // below that point.
+        Rect rect = new Rect(screenPos.x - wh / 2, screenPos.y - wh / 2, wh, wh);
 
         Debug.LogWarning("wh : " + wh);
         Debug.LogWarning("rect : " + rect);

@@ -544,8 +544,9 @@ public class NurieManager : MonoBehaviour {
 		IsCountPlayTime = true;
 		_playTime = 0.0f;
 
-		// This undoes what SetNurieBrowseModeFunc switched off, except _touchInputController,
-		// which stays as it was.
+		// This undoes what SetNurieBrowseModeFunc switched off, except IsCanTouchBlockParts, which
+		// the reset dialog sets.
+		_touchInputController.enabled = true;
 		_mobileTouchCamera.gameObject.GetComponent<MobileTouchCamera> ().enabled = true;
 		_btnColorRootGo.SetActive (true);
 		_bottomBtnRootGo.SetActive (true);
