@@ -190,12 +190,11 @@ public class GameClearManager : MonoBehaviour
                 this._imageInstaRewardGo.SetActive(true);
             }
 
-            // The best time is compared with its fraction; only the copy for the dialog is cut to a
-            // whole number. A stored best of 0 or less counts as having no record, so the first
-            // clear always sets it.
+            // The best time is compared with its fraction, here and in the clear-time dialog. A
+            // stored best of 0 or less counts as having no record, so the first clear always sets it.
             var bestTime = DataManager.Instance.GetStageClearBestTimeFunc(this._nurieNum);
             StatusManager.TmpStageClearTime = playTime;
-            StatusManager.TmpStageClearBestTime = (int)bestTime;
+            StatusManager.TmpStageClearBestTime = bestTime;
 
             Debug.LogWarning("_nurieNum : " + this._nurieNum);
             Debug.LogWarning("playTime : " + playTime);

@@ -319,7 +319,7 @@ public class SelectStageManager : MonoBehaviour
                 _particleManager.StageSelectGameClearFunc();
 
                 float clearTime = StatusManager.TmpStageClearTime;
-                int clearBestTime = StatusManager.TmpStageClearBestTime;
+                float clearBestTime = StatusManager.TmpStageClearBestTime;
 
                 Debug.Log("StageClearEffectFunc clearTime : " + clearTime);
                 Debug.Log("StageClearEffectFunc bestTime : " + clearBestTime);

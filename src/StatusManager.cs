@@ -142,7 +142,7 @@ public class StatusManager : MonoBehaviour
 
   public static string LanguageStr;
   public static float TmpStageClearTime = 0;
-  public static int TmpStageClearBestTime = 0;
+  public static float TmpStageClearBestTime = 0;
 
   public static bool IsShowDialogColorEditAnnounce = false;
   public static bool IsGameResetStart = false;

@@ -30,6 +30,15 @@ public class GameTests
     }
 
     [Fact]
+    public void AContactFileTheServerLacksShowsTheQuitOnlyErrorDialog()
+    {
+        using var own = ServerFixture.OwnFiles(out string www);
+        File.Delete(Path.Combine(www, "game/unity/nurieApp/release/json/game/nurie/nurieBlockPartsInfo10001.txt"));
+        string output = new Device(_server).Run(Open + "show\n", serverUrl: own.Url);
+        Assert.Contains("[button] _btnAppQuit\n    \"nurieBlockParts json load error.\\n\"", output);
+    }
+
+    [Fact]
     public void TapsPaintCycleTheSameColourAndSaveProgress()
     {
         var device = new Device(_server);
