@@ -135,7 +135,10 @@ public class DornelorNCMBDeviceChangeManager : MonoBehaviour {
 				// ユーザーが見つかったらすべてのデータを復元
 				DornelorNCMBRestoreDataFromServerManager restore = FindObjectOfType<DornelorNCMBRestoreDataFromServerManager> ();
 				StartCoroutine(restore.RestoreAllDataFromServerToLocalFunc());
-			}	
+			} else {
+				// ログインIDは上書き済みなので、再起動時の自動ログインで新しいユーザーにログインしてデータを復元する
+				StatusManager.Instance.ShowCommonDialogFunc("通信エラー server error.\nno login.\n" + e.ErrorMessage,true);
+			}
 		});
 	}
 
@@ -181,9 +184,6 @@ public class DornelorNCMBDeviceChangeManager : MonoBehaviour {
 				}
 			}else {
 				Debug.LogWarning ("e.Message:" + e.Message);
-				if (action != null) {
-					action (null);
-				}
 			}
 
 			isAsyncEnd = true;
@@ -192,9 +192,9 @@ public class DornelorNCMBDeviceChangeManager : MonoBehaviour {
 		while (!isAsyncEnd) {
 			yield return null;
 		}
+		// 失敗時は結果を返さず、リトライの終了を待つ
 		if (!isAsyncSuccess) {
-			retryCnt++;
-			StartCoroutine(GetUserWhereEqualToInquiryKeyFunc(inquiryKey,retryCnt,action));
+			yield return StartCoroutine(GetUserWhereEqualToInquiryKeyFunc(inquiryKey,retryCnt,action));
 		}
 	}
 

@@ -199,14 +199,11 @@ public class DornelorNCMBManager : MonoBehaviour
         {
             isLogout = false;
             // LogOutAsync only reports through its callback, so the flag is set there and polled
-            // below. If logout fails the flag stays false and the loop below never ends.
+            // below. A failed logout also ends the wait: the login below replaces the cached user.
             NCMBUser.LogOutAsync(error =>
             {
-                if (error == null)
-                {
-                    //ログオフ成功時の処理
-                    isLogout = true;
-                }
+                //ログオフ終了時の処理（失敗しても次のログインへ進む）
+                isLogout = true;
             });
 
             // These lines run right after LogOutAsync is called, before its callback, so they read
@@ -422,14 +419,15 @@ public class DornelorNCMBManager : MonoBehaviour
 
     /// <summary>
     /// Returns the first record of className matching the current user and nurieNum, or null. On a
-    /// query error the callback runs with null first, and then the query is retried.
+    /// query error the callback does not run; the query is retried and awaited, and the retry calls
+    /// back.
     /// </summary>
     public IEnumerator IsExitNurieDataInServerFunc(string className,
         int nurieNum, int retryCnt, Action<NCMBObject> action)
     {
         Debug.Log("IsExitNurieDataInServerFunc");
-        // The counter goes up here and again before each retry, so each failed try uses two of
-        // RETRY_COUNT (10): a first call with 0 sends at most five queries.
+        // The counter goes up once per try, so a first call with 0 sends at most RETRY_COUNT (10)
+        // queries.
         retryCnt++;
         if (retryCnt > RETRY_COUNT)
         {
@@ -474,7 +472,6 @@ public class DornelorNCMBManager : MonoBehaviour
             else
             {
                 Debug.LogWarning("e.Message:" + e.Message);
-                action?.Invoke(null);
             }
 
             isAsyncEnd = true;
@@ -487,10 +484,8 @@ public class DornelorNCMBManager : MonoBehaviour
 
         if (!isAsyncSuccess)
         {
-            retryCnt++;
-            // The retry is started with StartCoroutine and not yielded, so a caller waiting on
-            // this coroutine continues before the retry ends.
-            StartCoroutine(IsExitNurieDataInServerFunc(className, nurieNum,
+            // The retry is awaited, so a caller waiting on this coroutine gets the retry's answer.
+            yield return StartCoroutine(IsExitNurieDataInServerFunc(className, nurieNum,
                 retryCnt, action));
             yield break;
         }
@@ -566,7 +561,6 @@ public class DornelorNCMBManager : MonoBehaviour
             else
             {
                 Debug.LogWarning("e.Message:" + e.Message);
-                action?.Invoke(null);
             }
 
             isAsyncEnd = true;
@@ -578,8 +572,7 @@ public class DornelorNCMBManager : MonoBehaviour
 
         if (!isAsyncSuccess)
         {
-            retryCnt++;
-            StartCoroutine(IsExitUserDataInServerFunc(className, retryCnt, action));
+            yield return StartCoroutine(IsExitUserDataInServerFunc(className, retryCnt, action));
             yield break;
         }
     }
@@ -631,7 +624,6 @@ public class DornelorNCMBManager : MonoBehaviour
             else
             {
                 Debug.LogWarning("e.Message:" + e.Message);
-                action?.Invoke(null);
             }
 
             isAsyncEnd = true;
@@ -643,8 +635,7 @@ public class DornelorNCMBManager : MonoBehaviour
 
         if (!isAsyncSuccess)
         {
-            retryCnt++;
-            StartCoroutine(RestoreGetUserDataListInServerFunc(className, retryCnt,
+            yield return StartCoroutine(RestoreGetUserDataListInServerFunc(className, retryCnt,
                 action));
             yield break;
         }
@@ -731,7 +722,7 @@ public class DornelorNCMBManager : MonoBehaviour
     public IEnumerator RestoreGetAllNurieDataWhereEqualToInquiryKeyFunc(
         string className, int retryCnt, Action<List<NCMBObject>> action)
     {
-        // The same double increment as the other lookups applies, and no user or no inquiry key
+        // The counter goes up once per try as in the other lookups, and no user or no inquiry key
         // ends the coroutine without calling back.
         retryCnt++;
         if (retryCnt > RETRY_COUNT)
@@ -789,8 +780,7 @@ public class DornelorNCMBManager : MonoBehaviour
 
         if (!isAsyncSuccess)
         {
-            retryCnt++;
-            StartCoroutine(RestoreGetAllNurieDataWhereEqualToInquiryKeyFunc(
+            yield return StartCoroutine(RestoreGetAllNurieDataWhereEqualToInquiryKeyFunc(
                 className, retryCnt, action));
             yield break;
         }

@@ -67,9 +67,6 @@ public class DrarozaNCMBAutoLoginManager : MonoBehaviour {
 
             //ユーザー登録(NCMB版)
             id = DornelorNCMBManager.Instance.GenUUIDFunc().Substring(0, 16);
-            // The id is stored locally before sign-up, so if sign-up fails the next launch tries
-            // to log in with this id instead of making a new one.
-            DataManager.Instance.SetLoginIdFunc(id);
 
             Debug.Log("DrarozaNCMBAutoLogin id : " + id);
 
@@ -98,6 +95,10 @@ public class DrarozaNCMBAutoLoginManager : MonoBehaviour {
                     }
 
                 } else {
+
+                    // The id is stored locally only once sign-up succeeds, so after a failed
+                    // sign-up the next launch makes a new account instead of logging in with it.
+                    DataManager.Instance.SetLoginIdFunc(id);
 
                     StartCoroutine(mDrarozaNCMBSaveUserDataManager.SaveAutoLoginDateToServerFunc((r) => IsInit = r));
 

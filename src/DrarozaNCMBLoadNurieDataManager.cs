@@ -47,9 +47,9 @@ public class DrarozaNCMBLoadNurieDataManager : MonoBehaviour {
 
                 if (objList.Count > 0) {
 
-                    // If a record is found but has no color array, the action is never invoked, so
-                    // the caller gets no result at all, not even null.
-                    if (objList[0].ContainsKey("clearBlockPartsArr")) {
+                    // A record with no color array, or with one stored in another shape (an older
+                    // comma-joined string), gives null, as no record does.
+                    if (objList[0].ContainsKey("clearBlockPartsArr") && objList[0]["clearBlockPartsArr"] is ArrayList) {
 
                         // The array comes back as an ArrayList, so each element must convert to
                         // an int or the conversion throws.
@@ -63,6 +63,8 @@ public class DrarozaNCMBLoadNurieDataManager : MonoBehaviour {
 
                         if (action != null) action(clearBlockParts);
 
+                    } else {
+                        if (action != null) action(null);
                     }
 
 

@@ -283,8 +283,8 @@ public class DrarozaNCMBSaveNurieDataManager : MonoBehaviour {
 
 		NCMBObject dataClass = null;
 
-		// Looks up by user only, not by picture number, so nurieNum is used only in the log.
-		yield return StartCoroutine(DornelorNCMBManager.Instance.IsExitUserDataInServerFunc(dataClassName, 0, (NCMBObject data) => {
+		// Looks up by user and picture number, so only this picture's record is reset.
+		yield return StartCoroutine(DornelorNCMBManager.Instance.IsExitNurieDataInServerFunc(dataClassName, nurieNum, 0, (NCMBObject data) => {
 			dataClass = data;
 		}));
 

@@ -119,5 +119,13 @@ public class GameTests
         device.Run(Open + "wait 3\n");
         Assert.True(File.Exists(Path.Combine(device.DeviceDir, "nurieClearImg10001.png")));
         Assert.Equal("{\"allBlockPartsColor\":[0,1,1,0]}", Saved(device, "allBlockPartsColor"));
+
+        // A colour list an older version stored as a joined string ("" when empty) gives no colours, and no exception.
+        string backend = Path.Combine(device.BackendDir, "NurieData.json");
+        File.WriteAllText(backend, Regex.Replace(File.ReadAllText(backend), @"""clearBlockPartsArr"": \[[^\]]*\]", "\"clearBlockPartsArr\": \"\""));
+        File.Delete(Path.Combine(device.DeviceDir, "nurieClearImg10001.png"));
+        device.Run(Open + "wait 3\n");
+        Assert.DoesNotContain("[Exception]", device.LastErrors);
+        Assert.True(File.Exists(Path.Combine(device.DeviceDir, "nurieClearImg10001.png")));
     }
 }
