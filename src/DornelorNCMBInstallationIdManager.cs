@@ -67,7 +67,7 @@ public class DornelorNCMBInstallationIdManager : MonoBehaviour {
 
 			// サーバーにInstallationObjectIdが登録されていないなら登録
 			if (NCMBUser.CurrentUser [DornelorNCMBManager.NCMBInstallationObjectId] == null 
-				|| NCMBUser.CurrentUser [DornelorNCMBManager.NCMBInstallationObjectId] == "") {
+				|| NCMBUser.CurrentUser [DornelorNCMBManager.NCMBInstallationObjectId].ToString () == "") {
 				yield return SaveToServerInstallationFunc (null);
 			}
 			if (!installationObjectID.Equals (NCMBUser.CurrentUser [DornelorNCMBManager.NCMBInstallationObjectId])) {
@@ -121,7 +121,7 @@ public class DornelorNCMBInstallationIdManager : MonoBehaviour {
 	public string GetServerInstallationIdFunc() {
 		if (NCMBUser.CurrentUser != null 
 			&& NCMBUser.CurrentUser.ContainsKey(DornelorNCMBManager.NCMBInstallationObjectId)) {
-			return NCMBUser.CurrentUser [DornelorNCMBManager.NCMBInstallationObjectId].ToString ();
+			return Convert.ToString (NCMBUser.CurrentUser [DornelorNCMBManager.NCMBInstallationObjectId]);
 		}
 		return string.Empty;
 	}

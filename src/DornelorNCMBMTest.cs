@@ -90,10 +90,9 @@ public class DornelorNCMBMTest : MonoBehaviour {
 					Debug.Log("保存に失敗: " + e.ErrorMessage);
 				} else {
 					Debug.Log("保存に成功" + nuriNum);
-					// The flag is set only on success, so after a failed save the loop below waits
-					// forever.
-					isSaveEnd = true;
 				}
+				// The flag is set on failure too, so the loop below ends whatever the result.
+				isSaveEnd = true;
 			});
 
 			while(isSaveEnd == false){

@@ -120,10 +120,10 @@ public class DornelorNCMBRestoreDataFromServerManager : MonoBehaviour {
 
                         float localClearBestTime = DataManager.Instance.GetStageClearBestTimeFunc(nurieNum);
 
-                        // Zero means no local time yet, so the server time is taken. Example:
-                        // local 0 and server 42.5 gives 42.5; local 30.0 and server 42.5 keeps
-                        // 30.0.
-                        if (clearBestTime < localClearBestTime || localClearBestTime == 0) {
+                        // Zero means no time yet, so a server zero is skipped and a local zero takes
+                        // the server time. Example: local 0 and server 42.5 gives 42.5; local 30.0
+                        // and server 42.5 or 0 keeps 30.0.
+                        if (clearBestTime > 0 && (clearBestTime < localClearBestTime || localClearBestTime == 0)) {
                             Debug.Log("update bestTime");
                             DataManager.Instance.SetStageClearBestTimeFunc(nurieNum, clearBestTime);
                         }

@@ -241,8 +241,7 @@ public class DrarozaNCMBAllSaveDataForServerManager : MonoBehaviour {
     /// <returns>The user data func.</returns>
     IEnumerator UpdateServerUserDataFunc() {
 
-        // The user-data save is started without being awaited, so the caller's final counter reset
-        // can run before this save completes.
+        // The user-data save is awaited, so the caller's final counter reset runs after it.
         DornelorNCMBManager.Instance.SaveAsyncSuccessCnt = 0;
 
 
@@ -283,7 +282,7 @@ public class DrarozaNCMBAllSaveDataForServerManager : MonoBehaviour {
         obj.ACL = DornelorNCMBManager.Instance.GetACLFunc();
 
 
-        StartCoroutine(DornelorNCMBManager.Instance.SaveAsyncDataFunc(obj));
+        yield return StartCoroutine(DornelorNCMBManager.Instance.SaveAsyncDataFunc(obj));
 
 
     }

@@ -160,7 +160,9 @@ public class DrarozaNCMBSaveNurieDataManager : MonoBehaviour {
 
 		DornelorNCMBManager.Instance.SetCommonDataFunc(dataClass);
 
-		// Only the share flag is set here; a newly created record gets no nurieNum.
+		// The picture fields are set too, so a newly created record is found again by nurieNum.
+		dataClass["nurieNum"] = nurieNum;
+		dataClass["galleryTypeNum"] = StatusManager.Instance.ConvertGalleryTypeToNumFunc(StatusManager.SelectGalleryTypeName);
 		dataClass["isTweetComplete"] = true;
 
 		dataClass.ACL = DornelorNCMBManager.Instance.GetACLFunc();

@@ -184,9 +184,8 @@ public class DrarozaNCMBSaveUserDataManager : MonoBehaviour {
 
 		DornelorNCMBManager.Instance.SetCommonDataFunc(dataClass);
 
-		// Local time with a fixed +09:00 offset added; a device set to another time zone gets the
-		// wrong offset.
-		dataClass["autoLoginDate"] = System.DateTime.Now.ToString("s") + "+09:00";
+		// Japan time (UTC+9) with its +09:00 offset, whatever the device's time zone.
+		dataClass["autoLoginDate"] = System.DateTime.UtcNow.AddHours(9).ToString("s") + "+09:00";
 		Debug.Log("2 SaveAutoLoginDateToServerFunc");
 
 		dataClass.ACL = DornelorNCMBManager.Instance.GetACLFunc();
