@@ -104,8 +104,8 @@ public class DebugBtnAutoClear : MonoBehaviour
     void Update()
     {
 
-        // Update only watches for a stalled search; it does nothing until the fill has started,
-        // and stops once every part is coloured.
+        // Update only watches for a stalled search; it does nothing until the fill has started or
+        // while the last step reached a deeper part, and stops once every part is coloured.
         if (_isComplete == true)
         {
             return;
@@ -153,15 +153,17 @@ public class DebugBtnAutoClear : MonoBehaviour
 
                 ResetColorArrFunc(_blockNum + 1);
 
-                if (_deltaTime > 60)
-                {
-                    _deltaTime = 0;
-                    StopAllCoroutines();
-                }
+                // A step still waiting in a coroutine is stopped, so only one search chain runs.
+                StopAllCoroutines();
 
                 CheckCorrectFunc();
                 return;
             }
+        }
+        // The five seconds count from the last change in the lowest recent part index.
+        if (_minOldCheckBlockNum != _minCheckBlockNum)
+        {
+            _deltaTime = 0;
         }
         _minOldCheckBlockNum = _minCheckBlockNum;
         _maxOldCheckBlockNum = _maxCheckBlockNum;
@@ -272,7 +274,8 @@ public class DebugBtnAutoClear : MonoBehaviour
             {
                 Debug.Log("_blockPartsSetColorNumArr[" + i + "] : " + _blockPartsSetColorNumArr[i]);
 
-                Color color = _colorArr[_blockPartsSetColorNumArr[i]];
+                // Parts without a colour (-1) are shown white.
+                Color color = _blockPartsSetColorNumArr[i] == -1 ? Color.white : _colorArr[_blockPartsSetColorNumArr[i]];
 
                 _blockPartsGOArr[i].GetComponent<Image>().color = color;
                 _blockPartsClassArr[i].ColorNum = _blockPartsSetColorNumArr[i];
@@ -339,9 +342,12 @@ public class DebugBtnAutoClear : MonoBehaviour
             return;
         }
 
+        // Reaching a deeper part restarts the step count, so Update only counts steps without
+        // progress.
         if (_maxCheckBlockNum < _blockNumArr.Max())
         {
             _maxCheckBlockNum = _blockNumArr.Max();
+            _cntLoop = 0;
         }
 
         if (_minCheckBlockNum < _blockNumArr.Min())

@@ -92,10 +92,13 @@ public class DebugTests
     {
         var device = new Device(_server);
         string output = device.Run("wait 5\nclick _btnStartNormal\nwait 4\nclick _btnNurieImage\nwait 5\nshow\nclick BtnShowBlockPartsNum\n"
-            + "click BtnOpenEditWindow\n" + Set("Ink", 20) + "click BtnAutoClear\nwait 1\nclick btnNurieColor2\ntap blockParts1\nwait 4\nshow\n", debug: true);
+            + "click BtnOpenEditWindow\n" + Set("Ink", 20) + "click BtnAutoClear\nwait 1\nclick btnNurieColor2\ntap blockParts1\nwait 4\nshow\n"
+            + "click btnOk\nwait 4\nclick BtnSelectGallery\nwait 2\nclick _btnNurieImage\nwait 5\nclick BtnAutoClear\nwait 6\n", debug: true);
         Assert.Single(Regex.Matches(output, "\"6\""));
         Assert.Contains("\"020\"", output);
         Assert.Contains("[button] btnOk", output);
         Assert.Contains("[2,0,1,0,1,0]", device.File("gameDataRoot/game/nurie10004/clearBlockPartsColorNum10004"));
+        // The solver also colours the 100-part picture 10006, whose search the stall watch follows.
+        Assert.Equal(2, Regex.Matches(File.ReadAllText(Path.Combine(device.DeviceDir, "..", "unity.log")), "CheckCorrectFunc 完了").Count);
     }
 }
