@@ -38,14 +38,12 @@ public class DebugGachaNurieEditor : MonoBehaviour {
     private int _nurieNum;
     void Start() {
         this._lockPanelGo.SetActive(false);
-        // Only logs each QId; _maxNurieCnt ends up as the length of the last gallery, even though
-        // paging always indexes gallery 0.
+        // Logs each QId; _maxNurieCnt is the length of gallery 0, the gallery paging indexes.
         for (int gallryNum = 0; gallryNum < StatusManager.NurieByPremiumGalleryDataArr.Length; gallryNum++) {
             for (int nurieNumInGallery = 0; nurieNumInGallery < StatusManager.NurieByPremiumGalleryDataArr[gallryNum].Length; nurieNumInGallery++) {
                 Debug.Log("StatusManager.NurieByPremiumGalleryDataArr[" + gallryNum + "][" + nurieNumInGallery + "].QId: " + StatusManager.NurieByPremiumGalleryDataArr[gallryNum][nurieNumInGallery].QId);
             }
-            // Every pass overwrites this, so with galleries of 10 and 7 pictures the value is 7.
-            this._maxNurieCnt = StatusManager.NurieByPremiumGalleryDataArr[gallryNum].Length;
+            this._maxNurieCnt = StatusManager.NurieByPremiumGalleryDataArr[0].Length;
         }
 
         this._btnClose.onClick.AddListener(() => {
@@ -173,9 +171,9 @@ public class DebugGachaNurieEditor : MonoBehaviour {
         this._lockPanelRootGo.transform.DetachChildren();
 
         int unlockCnt = 0;
-        // The tile state is keyed by the number in the QId, e.g. "id12" gives 12, read from
-        // gallery 0.
-        int nurieNum = System.Convert.ToInt32(StatusManager.NurieByPremiumGalleryDataArr[0][this._galleryInArrNum].QId.Replace("id", ""));
+        // The tile state is keyed by the number in the asset name, e.g. "nurie12" gives 12, read
+        // from gallery 0, the same key the clicks and the gacha itself use.
+        int nurieNum = this.GetQAssetNameFromNurieAssetNumFunc(StatusManager.NurieByPremiumGalleryDataArr[0][this._galleryInArrNum].QAssetName);
         int[] unlockArr = DataManager.Instance.GetGachaUnlockPanelNumArrByNurieFunc(nurieNum);
         // Tiles form a square grid; 25 tiles give 5 per row.
         float root = Mathf.Sqrt(StatusManager.GachaPanelMaxNum);
@@ -231,8 +229,8 @@ public class DebugGachaNurieEditor : MonoBehaviour {
 
         var asstBundle = AssetBundleDownloadManager.NurieImageLoadedAssetBundleDataArr[this._selectGalleryTypeNum][this._selectGalleryNum][this._galleryInArrNum];
         string nurieNumStr = StatusManager.SelectTypeGalleryInNurieDataArr[this._selectGalleryNum][this._galleryInArrNum].QAssetName;
-        // _nurieNum comes from QAssetName, while the tile state above uses the number in QId;
-        // clicks and all-lock/unlock use _nurieNum.
+        // _nurieNum comes from QAssetName, as the tile state above; clicks and all-lock/unlock
+        // use _nurieNum.
         this._nurieNum = this.GetQAssetNameFromNurieAssetNumFunc(nurieNumStr);
         string assetName = "nurie" + this._nurieNum + "_waku";
 

@@ -33,16 +33,20 @@ public class DebugTests
         var device = new Device(_server);
         string output = device.Run("wait 5\nclick BtnOpenEditWindow\ntype " + Window + "NormalNurie/_inputFieldNurieNum 10002\n"
             + "toggle _toggleIsClear\nclick _btnDeciedNurieNum\nwait 1\nclick _btnNurieAlllock\nwait 1\n"
-            + "click BtnShowGachaNurieEdit\nwait 2\nclick _btnAllLock\nclick panel3\nwait 1\nshow\nclick _btnAllUnlock\nwait 1\nshow\n", debug: true);
+            + "click BtnShowGachaNurieEdit\nwait 2\nclick _btnAllLock\nclick panel3\nwait 1\nshow\nclick _btnAllUnlock\nwait 1\nshow\n"
+            + "click _btnNext\nwait 1\nshow\n", debug: true);
         Assert.Contains("true", device.File("gameDataRoot/game/nurie10002/isStageClear1St10002"));
         Assert.Contains("false", device.File("gameDataRoot/game/isUnlockSpNurieNum10002"));
         Assert.DoesNotContain("\"canPlay\": true", device.Backend("NurieData"));
-        Assert.Equal(12, Regex.Matches(device.Backend("NurieData"), "\"canPlay\": false").Count);
+        Assert.Equal(15, Regex.Matches(device.Backend("NurieData"), "\"canPlay\": false").Count);
 
         Assert.Contains("\"24 / 25\"", output);
         Assert.Contains("\"全解禁ずみです。\"", output);
         Assert.Contains("[1,1,1,1,1,1,1,1,1,1,1,1,1,1,1,1,1,1,1,1,1,1,1,1,1]", device.File("gameDataRoot/gacha/gachaUnlockNumArrByNurieFileName30001"));
         Assert.Matches("\"nurieNum\": 30001,[^}]*\"unlockNumArr\": \\[\\s*1,", device.Backend("GachaNurieData"));
+        // Paging stops at the last picture of the first premium gallery, though the second has more.
+        Assert.StartsWith("nurie asset num : 30002", output.Substring(output.LastIndexOf("nurie asset num")));
+        Assert.DoesNotContain("[button] _btnNext\n", output.Substring(output.LastIndexOf("== DEBUG_ROOT_GO")));
     }
 
     [Fact]
@@ -82,7 +86,7 @@ public class DebugTests
         Assert.Contains("Hello, NCMB!", second.Backend("TestClass"));
         Assert.Contains("\"nurie_num\": 1", second.Backend("aclTest2"));
         Assert.Contains("objList.Count:1", File.ReadAllText(Path.Combine(second.DeviceDir, "..", "unity.log")));
-        Assert.Equal(12, Regex.Matches(second.Backend("NurieData"), "\"isClear\": true").Count);
+        Assert.Equal(15, Regex.Matches(second.Backend("NurieData"), "\"isClear\": true").Count);
         Assert.Contains("== CanvasDialogLogOut", output);
         Assert.Null(second.File("ncmb_current_user.json"));
     }

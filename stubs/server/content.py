@@ -39,6 +39,7 @@ GALLERIES = [
     ("normal", 2, 2, "おはな", "Flowers", [(10005, 0, 2, 2), (10006, 0, 10, 10)]),
     ("special", 1, 1, "デイリー ボーナス", "Daily Bonus", [(1, -1, 2, 2), (2, -1, 3, 2)]),
     ("premium", 1, 1, "プレミアム", "Premium", [(30001, 0, 2, 2), (30002, 0, 3, 2)]),
+    ("premium", 2, 2, "ほうせき", "Jewels", [(30003, 0, 2, 2), (30004, 0, 2, 2), (30005, 0, 2, 2)]),
     ("collaboration", 1, 1, "コラボ", "Collaboration", [(40001, 0, 2, 2), (40002, 0, 3, 2)]),
 ]
 # Daily bonus sheets of 7 stamps: "item:value". Ink values pick the ink icon prefab (1-based).
