@@ -213,7 +213,7 @@ public class DebugEditDailySheet : MonoBehaviour
         });
 
 
-        // This listener is not cleared first, so every enable adds another reset handler.
+        _btnAllReset.onClick.RemoveAllListeners();
         _btnAllReset.onClick.AddListener(() =>
         {
             AllResetFunc();
@@ -285,12 +285,18 @@ public class DebugEditDailySheet : MonoBehaviour
         _maxSheetNum = maxSheetNum - 1;
         _textMaxSheetNum.text = "最大シート数 : " + _maxSheetNum;
 
-        return System.Convert.ToInt32(_inputFieldSheetNum.text);
+        // An empty field or one that is not a number counts as 0.
+        int sheetNum;
+        int.TryParse(_inputFieldSheetNum.text, out sheetNum);
+        return sheetNum;
     }
 
     int GetStampNumFunc()
     {
-        return System.Convert.ToInt32(_inputFieldStampNum.text);
+        // An empty field or one that is not a number counts as 0.
+        int stampNum;
+        int.TryParse(_inputFieldStampNum.text, out stampNum);
+        return stampNum;
     }
 
 

@@ -263,20 +263,19 @@ public class DebugNormalNurieEdit : MonoBehaviour {
         bool isEditColor = DataManager.Instance.GetIsDspColorEditModeFunc(nurieNum);
 
         string infoGalleryTypeNum = "normal";
-        // nurieDataClass is used here without a null check, unlike above, so a number with no data
-        // throws at this point.
-        if (nurieDataClass.QGalleryTypeNum == (int)StatusManager.GalleryNameEnum.Special) {
+        // A number with no data (nurieDataClass null) matches no type and shows "normal".
+        if (nurieDataClass?.QGalleryTypeNum == (int)StatusManager.GalleryNameEnum.Special) {
             infoGalleryTypeNum = "sp";
         }
 
-        else if (nurieDataClass.QGalleryTypeNum == (int)StatusManager.GalleryNameEnum.Premium) {
+        else if (nurieDataClass?.QGalleryTypeNum == (int)StatusManager.GalleryNameEnum.Premium) {
             infoGalleryTypeNum = "premium";
         }
 
-        else if (nurieDataClass.QGalleryTypeNum == (int)StatusManager.GalleryNameEnum.Collaboration) {
+        else if (nurieDataClass?.QGalleryTypeNum == (int)StatusManager.GalleryNameEnum.Collaboration) {
             infoGalleryTypeNum = "コラボ";
         }
-        Debug.Log("nurieDataClass.QGalleryTypeNum : " + nurieDataClass.QGalleryTypeNum);
+        Debug.Log("nurieDataClass.QGalleryTypeNum : " + nurieDataClass?.QGalleryTypeNum);
         this._textNurieStatus.text = "塗り絵番号 : " + nurieNum
             +　"\nぬりえ種類 :  : " + infoGalleryTypeNum
             +　"\nクリア状態 : " + isClear

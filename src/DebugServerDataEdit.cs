@@ -210,7 +210,10 @@ public class DebugServerDataEdit : MonoBehaviour
 
                         user.SignUpAsync((er) =>
                         {
-                            
+                            if (er != null)
+                            {
+                                LoginErrorFunc("ログインに失敗: " + er.ErrorMessage + "");
+                            }
                         });
                     }
                 });
