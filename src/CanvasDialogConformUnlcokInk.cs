@@ -45,6 +45,8 @@ public class CanvasDialogConformUnlcokInk : DornelorDialog
 
         _btnCYes.onClick.AddListener(() =>
         {
+            // Disabled at the first tap, so a tap during the server save starts no second unlock.
+            _btnCYes.enabled = false;
             StartCoroutine(SaveUnlockNurieInfoForServerFunc());
         });
 

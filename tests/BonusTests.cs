@@ -19,6 +19,13 @@ public class BonusTests
         File.WriteAllText(Path.Combine(d.DeviceDir, file), "{\"" + key + "\":" + json + "}");
     }
 
+    // The 3 ads of the day, watched two days ago.
+    internal static void SaveThreeAdsDaysAgo(Device d)
+    {
+        Save(d, "gameDataRoot/setCntNumCntRewordAdMovieInk", "setCntNum", "3");
+        Save(d, "gameDataRoot/cache/lastShowRewordAdMovieDateTimeink", "lastShowRewordAdMovieDateTime", "\"" + DateTime.Now.AddDays(-2).ToString("s") + "\"");
+    }
+
     static string Sheet(string output) { int i = output.LastIndexOf("== CanvasDailyBonus"); return i < 0 ? "" : output.Substring(i); }
 
     [Fact]
@@ -53,8 +60,7 @@ public class BonusTests
     public void TheBonusScreensAdButtonGivesOneInkAndTheRewardDialog()
     {
         var device = new Device(_server);
-        Save(device, "gameDataRoot/setCntNumCntRewordAdMovieInk", "setCntNum", "3");
-        Save(device, "gameDataRoot/cache/lastShowRewordAdMovieDateTimeink", "lastShowRewordAdMovieDateTime", "\"" + DateTime.Now.AddDays(-2).ToString("s") + "\"");
+        SaveThreeAdsDaysAgo(device);
         string output = device.Run("wait 5\nclick btnAdMovie\nwait 2\nclick btnAdMovie\nwait 2\nshow\n");
         Assert.Contains("[Ads] rewarded video shown", output);
         Assert.Single(Regex.Matches(output, "== CanvasDialogResultReward\n    \"x1\""));

@@ -1,3 +1,4 @@
+using System;
 using System.Linq;
 using System.Text.RegularExpressions;
 using Xunit;
@@ -33,6 +34,7 @@ public class SelectStageTests
         Assert.DoesNotContain("[Exception]", device.LastErrors);
     }
 
+    // Today's stamp is taken (no bonus screen), the 3 ads of an earlier day count no more; a double tap unlocks once.
     [Fact]
     public void APictureBundleTheServerLacksLeavesTheOtherCardsShown()
     {
@@ -46,17 +48,19 @@ public class SelectStageTests
     public void ThreeAdsGiveAnInkEachAndAnInkUnlockSpendsThePrice()
     {
         var device = new Device(_server);
+        BonusTests.SaveThreeAdsDaysAgo(device);
+        BonusTests.Save(device, G + "common/lastPlayAppDate", "lastPlayAppDate", "\"" + DateTime.UtcNow.AddHours(9).ToString("s") + "\"");
         string ad = "click BtnClearStatusAndAdMovie\nwait 1\n";
         string output = device.Run(Open + ad + "show\nclick _btnClose\n" + ad + "click _btnClose\n" + ad + "click _btnClose\n" + ad
-            + "show\nclick _btnUnlockNurieInk\nwait 1\nclick _btnCYes\nwait 2\nshow\n");
+            + "show\nclick _btnUnlockNurieInk\nwait 1\nclick _btnCYes\nclick _btnCYes\nwait 2\nshow\n");
         Assert.Equal(3, Count(output, "[Ads] rewarded video shown"));
         Assert.Contains("== CanvasDialogResultReward\n    \"x1\"", output);
         Assert.Contains("BtnClearStatusAndAdMovie is not a button that can be clicked", output);
-        Assert.Contains("\"004\"\n      \"000\"\n  [button] BtnClearStatusAndAdMovie\n      \"0/4まいクリア\"", output);
+        Assert.Contains("\"003\"\n      \"000\"\n  [button] BtnClearStatusAndAdMovie\n      \"0/4まいクリア\"", output);
         Assert.Contains("== CanvasDialogUnlockNurieConsumeInk", output);
-        Assert.Contains("\"hamnurieCoin\":1", device.File("appc.json"));
+        Assert.Contains("\"hamnurieCoin\":0", device.File("appc.json"));
         Assert.NotNull(device.File(G + "game/isUnlockSpNurieNum10002"));
-        Assert.Contains("\"nurieNum\": 10002", device.Backend("NurieData"));
+        Assert.Single(Regex.Matches(device.Backend("NurieData"), "\"nurieNum\": 10002"));
     }
 
     [Fact]
