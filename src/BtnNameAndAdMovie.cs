@@ -132,14 +132,14 @@ public class BtnNameAndAdMovie : MonoBehaviour
         // Skips one frame before building the URI.
         yield return null;
         string serverBaseNurieStr = "";
-        serverBaseNurieStr = StatusManager.ServerBaseNurieURL + "/dev/Android";
+        serverBaseNurieStr = StatusManager.ServerBaseNurieURL + StatusManager.ServerDir + "/Android";
         string strLocalizeName = StatusManager.Instance.GetLocalizeNameFunc ();
         URI = new Uri (serverBaseNurieStr + "/game/gamenuriename/" + strLocalizeName + "/textgamenuriename" + StatusManager.SelectNurieAssetNum1St + "_" + strLocalizeName);
         Debug.Log ("URI : " + URI);
         StartCoroutine (DownloadAssetBundle ());
     }
 
-    IEnumerator DownloadAssetBundle ()
+    IEnumerator DownloadAssetBundle (int retryCnt = 0)
     {
         HTTPRequest request = new HTTPRequest (URI).Send ();
         // Polls every 0.1 s until the request reaches Finished or a later error state.
@@ -162,9 +162,12 @@ public class BtnNameAndAdMovie : MonoBehaviour
                     request.Response.StatusCode,
                     request.Response.Message,
                     request.Response.DataAsText));
-                // A server error response retries at once with no limit or delay. The other
-                // failure states do not retry, so SetSpriteNurieNameFunc keeps waiting.
-                StartCoroutine (DownloadAssetBundle ());
+                // A server error response retries after a second, at most 3 times. After that, as
+                // after the other failure states, SetSpriteNurieNameFunc keeps waiting.
+                if (retryCnt < 3) {
+                    yield return new WaitForSeconds (1f);
+                    StartCoroutine (DownloadAssetBundle (retryCnt + 1));
+                }
             }
             break;
 

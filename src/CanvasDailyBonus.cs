@@ -252,7 +252,7 @@ public class CanvasDailyBonus : MonoBehaviour {
 
 	private void LoadAssetBundleFunc(int nurieNum) {
 		string url = "";
-		url = StatusManager.ServerBaseNurieURL + "/dev/Android";
+		url = StatusManager.ServerBaseNurieURL + StatusManager.ServerDir + "/Android";
 
 		// The icon bundle URL and the asset name inside it both follow the pattern
 		// nurie{N}_waku136x136.
@@ -273,7 +273,7 @@ public class CanvasDailyBonus : MonoBehaviour {
 		_loadCoroutine = StartCoroutine(DownloadAssetBundle());
 	}
 
-	private IEnumerator DownloadAssetBundle() {
+	private IEnumerator DownloadAssetBundle(int retryCnt = 0) {
 		_downloading = true;
 
 		var request = new HTTPRequest(URI).Send();
@@ -304,9 +304,12 @@ public class CanvasDailyBonus : MonoBehaviour {
 					Debug.LogWarning("request.Uri" + request.Uri);
 					Debug.LogWarning(_status);
 
-					// A non-success response immediately starts another download with no limit or
-					// delay.
-					StartCoroutine(DownloadAssetBundle());
+					// A non-success response starts another download after a second, at most 3
+					// times.
+					if (retryCnt < 3) {
+						yield return new WaitForSeconds(1f);
+						StartCoroutine(DownloadAssetBundle(retryCnt + 1));
+					}
 				}
 				break;
 

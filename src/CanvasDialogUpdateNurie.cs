@@ -148,7 +148,7 @@ public class CanvasDialogUpdateNurie : DornelorDialog {
         // ディレクトリパス取得
         string tmpStr = "";
  
-        tmpStr = StatusManager.ServerBaseNurieURL + "/dev/Android";
+        tmpStr = StatusManager.ServerBaseNurieURL + StatusManager.ServerDir + "/Android";
 
         // The address is built from the picture number, for example
         // ".../icon/nuriewaku136x136/nurie42_waku136x136".

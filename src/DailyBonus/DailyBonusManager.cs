@@ -24,6 +24,7 @@ namespace DailyBonus
 
         private GameObject _dailyBonusGo;
         private string[] _getBonusArr;
+        private int _sheetRetryCnt;
 
         //表示中のスタンプステージ　（1-10：0、11-20,21-30,31-40)
         private int _nowStampNum;
@@ -135,10 +136,17 @@ namespace DailyBonus
 							 Debug.LogWarning("jsonData : " + jsonData["version"]);
 							  JsonToDailyBonusSheetClassFunc(jsonData);
 					}
-					else
+					else if (_sheetRetryCnt < 3)
 					{
+						// A server error status retries at most 3 times, then shows the error dialog.
+						_sheetRetryCnt++;
 						//マスター更新
 						DownloadDailyBonusJsonFunc();
+					}
+					else
+					{
+						errLog=req.Tag + " " + resp.StatusCode;
+						StatusManager.Instance.ShowCommonDialogFunc("ログインボーナス通信エラー："+"\n"+errLog, true);
 					}
 					break;
 

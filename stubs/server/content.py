@@ -19,10 +19,8 @@
 #   B/D/Android/selectstage/nuriename/jp/textnuriename{N}    sprite textnuriename{N}       SelectNurieClass
 #   B/D/Android/selectstage/btngallery/T/jp/btngalleryT{G}_jp sprite btnGalleryT{G}_jp     SelectGalleryClass
 #   B/D/selectstage/gallery{G}/nurie{k+(G-1)*10}_waku.png    a real PNG, normal galleries  BtnContent
-#   B//dev/Android/icon/nuriewaku136x136/nurie{N}_waku136x136 sprite nurie{N}_waku136x136  CanvasDailyBonus, CanvasDialogUpdateNurie
-#   B//dev/Android/game/gamenuriename/jp/textgamenuriename{N}_jp sprite textgamenuriename{N}_jp  BtnNameAndAdMovie
-# The last two are fetched from a fixed "dev" after a double slash; they exist under dev only, and
-# the double slash resolves because server.py's os.path.normpath collapses "//".
+#   B/D/Android/icon/nuriewaku136x136/nurie{N}_waku136x136 sprite nurie{N}_waku136x136  CanvasDailyBonus, CanvasDialogUpdateNurie
+#   B/D/Android/game/gamenuriename/jp/textgamenuriename{N}_jp sprite textgamenuriename{N}_jp  BtnNameAndAdMovie
 # time.php is answered by server.py itself.
 import json
 import os
@@ -119,7 +117,7 @@ def png(w, h, rgb):
 
 def files():
     """Yields (path under www/, str or bytes)."""
-    gallery_rows, question_rows, per_dir, dev_only = [], [], [], []
+    gallery_rows, question_rows, per_dir = [], [], []
     pic_index = 0
     for type_num, t in enumerate(TYPES):
         in_type = sorted((g for g in GALLERIES if g[0] == t), key=lambda g: g[2])
@@ -151,7 +149,7 @@ def files():
                 ]
                 if t == "normal":
                     per_dir.append(("selectstage/gallery%d/nurie%d_waku.png" % (g, order + (g - 1) * 10), png(8, 8, palette[0])))
-                dev_only += [
+                per_dir += [
                     ("Android/icon/nuriewaku136x136/nurie%d_waku136x136" % n, bundle("nurie%d_waku136x136" % n, ["nurie%d_waku136x136" % n])),
                     ("Android/game/gamenuriename/jp/textgamenuriename%d_jp" % n, bundle("textgamenuriename%d_jp" % n, ["textgamenuriename%d_jp" % n])),
                 ]
@@ -171,8 +169,6 @@ def files():
     for d in DIRS:
         for path, data in per_dir:
             yield "game/unity/nurieApp/%s/%s" % (d, path), data
-    for path, data in dev_only:
-        yield "game/unity/nurieApp/dev/" + path, data
 
 
 def build(www_dir):
