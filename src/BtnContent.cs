@@ -91,6 +91,13 @@ public class BtnContent : MonoBehaviour
     /// </summary>
     private void LoadTextureImageFunc(string path, string tag)
     {
+        // A reused button aborts the previous picture's pending download, so its response is
+        // neither shown nor saved under this picture's path.
+        if (_request != null)
+        {
+            _request.Abort();
+        }
+
         string spFileManePath = "gallery" + _galleryNum + "/nurie" + _nurieNum;
         string spFileFolderPath = DataManager.PathGameDataRoot + DataManager.PathCache + DataManager.PathSelectStage + spFileManePath;
         // 保存されているか確認処理

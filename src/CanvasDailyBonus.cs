@@ -145,7 +145,8 @@ public class CanvasDailyBonus : MonoBehaviour {
 			_imageLastDayNurie.color = Color.gray;
 		}
 
-		if(nowStampNum == 6) {
+		// Only the run that grants the seventh stamp (isUpdateSheet) unlocks the picture.
+		if(nowStampNum == 6 && isUpdateSheet) {
 			// The unlock uses _nurieNum as set by the sheet loop above. If the sheet has no nurie
 			// entry, it keeps its previous value, which defaults to 0.
 			DataManager.Instance.SetUnlockNurieNumFunc(_nurieNum, true);

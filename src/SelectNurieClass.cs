@@ -424,12 +424,14 @@ public class SelectNurieClass : MonoBehaviour
             // ロードできるまで待機
             yield return file;
 
+            // Each read of file.texture makes a new texture, so it is read once.
+            Texture2D tex = file.texture;
             // The pivot is the bottom-left corner, unlike the centered pivot of the bundle sprite.
-            Sprite mySp = Sprite.Create(file.texture, new Rect(0, 0, file.texture.width, file.texture.height), Vector2.zero);
+            Sprite mySp = Sprite.Create(tex, new Rect(0, 0, tex.width, tex.height), Vector2.zero);
             _imageNurie.sprite = mySp;
 
             // リソースの開放
-            Destroy(file.texture);
+            file.Dispose();
             // 復元ボタンは非アクティブのままにしておく
         }
         // クリアした後で、スクリーンショット画像が存在してなかったら

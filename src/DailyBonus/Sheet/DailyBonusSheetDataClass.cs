@@ -23,9 +23,7 @@ public class DailyBonusSheetDataClass : MonoBehaviour
 		// Every row has exactly seven entries; callers indexing by day within a row rely on this
 		// length.
 		_sheetDataArr[1]	= new string[] { "ink2", "ink1" , "illust_10004" , "ink1" , "illust_10005" , "ink2" , "illust_10006" };
-		// This entry's text differs in form from the other illustration ids in the table, so it is
-		// kept as it stands here.
-		_sheetDataArr[2]	= new string[] { "ink3", "ink1" , "1illust_0007" , "ink1" , "ink2" , "ink1" , "illust_10008" };
+		_sheetDataArr[2]	= new string[] { "ink3", "ink1" , "illust_10007" , "ink1" , "ink2" , "ink1" , "illust_10008" };
 		_sheetDataArr[3]	= new string[] { "ink2", "ink1" , "illust_10009" , "ink1" , "ink1" , "illust_10010" , "illust_10011"  };
 		_sheetDataArr[4]	= new string[] { "ink3", "ink1" , "ink2" , "illust_10012" , "ink1" , "ink1" , "illust_10013"  };
 		_sheetDataArr[5]	= new string[] { "ink1", "illust_10014" , "ink1" , "illust_10015" , "ink2" , "ink1" , "illust_10016"  };

@@ -7,7 +7,7 @@ using UnityEngine.StandIn;
 
 namespace UnityEngine
 {
-    public class WWW : CustomYieldInstruction
+    public class WWW : CustomYieldInstruction, IDisposable
     {
         private readonly string _url;
         private bool _isDone;
@@ -78,6 +78,12 @@ namespace UnityEngine
         public override bool keepWaiting
         {
             get { return !_isDone; }
+        }
+
+        /// <summary>Frees the download; the stand-in drops the bytes it holds.</summary>
+        public void Dispose()
+        {
+            _bytes = new byte[0];
         }
     }
 }
