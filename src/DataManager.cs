@@ -931,8 +931,7 @@ public class DataManager : MonoBehaviour {
 	 */
 	public int GetTotalTicketNumFunc(){
 		int total = 0;
-		// A missing file reads as 0 tickets. A stored value is returned as loaded, with no range
-		// check.
+		// A missing file reads as 0 tickets; the count returned is held between 0 and 99999.
 		if(ES3.FileExists(_totalTicketNumFileName)){
 			try{
 				total = ES3.Load<int>(_totalTicketNumKey, _totalTicketNumFileName);
@@ -941,18 +940,15 @@ public class DataManager : MonoBehaviour {
 				ES3.DeleteFile (_totalTicketNumFileName);
 				throw;
 			}
-		}else {
-			// This branch is reached only when no file exists, so total is still 0 here.
-			int maxTicket = 99999;
+		}
+		int maxTicket = 99999;
 
-			if(total > maxTicket){
-				total = maxTicket;
-			}
+		if(total > maxTicket){
+			total = maxTicket;
+		}
 
-			if(total < 0){
-				total = 0;
-			}
-			return total;
+		if(total < 0){
+			total = 0;
 		}
 		return total;
 	}

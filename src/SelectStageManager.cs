@@ -137,8 +137,8 @@ public class SelectStageManager : MonoBehaviour
         if (!_nowLoadingGo)
         {
             ShowNowLoadingFunc();
-            _nowLoadingGo.SetActive(true);
         }
+        _nowLoadingGo.SetActive(true);
 
         Resources.UnloadUnusedAssets();
 

@@ -136,6 +136,16 @@ namespace DailyBonus
         }
 
 
+        private void OnEnable()
+        {
+			// Start runs once, so a re-enable sets up again what OnDisable stopped; the first
+			// enable, before Start, is left to Start.
+			if(_btnAdMovie)
+			{
+				StartCoroutine(SetAdMovieBtnFunc());
+			}
+		}
+
         private void OnDisable()
         {
 			StopAllCoroutines();

@@ -76,8 +76,8 @@ public class CanvasDialogGetRewardItem : MonoBehaviour
 		// Hidden here and shown again by EffectAnimationFunc, which starts its scale from zero.
 		_imageInkGo.SetActive( false );
 
-		// Runs the effects once on Start; InitFunc runs them again, so both tween sets may
-		// overlap.
+		// Runs the effects on Start too; each run first stops the tweens of an earlier run
+		// (InitFunc's), so they play once.
 		EffectAnimationFunc();
 
 		// ステータスマネージャーの setCanvasAcceptVal関数呼び出し
@@ -110,6 +110,7 @@ public class CanvasDialogGetRewardItem : MonoBehaviour
 		_particleGo.SetActive( false );
 
 		// キラキラの大きさを変えるアニメーション(ひよこ出現タイミングに合わせて設定)
+		_particleGo.transform.DOKill();
 		_particleGo.transform
 			.DOScale( 1.0f, 1.0f + 0.25f * _hiyokoRootGo.transform.childCount )
 			.OnComplete( () =>
@@ -129,6 +130,7 @@ public class CanvasDialogGetRewardItem : MonoBehaviour
 			Debug.Log("go : " + childGo);
 
 			// 大きさを0に
+			childGo.transform.DOKill();
 			childGo.transform.localScale = Vector3.zero;
 
 			// アクティブに
@@ -142,6 +144,7 @@ public class CanvasDialogGetRewardItem : MonoBehaviour
 		}
 
 		// インク画像の大きさを変えるアニメーション
+		_imageInkGo.transform.DOKill();
 		_imageInkGo.transform.localScale = Vector3.zero;
 		// Starts at the same time as the sparkle, 1.0 + 0.25 x chick count seconds, e.g. 2.0 s for
 		// four chicks.
