@@ -67,6 +67,21 @@ public class BonusTests
         Assert.Contains("\"002\"", Sheet(output));
     }
 
+    // Files the server lacks: the sheet picture's icon is asked for 4 times; the sheet too, and then the bonus error dialog shows.
+    [Fact]
+    public void ASheetIconOrASheetTheServerLacksIsAskedForFourTimes()
+    {
+        using var own = ServerFixture.OwnFiles(out string www);
+        string release = Path.Combine(www, "game/unity/nurieApp/release/");
+        File.Delete(release + "Android/icon/nuriewaku136x136/nurie2_waku136x136");
+        Assert.Contains("\"1枚目!\"", Sheet(new Device(_server).Run("wait 6\nshow\n", serverUrl: own.Url)));
+        Assert.Equal(4, own.Requests("nurie2_waku136x136"));
+        File.Delete(release + "json/dailyBonusSheet_json.txt");
+        int sheets = own.Requests("dailyBonusSheet_json");
+        Assert.Contains("ログインボーナス通信エラー", new Device(_server).Run("wait 5\nshow\n", serverUrl: own.Url));
+        Assert.Equal(sheets + 4, own.Requests("dailyBonusSheet_json"));
+    }
+
     [Fact]
     public void TheInkCounterOpensTheItemStoreWhichClosesWithNoPurchase()
     {

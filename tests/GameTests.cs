@@ -29,11 +29,19 @@ public class GameTests
         Assert.DoesNotContain("[Exception]", device.LastErrors);
     }
 
+    // Files the server lacks: the title-name bundle is asked for 4 times, the contact rows show the quit-only error dialog.
     [Fact]
-    public void AContactFileTheServerLacksShowsTheQuitOnlyErrorDialog()
+    public void PictureFilesTheServerLacks()
     {
         using var own = ServerFixture.OwnFiles(out string www);
-        File.Delete(Path.Combine(www, "game/unity/nurieApp/release/json/game/nurie/nurieBlockPartsInfo10001.txt"));
+        string release = Path.Combine(www, "game/unity/nurieApp/release/");
+        File.Delete(release + "Android/game/gamenuriename/jp/textgamenuriename10001_jp");
+        var device = new Device(_server);   // today's 3 ads are watched, so the ad button shows the title name
+        BonusTests.Save(device, "gameDataRoot/setCntNumCntRewordAdMovieInk", "setCntNum", "3");
+        BonusTests.Save(device, "gameDataRoot/cache/lastShowRewordAdMovieDateTimeink", "lastShowRewordAdMovieDateTime", "\"" + System.DateTime.UtcNow.AddHours(9).ToString("s") + "\"");
+        device.Run(Open + "wait 2\n", serverUrl: own.Url);
+        Assert.Equal(4, own.Requests("textgamenuriename10001_jp"));
+        File.Delete(release + "json/game/nurie/nurieBlockPartsInfo10001.txt");
         string output = new Device(_server).Run(Open + "show\n", serverUrl: own.Url);
         Assert.Contains("[button] _btnAppQuit\n    \"nurieBlockParts json load error.\\n\"", output);
     }

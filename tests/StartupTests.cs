@@ -69,7 +69,7 @@ public class StartupTests
     public void ACatalogueWithANewerPictureThanTheCachedOneShowsTheUpdateNotice()
     {
         using var own = ServerFixture.OwnFiles(out string www);
-        File.Delete(Path.Combine(www, "game/unity/nurieApp/dev/Android/icon/nuriewaku136x136/nurie40002_waku136x136"));
+        File.Delete(Path.Combine(www, "game/unity/nurieApp/release/Android/icon/nuriewaku136x136/nurie40002_waku136x136"));
         var device = new Device(_server);
         Assert.DoesNotContain("CanvasDialogUpdateNurie", device.Run("wait 5\nshow\n", serverUrl: own.Url));
         string cache = Path.Combine(device.DeviceDir, "gameDataRoot/cache/localNurieJsonData");

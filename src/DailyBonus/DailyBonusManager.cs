@@ -127,9 +127,8 @@ namespace DailyBonus
 						Debug.LogWarning("resp.Data.ToString() : " + resp.Data.ToString());
 						string jsonText = resp.DataAsText;
 
-						// Removes every whitespace character before parsing, including any spaces
-						// inside string values.
-						jsonText = new Regex(@"\s+").Replace(jsonText,"");
+						// Removes only a byte order mark before parsing; spaces inside string values stay.
+						jsonText = new Regex(@"\uFEFF").Replace(jsonText,"");
 
 							 var jsonData = JsonMapper.ToObject(jsonText);
 
