@@ -19,11 +19,11 @@ public class BonusTests
         File.WriteAllText(Path.Combine(d.DeviceDir, file), "{\"" + key + "\":" + json + "}");
     }
 
-    // The 3 ads of the day, watched two days ago.
-    internal static void SaveThreeAdsDaysAgo(Device d)
+    // The 3 ads of a day, the last watched at lastShown.
+    internal static void SaveThreeAds(Device d, DateTime lastShown)
     {
         Save(d, "gameDataRoot/setCntNumCntRewordAdMovieInk", "setCntNum", "3");
-        Save(d, "gameDataRoot/cache/lastShowRewordAdMovieDateTimeink", "lastShowRewordAdMovieDateTime", "\"" + DateTime.Now.AddDays(-2).ToString("s") + "\"");
+        Save(d, "gameDataRoot/cache/lastShowRewordAdMovieDateTimeink", "lastShowRewordAdMovieDateTime", "\"" + lastShown.ToString("s") + "\"");
     }
 
     static string Sheet(string output) { int i = output.LastIndexOf("== CanvasDailyBonus"); return i < 0 ? "" : output.Substring(i); }
@@ -60,7 +60,7 @@ public class BonusTests
     public void TheBonusScreensAdButtonGivesOneInkAndTheRewardDialog()
     {
         var device = new Device(_server);
-        SaveThreeAdsDaysAgo(device);
+        SaveThreeAds(device, DateTime.Now.AddDays(-2));
         string output = device.Run("wait 5\nclick btnAdMovie\nwait 2\nclick btnAdMovie\nwait 2\nshow\n");
         Assert.Contains("[Ads] rewarded video shown", output);
         Assert.Single(Regex.Matches(output, "== CanvasDialogResultReward\n    \"x1\""));
@@ -71,8 +71,7 @@ public class BonusTests
     [Fact]
     public void ASheetIconOrASheetTheServerLacksIsAskedForFourTimes()
     {
-        using var own = ServerFixture.OwnFiles(out string www);
-        string release = Path.Combine(www, "game/unity/nurieApp/release/");
+        using var own = ServerFixture.OwnFiles(out string release);
         File.Delete(release + "Android/icon/nuriewaku136x136/nurie2_waku136x136");
         Assert.Contains("\"1枚目!\"", Sheet(new Device(_server).Run("wait 6\nshow\n", serverUrl: own.Url)));
         Assert.Equal(4, own.Requests("nurie2_waku136x136"));

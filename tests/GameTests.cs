@@ -33,12 +33,10 @@ public class GameTests
     [Fact]
     public void PictureFilesTheServerLacks()
     {
-        using var own = ServerFixture.OwnFiles(out string www);
-        string release = Path.Combine(www, "game/unity/nurieApp/release/");
+        using var own = ServerFixture.OwnFiles(out string release);
         File.Delete(release + "Android/game/gamenuriename/jp/textgamenuriename10001_jp");
         var device = new Device(_server);   // today's 3 ads are watched, so the ad button shows the title name
-        BonusTests.Save(device, "gameDataRoot/setCntNumCntRewordAdMovieInk", "setCntNum", "3");
-        BonusTests.Save(device, "gameDataRoot/cache/lastShowRewordAdMovieDateTimeink", "lastShowRewordAdMovieDateTime", "\"" + System.DateTime.UtcNow.AddHours(9).ToString("s") + "\"");
+        BonusTests.SaveThreeAds(device, System.DateTime.UtcNow.AddHours(9));
         device.Run(Open + "wait 2\n", serverUrl: own.Url);
         Assert.Equal(4, own.Requests("textgamenuriename10001_jp"));
         File.Delete(release + "json/game/nurie/nurieBlockPartsInfo10001.txt");

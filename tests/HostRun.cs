@@ -18,10 +18,12 @@ public sealed class ServerFixture : IDisposable
 
     public ServerFixture() : this(null) { }
 
-    /// <summary>A second server on its own copy of the content files, which the test may then change.</summary>
-    public static ServerFixture OwnFiles(out string www)
+    /// <summary>A second server on its own copy of the content files, which the test may then change
+    /// (release: the folder a start without --debug reads, ending in a slash).</summary>
+    public static ServerFixture OwnFiles(out string release)
     {
-        www = Path.Combine(Path.GetTempPath(), "nurie-tests", Guid.NewGuid().ToString("N"), "www");
+        string www = Path.Combine(Path.GetTempPath(), "nurie-tests", Guid.NewGuid().ToString("N"), "www");
+        release = Path.Combine(www, "game/unity/nurieApp/release/");
         return new ServerFixture(www);
     }
 

@@ -38,8 +38,8 @@ public class SelectStageTests
     [Fact]
     public void APictureBundleTheServerLacksLeavesTheOtherCardsShown()
     {
-        using var own = ServerFixture.OwnFiles(out string www);
-        System.IO.File.Delete(System.IO.Path.Combine(www, "game/unity/nurieApp/release/Android/selectstage/wakuimage/nurie10002_waku"));
+        using var own = ServerFixture.OwnFiles(out string release);
+        System.IO.File.Delete(release + "Android/selectstage/wakuimage/nurie10002_waku");
         string output = new Device(_server).Run(Open + "wait 4\nshow\n", serverUrl: own.Url);
         Assert.Equal(4, Count(Cards(output)[0], "[button] _btnNurieImage"));
     }
@@ -48,7 +48,7 @@ public class SelectStageTests
     public void ThreeAdsGiveAnInkEachAndAnInkUnlockSpendsThePrice()
     {
         var device = new Device(_server);
-        BonusTests.SaveThreeAdsDaysAgo(device);
+        BonusTests.SaveThreeAds(device, DateTime.Now.AddDays(-2));
         BonusTests.Save(device, G + "common/lastPlayAppDate", "lastPlayAppDate", "\"" + DateTime.UtcNow.AddHours(9).ToString("s") + "\"");
         string ad = "click BtnClearStatusAndAdMovie\nwait 1\n";
         string output = device.Run(Open + ad + "show\nclick _btnClose\n" + ad + "click _btnClose\n" + ad + "click _btnClose\n" + ad

@@ -44,8 +44,8 @@ public class StartupTests
         Assert.Contains("[Quit]", output);
 
         // A catalogue file the server lacks, then one it serves cut short.
-        using var own = ServerFixture.OwnFiles(out string www);
-        string json = Path.Combine(www, "game/unity/nurieApp/release/json/");
+        using var own = ServerFixture.OwnFiles(out string release);
+        string json = release + "json/";
         File.Delete(json + "nurie_json.txt");
         Assert.Contains("nurie load error.\\nネットワークエラー404。", new Device(_server).Run("wait 4\nshow\n", serverUrl: own.Url));
         File.WriteAllText(json + "gallery_json.txt", "{\"version\": ");
@@ -68,8 +68,8 @@ public class StartupTests
     [Fact]
     public void ACatalogueWithANewerPictureThanTheCachedOneShowsTheUpdateNotice()
     {
-        using var own = ServerFixture.OwnFiles(out string www);
-        File.Delete(Path.Combine(www, "game/unity/nurieApp/release/Android/icon/nuriewaku136x136/nurie40002_waku136x136"));
+        using var own = ServerFixture.OwnFiles(out string release);
+        File.Delete(release + "Android/icon/nuriewaku136x136/nurie40002_waku136x136");
         var device = new Device(_server);
         Assert.DoesNotContain("CanvasDialogUpdateNurie", device.Run("wait 5\nshow\n", serverUrl: own.Url));
         string cache = Path.Combine(device.DeviceDir, "gameDataRoot/cache/localNurieJsonData");
