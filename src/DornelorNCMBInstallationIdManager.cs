@@ -3,7 +3,7 @@ using System.Collections.Generic;
 using UnityEngine;
 using NCMB;
 using System;
-using SystemDataTable;
+using System.Data;
 
 /// <summary>
 /// アプリ側の端末の Installation ID と サーバー側の Installation ID の照合を行う

@@ -1,5 +1,4 @@
 // 読み込まれているが、このプロジェクトでは中身を持たない名前空間
-namespace SystemDataTable { }
 namespace Common.Define { }
 namespace Extensions { }
 namespace BestHTTP.SignalR.Connections { }
