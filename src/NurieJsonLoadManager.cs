@@ -107,7 +107,7 @@ public class NurieJsonLoadManager : MonoBehaviour
         //DOwnload前にキャッシュの削除
         HTTPCacheService.BeginClear();
 
-        //E1.ポータル_タイトル_サーバーダウンロード_シーン1
+        //ポータル_タイトル_サーバーダウンロード_シーン1
         string url;
         url = StatusManager.ServerBaseNurieURL + StatusManager.ServerDir + "/json/" + jsonFileName + ".txt";
 
@@ -313,14 +313,14 @@ public class NurieJsonLoadManager : MonoBehaviour
         return (q);
     }
 
-	//S4.メインギャラリーシーン呼び出し
+	//メインギャラリーシーン呼び出し
 	void SetGalleryDataArrFunc ()
 	{
         StatusManager.GalleryDataClass[] tmpGalleryDataClassArr = new StatusManager.GalleryDataClass[StatusManager.JsonPlaneGalleryDataClassArr.Length];
         System.Array.Copy(StatusManager.JsonPlaneGalleryDataClassArr, tmpGalleryDataClassArr, StatusManager.JsonPlaneGalleryDataClassArr.Length);
 
-        List<StatusManager.GalleryDataClass> _gukiList = new List<StatusManager.GalleryDataClass>();
-        List<StatusManager.GalleryDataClass> _boozeList = new List<StatusManager.GalleryDataClass>();
+        List<StatusManager.GalleryDataClass> _normalList = new List<StatusManager.GalleryDataClass>();
+        List<StatusManager.GalleryDataClass> _specialList = new List<StatusManager.GalleryDataClass>();
         List<StatusManager.GalleryDataClass> _premiumList = new List<StatusManager.GalleryDataClass>();
         List<StatusManager.GalleryDataClass> _collaborationList = new List<StatusManager.GalleryDataClass>();
 
@@ -329,12 +329,12 @@ public class NurieJsonLoadManager : MonoBehaviour
         {
             if (tmpGalleryDataClassArr[j].GalleryTypeNum == 0)//G:Normal
             {
-                _gukiList.Add(tmpGalleryDataClassArr[j]);
+                _normalList.Add(tmpGalleryDataClassArr[j]);
 
             }
             else if (tmpGalleryDataClassArr[j].GalleryTypeNum == 1)//G:Special
             {
-                _boozeList.Add(tmpGalleryDataClassArr[j]);
+                _specialList.Add(tmpGalleryDataClassArr[j]);
             }
             else if (tmpGalleryDataClassArr[j].GalleryTypeNum == 2)//G:Premium
             {
@@ -346,13 +346,13 @@ public class NurieJsonLoadManager : MonoBehaviour
             }
         }
 
-        StatusManager.ReOrderNormalGalleryDataArr = new StatusManager.GalleryDataClass[_gukiList.Count];
-        StatusManager.ReOrderSpecialGalleryDataArr = new StatusManager.GalleryDataClass[_boozeList.Count];
+        StatusManager.ReOrderNormalGalleryDataArr = new StatusManager.GalleryDataClass[_normalList.Count];
+        StatusManager.ReOrderSpecialGalleryDataArr = new StatusManager.GalleryDataClass[_specialList.Count];
         StatusManager.ReOrderPremiumGalleryDataArr = new StatusManager.GalleryDataClass[_premiumList.Count];
         StatusManager.ReOrderCollaborationGalleryDataArr = new StatusManager.GalleryDataClass[_collaborationList.Count];
 
-        System.Array.Copy(_gukiList.ToArray(), StatusManager.ReOrderNormalGalleryDataArr, _gukiList.Count);
-        System.Array.Copy(_boozeList.ToArray(), StatusManager.ReOrderSpecialGalleryDataArr, _boozeList.Count);
+        System.Array.Copy(_normalList.ToArray(), StatusManager.ReOrderNormalGalleryDataArr, _normalList.Count);
+        System.Array.Copy(_specialList.ToArray(), StatusManager.ReOrderSpecialGalleryDataArr, _specialList.Count);
         System.Array.Copy(_premiumList.ToArray(), StatusManager.ReOrderPremiumGalleryDataArr, _premiumList.Count);
         System.Array.Copy(_collaborationList.ToArray(), StatusManager.ReOrderCollaborationGalleryDataArr, _collaborationList.Count);
 
@@ -376,7 +376,7 @@ public class NurieJsonLoadManager : MonoBehaviour
         IsInitGalleryDataArr = true;
     }
 
-	//S4.メインギャラリーシーン呼び出し
+	//メインギャラリーシーン呼び出し
 	public void SetGalleryInNurieDataArrFunc ()
 	{
 
@@ -386,23 +386,23 @@ public class NurieJsonLoadManager : MonoBehaviour
 		StatusManager.NurieDataClass[] _nurieAllDataClassArr = StatusManager.NurieAllDataClassArr;
 
 		//全ギャラリー2次元配列を用意する.
-		StatusManager.NurieDataClass[][] gukiNurieAllDataClassArr = new StatusManager.NurieDataClass[StatusManager.ReOrderNormalGalleryDataArr.Length][]; //外側
-		StatusManager.NurieDataClass[][] boozeNurieAllDataClassArr = new StatusManager.NurieDataClass[StatusManager.ReOrderSpecialGalleryDataArr.Length][]; //外側
-		StatusManager.NurieDataClass[][] primemNurieAllDataClassArr = new StatusManager.NurieDataClass[StatusManager.ReOrderPremiumGalleryDataArr.Length][]; //外側
+		StatusManager.NurieDataClass[][] normalNurieAllDataClassArr = new StatusManager.NurieDataClass[StatusManager.ReOrderNormalGalleryDataArr.Length][]; //外側
+		StatusManager.NurieDataClass[][] specialNurieAllDataClassArr = new StatusManager.NurieDataClass[StatusManager.ReOrderSpecialGalleryDataArr.Length][]; //外側
+		StatusManager.NurieDataClass[][] premiumNurieAllDataClassArr = new StatusManager.NurieDataClass[StatusManager.ReOrderPremiumGalleryDataArr.Length][]; //外側
 		StatusManager.NurieDataClass[][] collaNurieAllDataClassArr = new StatusManager.NurieDataClass[StatusManager.ReOrderCollaborationGalleryDataArr.Length][]; //外側
 
 		//list
-		List<StatusManager.NurieDataClass> gukiNurieList = new List<StatusManager.NurieDataClass>();
-		List<StatusManager.NurieDataClass> boozeNurieList = new List<StatusManager.NurieDataClass>();
+		List<StatusManager.NurieDataClass> normalNurieList = new List<StatusManager.NurieDataClass>();
+		List<StatusManager.NurieDataClass> specialNurieList = new List<StatusManager.NurieDataClass>();
 		List<StatusManager.NurieDataClass> premiumNurieList = new List<StatusManager.NurieDataClass>();
 		List<StatusManager.NurieDataClass> collabNurieList = new List<StatusManager.NurieDataClass>();
 
 		for (int m = 0; m < _nurieAllDataClassArr.Length; m++) {
 			if (_nurieAllDataClassArr [m].QGalleryTypeNum == 0) {//G:Normal
-				gukiNurieList.Add (_nurieAllDataClassArr [m]);
+				normalNurieList.Add (_nurieAllDataClassArr [m]);
 			}
 			if (_nurieAllDataClassArr [m].QGalleryTypeNum == 1) {//G:Special
-				boozeNurieList.Add (_nurieAllDataClassArr [m]);
+				specialNurieList.Add (_nurieAllDataClassArr [m]);
 			}
 			if (_nurieAllDataClassArr [m].QGalleryTypeNum == 2) {//G:Premium
 				premiumNurieList.Add (_nurieAllDataClassArr [m]);
@@ -414,27 +414,27 @@ public class NurieJsonLoadManager : MonoBehaviour
 
 		//グループ別にNurieのデータを格納
 		for (int n = 0; n < StatusManager.ReOrderNormalGalleryDataArr.Length; n++) {
-			gukiNurieAllDataClassArr [n] = new StatusManager.NurieDataClass[0];
-			for (int o = 0; o < gukiNurieList.Count; o++) {
-				if (gukiNurieList [o].QGalleryNum == n) {
-					System.Array.Resize (ref gukiNurieAllDataClassArr [n], gukiNurieAllDataClassArr [n].Length + 1);
-					gukiNurieAllDataClassArr [n] [gukiNurieAllDataClassArr [n].Length - 1] = gukiNurieList [o];
+			normalNurieAllDataClassArr [n] = new StatusManager.NurieDataClass[0];
+			for (int o = 0; o < normalNurieList.Count; o++) {
+				if (normalNurieList [o].QGalleryNum == n) {
+					System.Array.Resize (ref normalNurieAllDataClassArr [n], normalNurieAllDataClassArr [n].Length + 1);
+					normalNurieAllDataClassArr [n] [normalNurieAllDataClassArr [n].Length - 1] = normalNurieList [o];
 				}
 			}
-			System.Array.Sort (gukiNurieAllDataClassArr [n], delegate(StatusManager.NurieDataClass x, StatusManager.NurieDataClass y) {
+			System.Array.Sort (normalNurieAllDataClassArr [n], delegate(StatusManager.NurieDataClass x, StatusManager.NurieDataClass y) {
 				return x.QOrderNum - y.QOrderNum;
 			});
 		}
 
 		for (int n = 0; n < StatusManager.ReOrderSpecialGalleryDataArr.Length; n++) {
-			boozeNurieAllDataClassArr [n] = new StatusManager.NurieDataClass[0];
-			for (int o = 0; o < boozeNurieList.Count; o++) {
-				if (boozeNurieList [o].QGalleryNum == n) {
-					System.Array.Resize (ref boozeNurieAllDataClassArr [n], boozeNurieAllDataClassArr [n].Length + 1);
-					boozeNurieAllDataClassArr [n] [boozeNurieAllDataClassArr [n].Length - 1] = boozeNurieList [o];
+			specialNurieAllDataClassArr [n] = new StatusManager.NurieDataClass[0];
+			for (int o = 0; o < specialNurieList.Count; o++) {
+				if (specialNurieList [o].QGalleryNum == n) {
+					System.Array.Resize (ref specialNurieAllDataClassArr [n], specialNurieAllDataClassArr [n].Length + 1);
+					specialNurieAllDataClassArr [n] [specialNurieAllDataClassArr [n].Length - 1] = specialNurieList [o];
 				}
 			}
-			System.Array.Sort (boozeNurieAllDataClassArr [n], delegate(StatusManager.NurieDataClass x, StatusManager.NurieDataClass y) {
+			System.Array.Sort (specialNurieAllDataClassArr [n], delegate(StatusManager.NurieDataClass x, StatusManager.NurieDataClass y) {
 				return x.QOrderNum - y.QOrderNum;
 			});
 		}
@@ -442,14 +442,14 @@ public class NurieJsonLoadManager : MonoBehaviour
 		Debug.Log ("StatusManager.ReOrderPremiumGalleryDataArr.Length : "+StatusManager.ReOrderPremiumGalleryDataArr.Length);
 
 		for (int n = 0; n < StatusManager.ReOrderPremiumGalleryDataArr.Length; n++) {
-			primemNurieAllDataClassArr [n] = new StatusManager.NurieDataClass[0];
+			premiumNurieAllDataClassArr [n] = new StatusManager.NurieDataClass[0];
 			for (int o = 0; o < premiumNurieList.Count; o++) {
 				if (premiumNurieList [o].QGalleryNum == n) {
-					System.Array.Resize (ref primemNurieAllDataClassArr [n], primemNurieAllDataClassArr [n].Length + 1);
-					primemNurieAllDataClassArr [n] [primemNurieAllDataClassArr [n].Length - 1] = premiumNurieList [o];
+					System.Array.Resize (ref premiumNurieAllDataClassArr [n], premiumNurieAllDataClassArr [n].Length + 1);
+					premiumNurieAllDataClassArr [n] [premiumNurieAllDataClassArr [n].Length - 1] = premiumNurieList [o];
 				}
 			}
-			System.Array.Sort (primemNurieAllDataClassArr [n], delegate(StatusManager.NurieDataClass x, StatusManager.NurieDataClass y) {
+			System.Array.Sort (premiumNurieAllDataClassArr [n], delegate(StatusManager.NurieDataClass x, StatusManager.NurieDataClass y) {
 				return x.QOrderNum - y.QOrderNum;
 			});
 		}
@@ -467,9 +467,9 @@ public class NurieJsonLoadManager : MonoBehaviour
 			});
 		}
 
-		StatusManager.NurieByNormalGalleryDataArr = gukiNurieAllDataClassArr;
-		StatusManager.NurieBySpecialGalleryDataArr = boozeNurieAllDataClassArr;
-		StatusManager.NurieByPremiumGalleryDataArr = primemNurieAllDataClassArr;
+		StatusManager.NurieByNormalGalleryDataArr = normalNurieAllDataClassArr;
+		StatusManager.NurieBySpecialGalleryDataArr = specialNurieAllDataClassArr;
+		StatusManager.NurieByPremiumGalleryDataArr = premiumNurieAllDataClassArr;
 		StatusManager.NurieByCollaborationGalleryDataArr = collaNurieAllDataClassArr;
 
         IsInitGalleryInNurieDataArr = true;
