@@ -364,7 +364,7 @@ public class StatusManager : MonoBehaviour
   {
     Debug.LogError("ShowCommonDialogFunc msg : " + msg);
 
-    GameObject dialogGo = Instantiate(Resources.Load<GameObject>("Prefabs/Dialog/CanvasDialogCommon")) as GameObject;
+    GameObject dialogGo = Instantiate(Resources.Load<GameObject>("Prefabs/Dialog/CanvasDialogCommon"));
     dialogGo.transform.localPosition = Vector3.zero;
     dialogGo.transform.localScale = Vector3.one;
     dialogGo.SetActive(true);
@@ -391,11 +391,9 @@ public class StatusManager : MonoBehaviour
   /// </summary>
   public int ConvertGalleryIdToGalleryArrNumFunc(string gId)
   {
-    string tmpStr = gId;
-
     for (int i=0;i < SelectReOrderGalleryDataArr.Length;i++)
     {
-      if (SelectReOrderGalleryDataArr[i].GId == tmpStr)
+      if (SelectReOrderGalleryDataArr[i].GId == gId)
       {
         return i;
       }
@@ -612,7 +610,7 @@ public class StatusManager : MonoBehaviour
     // 塗り絵アセットバンドルの解放のみ
     UnloadUpdateNurieDataForSelectStageAssetBundleArrFunc(updateNurieList);
 
-    GameObject dialogGo = Instantiate(Resources.Load<GameObject>("Prefabs/Dialog/CanvasDialogUpdateNurie")) as GameObject;
+    GameObject dialogGo = Instantiate(Resources.Load<GameObject>("Prefabs/Dialog/CanvasDialogUpdateNurie"));
     dialogGo.name = "CanvasDialogUpdateNurie";
     dialogGo.SetActive(true);
     dialogGo.GetComponent<CanvasDialogUpdateNurie>().InitFunc(updateNurieList);
@@ -823,11 +821,11 @@ public class StatusManager : MonoBehaviour
     // プログレス生成
     if (!GameObject.Find("CanvasNowLoading"))
     {
-      GameObject ngress = Instantiate(Resources.Load<GameObject>("Prefabs/Common/CanvasNowLoading")) as GameObject;
-      ngress.name = "CanvasNowLoading";
-      ngress.SetActive(true);
+      GameObject progress = Instantiate(Resources.Load<GameObject>("Prefabs/Common/CanvasNowLoading"));
+      progress.name = "CanvasNowLoading";
+      progress.SetActive(true);
 
-      return ngress;
+      return progress;
     }
 
     return null;
