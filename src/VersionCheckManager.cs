@@ -99,24 +99,24 @@ public class VersionCheckManager : MonoBehaviour
     if (isLocalOlder)
     {
       // ローカルとサーバーの差がマイナーバージョンだけのものがある
-      bool isMeigering = false;
+      bool isForceUpdate = false;
       // Flag is true when the major or minor number is behind, as with 1.2.3 against 1.3.0. It is
       // false for a patch-only gap, as with 1.2.3 against 1.2.5.
       if (localVersion1 < semanticsVersion1 || localVersion2 < semanticsVersion2)
       {
-        isMeigering = true;
+        isForceUpdate = true;
       }
       else
       {
-        isMeigering = false;
+        isForceUpdate = false;
       }
 
-      GameObject dialogGo = Instantiate(Resources.Load<GameObject>("Prefabs/Dialog/CanvasDialogCheckVersion")) as GameObject;
+      GameObject dialogGo = Instantiate(Resources.Load<GameObject>("Prefabs/Dialog/CanvasDialogCheckVersion"));
       dialogGo.SetActive(true);
       dialogGo.name = "CanvasDialogCheckVersion";
 
       string msgStr = "新しいバージョンがリリースされました。\nバージョンアップしてください。";
-      dialogGo.GetComponent<CanvasDialogCheckVersion>().InitFunc(isMeigering, msgStr);
+      dialogGo.GetComponent<CanvasDialogCheckVersion>().InitFunc(isForceUpdate, msgStr);
 
     }
 
