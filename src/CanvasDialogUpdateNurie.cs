@@ -46,19 +46,19 @@ public class CanvasDialogUpdateNurie : DornelorDialog {
         // from both the text and the downloads.
         for(int i = 0; i < nurieDataClassList.Count; i++) {
             // ギャラリー番号 通常の場合
-            if (nurieDataClassList[i].QGalleryTypeNum == 0) {
+            if (nurieDataClassList[i].QGalleryTypeNum == (int)StatusManager.GalleryNameEnum.Normal) {
                 galleryNormalNurieDataClassList.Add(nurieDataClassList[i]);
             }
             // ギャラリー番号 デイリーボーナスの場合
-            if (nurieDataClassList[i].QGalleryTypeNum == 1) {
+            if (nurieDataClassList[i].QGalleryTypeNum == (int)StatusManager.GalleryNameEnum.Special) {
                 galleryDailyBonusNurieDataClassList.Add(nurieDataClassList[i]);
             }
             // ギャラリー番号 プレミアム
-            if (nurieDataClassList[i].QGalleryTypeNum == 2) {
+            if (nurieDataClassList[i].QGalleryTypeNum == (int)StatusManager.GalleryNameEnum.Premium) {
                 galleryPremiumNurieDataClassList.Add(nurieDataClassList[i]);
             }
             // ギャラリー番号 コラボ
-            if (nurieDataClassList[i].QGalleryTypeNum == 3) {
+            if (nurieDataClassList[i].QGalleryTypeNum == (int)StatusManager.GalleryNameEnum.Collaboration) {
                 galleryCollabNurieDataClassList.Add(nurieDataClassList[i]);
             }
         }

@@ -327,20 +327,20 @@ public class NurieJsonLoadManager : MonoBehaviour
         //タイプ別に分ける
         for (int j = 0; j < tmpGalleryDataClassArr.Length; j++)
         {
-            if (tmpGalleryDataClassArr[j].GalleryTypeNum == 0)//G:Normal
+            if (tmpGalleryDataClassArr[j].GalleryTypeNum == (int)StatusManager.GalleryNameEnum.Normal)
             {
                 _normalList.Add(tmpGalleryDataClassArr[j]);
 
             }
-            else if (tmpGalleryDataClassArr[j].GalleryTypeNum == 1)//G:Special
+            else if (tmpGalleryDataClassArr[j].GalleryTypeNum == (int)StatusManager.GalleryNameEnum.Special)
             {
                 _specialList.Add(tmpGalleryDataClassArr[j]);
             }
-            else if (tmpGalleryDataClassArr[j].GalleryTypeNum == 2)//G:Premium
+            else if (tmpGalleryDataClassArr[j].GalleryTypeNum == (int)StatusManager.GalleryNameEnum.Premium)
             {
                 _premiumList.Add(tmpGalleryDataClassArr[j]);
             }
-            else if (tmpGalleryDataClassArr[j].GalleryTypeNum == 3)//G:Collaboration
+            else if (tmpGalleryDataClassArr[j].GalleryTypeNum == (int)StatusManager.GalleryNameEnum.Collaboration)
             {
                 _collaborationList.Add(tmpGalleryDataClassArr[j]);
             }
@@ -398,16 +398,16 @@ public class NurieJsonLoadManager : MonoBehaviour
 		List<StatusManager.NurieDataClass> collabNurieList = new List<StatusManager.NurieDataClass>();
 
 		for (int m = 0; m < _nurieAllDataClassArr.Length; m++) {
-			if (_nurieAllDataClassArr [m].QGalleryTypeNum == 0) {//G:Normal
+			if (_nurieAllDataClassArr [m].QGalleryTypeNum == (int)StatusManager.GalleryNameEnum.Normal) {
 				normalNurieList.Add (_nurieAllDataClassArr [m]);
 			}
-			if (_nurieAllDataClassArr [m].QGalleryTypeNum == 1) {//G:Special
+			if (_nurieAllDataClassArr [m].QGalleryTypeNum == (int)StatusManager.GalleryNameEnum.Special) {
 				specialNurieList.Add (_nurieAllDataClassArr [m]);
 			}
-			if (_nurieAllDataClassArr [m].QGalleryTypeNum == 2) {//G:Premium
+			if (_nurieAllDataClassArr [m].QGalleryTypeNum == (int)StatusManager.GalleryNameEnum.Premium) {
 				premiumNurieList.Add (_nurieAllDataClassArr [m]);
 			}
-			if (_nurieAllDataClassArr [m].QGalleryTypeNum == 3) {//G:Collaboration
+			if (_nurieAllDataClassArr [m].QGalleryTypeNum == (int)StatusManager.GalleryNameEnum.Collaboration) {
 				collabNurieList.Add (_nurieAllDataClassArr [m]);
 			}
 		}
