@@ -159,8 +159,7 @@ public class DataManager : MonoBehaviour {
 		// This is the per-picture folder name under PathGame, for example nurieNum 12 gives
 		// "nurie12". Every per-picture file below also repeats nurieNum at the end of its own
 		// name.
-		string dirStr = "nurie" + nurieNum;
-		return dirStr;
+		return "nurie" + nurieNum;
 	}
 
 
@@ -895,8 +894,7 @@ public class DataManager : MonoBehaviour {
 	 */
 	public int GetTotalInkNumFunc(){
 
-		int total  = AppC.ItemStore.GetItemCount (StatusManager.ConsumableId);
-		return total;
+		return AppC.ItemStore.GetItemCount (StatusManager.ConsumableId);
 	}
 
 	/**
@@ -1125,8 +1123,7 @@ public class DataManager : MonoBehaviour {
 
 		// A single daily counter with no date stored alongside it. Resetting it each day is left
 		// to the caller.
-		string fileName = _cntViewDayAdMovieFileName;
-		ES3.Save<int>(_cntViewDayAdMovieKey, cntNum, fileName);
+		ES3.Save<int>(_cntViewDayAdMovieKey, cntNum, _cntViewDayAdMovieFileName);
 	}
 
 	/**
@@ -1161,8 +1158,7 @@ public class DataManager : MonoBehaviour {
 
 	public void SetDailyBonusStampTotalNumFunc(int totalStampNum){
 
-		string fileName = _dailyBonusStampTotalNumFileName;
-		ES3.Save<int>(_dailyBonusStampTotalNumKey, totalStampNum, fileName);
+		ES3.Save<int>(_dailyBonusStampTotalNumKey, totalStampNum, _dailyBonusStampTotalNumFileName);
 	}
 
 	public int GetDailyBonusStampTotalNumFunc(){
@@ -1230,8 +1226,7 @@ public class DataManager : MonoBehaviour {
 	public void SetIsFirstDailyBonusCheckFunc(Boolean isBool){
 		Debug.Log("SetIsFirstDailyBonusCheckFunc");
 
-		string fileName = _isFirstDailyBonusCheckFileName;
-		ES3.Save<Boolean>(_isFirstDailyBonusCheckKey, isBool, fileName);
+		ES3.Save<Boolean>(_isFirstDailyBonusCheckKey, isBool, _isFirstDailyBonusCheckFileName);
 	}
 
 	public Boolean GetIsFirstDailyBonusCheckFunc(){
@@ -1344,8 +1339,7 @@ public class DataManager : MonoBehaviour {
 
 
 	public void SetLocalNurieJsonDataFunc(StatusManager.NurieDataClass[] nurieJsonData){
-		string fileName = _localNurieJsonDataFileName;
-		ES3.Save<StatusManager.NurieDataClass[]>(_localNurieJsonDataKey, nurieJsonData, fileName);
+		ES3.Save<StatusManager.NurieDataClass[]>(_localNurieJsonDataKey, nurieJsonData, _localNurieJsonDataFileName);
 	}
 
 	public StatusManager.NurieDataClass[] GetLocalNurieJsonDataFunc(){
@@ -1380,8 +1374,7 @@ public class DataManager : MonoBehaviour {
 
 	public void SetShowEndReviewFunc(Boolean isShowEnd){
 
-		string fileName = _showEndReviewFileName;
-		ES3.Save<Boolean>(_showEndReviewKey, isShowEnd, fileName);
+		ES3.Save<Boolean>(_showEndReviewKey, isShowEnd, _showEndReviewFileName);
 	}
 
 	public Boolean GetShowEndReviewFunc(){
@@ -1528,8 +1521,7 @@ public class DataManager : MonoBehaviour {
 	//セッター
 	public void SetInstallationIdFunc(string installationObjectId){
 
-		string fileName = _installationObjectIdFileName;
-		ES3.Save<string>(_installationObjectIdKey, installationObjectId, fileName);
+		ES3.Save<string>(_installationObjectIdKey, installationObjectId, _installationObjectIdFileName);
 	}
 
 	public string GetInstallationIdFunc(){
@@ -1561,8 +1553,7 @@ public class DataManager : MonoBehaviour {
 	//セッター
 	public void SetLoginIdFunc(string email){
 
-		string fileName = _loginIdFileName;
-		ES3.Save<string>(_loginIdKey, email, fileName);
+		ES3.Save<string>(_loginIdKey, email, _loginIdFileName);
 	}
 
 	public string GetLoginIdFunc(){
@@ -1601,8 +1592,7 @@ public class DataManager : MonoBehaviour {
 	//セッター
 	public void SetLoginIdBackUpFunc(string id){
 
-		string fileName = _loginIdBackUpFileName;
-		ES3.Save<string>(_loginIdBackUpKey, id, fileName);
+		ES3.Save<string>(_loginIdBackUpKey, id, _loginIdBackUpFileName);
 	}
 
 	public string GetLoginIdBackUpFunc(){
