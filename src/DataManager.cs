@@ -369,11 +369,11 @@ public class DataManager : MonoBehaviour {
 
 		string fileName = PathGameDataRoot + PathGame + GetNurieDirectoryFunc(nurieNum) + "/isStagePlayTime" + nurieNum;
 
-		float isStageClear1St;
+		float stagePlayTime;
 		// 読み込み
 		if(ES3.FileExists(fileName)){
 			try {
-				isStageClear1St = ES3.Load<float>(_isStagePlayTimeKey, fileName);
+				stagePlayTime = ES3.Load<float>(_isStagePlayTimeKey, fileName);
 			} catch(Exception e){
 				Console.WriteLine (e);
 				ES3.DeleteFile (fileName);
@@ -381,9 +381,9 @@ public class DataManager : MonoBehaviour {
 			}
 		}else{
 			// An unplayed picture reads as 0 seconds of play time.
-			isStageClear1St = 0;
+			stagePlayTime = 0;
 		}
-		return isStageClear1St;
+		return stagePlayTime;
 	}
 
 
@@ -407,20 +407,20 @@ public class DataManager : MonoBehaviour {
 
 		string fileName = PathGameDataRoot + PathGame + GetNurieDirectoryFunc(nurieNum) + "/isStageClearTime" + nurieNum;
 
-		float isStageClear1St;
+		float stageClearTime;
 		// 読み込み
 		if(ES3.FileExists(fileName)){
 			try{
-				isStageClear1St = ES3.Load<float>(_isStageClearTimeKey, fileName);
+				stageClearTime = ES3.Load<float>(_isStageClearTimeKey, fileName);
 			}catch(Exception e){
 				Console.WriteLine (e);
 				ES3.DeleteFile (fileName);
 				throw;
 			}
 		}else{
-			isStageClear1St = 0;
+			stageClearTime = 0;
 		}
-		return isStageClear1St;
+		return stageClearTime;
 	}
 
 
@@ -445,11 +445,11 @@ public class DataManager : MonoBehaviour {
 
 		string fileName = PathGameDataRoot + PathGame + GetNurieDirectoryFunc(nurieNum) + "/stageClearBestTime" + nurieNum;
 
-		float isStageClear1St;
+		float stageClearBestTime;
 		// 読み込み
 		if(ES3.FileExists(fileName)){
 			try{
-				isStageClear1St = ES3.Load<float>(_stageClearBestTimeKey, fileName);
+				stageClearBestTime = ES3.Load<float>(_stageClearBestTimeKey, fileName);
 			}catch(Exception e){
 				Console.WriteLine (e);
 				ES3.DeleteFile (fileName);
@@ -458,9 +458,9 @@ public class DataManager : MonoBehaviour {
 		}else{
 			// 0 means no best time has been stored. A best-time comparison that treats 0 as a real
 			// value would never be beaten.
-			isStageClear1St = 0f;
+			stageClearBestTime = 0f;
 		}
-		return isStageClear1St;
+		return stageClearBestTime;
 	}
 
 
@@ -648,11 +648,11 @@ public class DataManager : MonoBehaviour {
 	readonly string _isPlaySeKey	= "isPlaySe";
 
 	//セッター
-	public void SetIsPlaySeFunc(Boolean isPlayBgm){
+	public void SetIsPlaySeFunc(Boolean isPlaySe){
 		Debug.Log("SetIsPlayBGMFunc");
 
 		string fileName = PathGameDataRoot + PathCommon  + "/isPlaySe";
-		ES3.Save<Boolean>(_isPlaySeKey, isPlayBgm, fileName);
+		ES3.Save<Boolean>(_isPlaySeKey, isPlaySe, fileName);
 	}
 
 	//ゲッター
@@ -837,11 +837,11 @@ public class DataManager : MonoBehaviour {
 	readonly string _usePushNotificationKey			= "usePushNotification";
 
 	//セッター
-	public void SetUsePushNotificationFunc(Boolean isDsp){
+	public void SetUsePushNotificationFunc(Boolean usePushNotification){
 		Debug.Log("SetUsePushNotificationFunc");
 
 		string fileName = PathGameDataRoot + PathCommon  + "/usePushNotification";
-		ES3.Save<Boolean>(_usePushNotificationKey, isDsp, fileName);
+		ES3.Save<Boolean>(_usePushNotificationKey, usePushNotification, fileName);
 	}
 
 	//ゲッター
@@ -1051,11 +1051,11 @@ public class DataManager : MonoBehaviour {
 
 		string fileName =  _lastShowRewordAdMovieDateTimeFileName + typeStr;
 
-		DateTime lastPlayAppDate;
+		DateTime lastShowRewordAdMovieDate;
 		// 読み込み
 		if(ES3.FileExists(fileName)){
 			try{
-				lastPlayAppDate = ES3.Load<DateTime>(_lastShowRewordAdMovieDateTimeKey, fileName);
+				lastShowRewordAdMovieDate = ES3.Load<DateTime>(_lastShowRewordAdMovieDateTimeKey, fileName);
 			}catch(Exception e){
 				Console.WriteLine (e);
 				ES3.DeleteFile (fileName);
@@ -1064,7 +1064,7 @@ public class DataManager : MonoBehaviour {
 		}else{
 			return returnDateTime;
 		}
-		return lastPlayAppDate;
+		return lastShowRewordAdMovieDate;
 	}
 
 
@@ -1223,10 +1223,10 @@ public class DataManager : MonoBehaviour {
 	readonly string _isFirstDailyBonusCheckFileName	= PathGameDataRoot + PathCommon  + "/isFirstDailyBonusCheck";
 	readonly string _isFirstDailyBonusCheckKey 		= "isFirstDailyBonusCheck";
 
-	public void SetIsFirstDailyBonusCheckFunc(Boolean isBool){
+	public void SetIsFirstDailyBonusCheckFunc(Boolean isFirstDailyBonusCheck){
 		Debug.Log("SetIsFirstDailyBonusCheckFunc");
 
-		ES3.Save<Boolean>(_isFirstDailyBonusCheckKey, isBool, _isFirstDailyBonusCheckFileName);
+		ES3.Save<Boolean>(_isFirstDailyBonusCheckKey, isFirstDailyBonusCheck, _isFirstDailyBonusCheckFileName);
 	}
 
 	public Boolean GetIsFirstDailyBonusCheckFunc(){
@@ -1458,11 +1458,11 @@ public class DataManager : MonoBehaviour {
 
 		string fileName = _isInstagramCompleteQuestionFileName + nurieNum;
 
-		Boolean isTweetComplete;
+		Boolean isInstagramComplete;
 		// 読み込み
 		if(ES3.FileExists(fileName)){
 			try{
-				isTweetComplete = ES3.Load<Boolean>(_isInstagramCompleteQuestionKey, fileName);
+				isInstagramComplete = ES3.Load<Boolean>(_isInstagramCompleteQuestionKey, fileName);
 			}catch(Exception e){
 				Console.WriteLine (e);
 				ES3.DeleteFile (fileName);
@@ -1471,7 +1471,7 @@ public class DataManager : MonoBehaviour {
 		}else{
 			return false;
 		}
-		return isTweetComplete;
+		return isInstagramComplete;
 	}
 
 
@@ -1494,11 +1494,11 @@ public class DataManager : MonoBehaviour {
 		int[] unlockNumArr = new int[StatusManager.GachaPanelMaxNum];
 		string fileName = _gachaUnlockNumArrByNurieFileName + nurieNum;
 
-		int[] savedGachaUnlockNumArrByNurieFilename;
+		int[] savedGachaUnlockNumArrByNurie;
 		// 読み込み
 		if(ES3.FileExists(fileName)){
 			try{
-				savedGachaUnlockNumArrByNurieFilename = ES3.Load<int[]>(_gachaUnlockNumArrByNurieKey, fileName);
+				savedGachaUnlockNumArrByNurie = ES3.Load<int[]>(_gachaUnlockNumArrByNurieKey, fileName);
 			}catch(Exception e){
 				Console.WriteLine (e);
 				ES3.DeleteFile (fileName);
@@ -1507,7 +1507,7 @@ public class DataManager : MonoBehaviour {
 		}else{
 			return unlockNumArr;
 		}
-		return savedGachaUnlockNumArrByNurieFilename;
+		return savedGachaUnlockNumArrByNurie;
 	}
 
 
