@@ -125,9 +125,9 @@ namespace Common.Manager
             Debug.LogWarning("1 CanAdMovieElapseTimeFunc : " + lastShowRewordAdMovieDateTime);
 
             // Compares whole dates, so a view at 23:59 allows another at 00:00 the next day.
-            var nowDate = new DateTime(lastShowRewordAdMovieDateTime.Year, lastShowRewordAdMovieDateTime.Month, lastShowRewordAdMovieDateTime.Day, 0, 0, 0);
+            var lastShowDate = new DateTime(lastShowRewordAdMovieDateTime.Year, lastShowRewordAdMovieDateTime.Month, lastShowRewordAdMovieDateTime.Day, 0, 0, 0);
             var nowTimeDate = new DateTime(nowTime.Year, nowTime.Month, nowTime.Day, 0, 0, 0);
-            TimeSpan timeSpan = nowTimeDate - nowDate;
+            TimeSpan timeSpan = nowTimeDate - lastShowDate;
             
                     Debug.LogWarning("1 lastShowRewordAdMovie : " + lastShowRewordAdMovieDateTime);
                     Debug.LogWarning("1 today : " + nowTimeDate);
@@ -227,7 +227,7 @@ namespace Common.Manager
                 yield break;
             }
 
-            var cntNum = (int) Mathf.Floor((float) (int) ((nowTime - targetDateTime).TotalSeconds / targetSec));
+            var cntNum = (int) Mathf.Floor((int) ((nowTime - targetDateTime).TotalSeconds / targetSec));
             if (cntNum < 0)
             {
                 cntNum = 0;
