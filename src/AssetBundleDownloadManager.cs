@@ -104,7 +104,7 @@ public class AssetBundleDownloadManager : MonoBehaviour
     public Uri GetNurieWakuUriFunc(string nurieNum)
     {
         // Every bundle path uses the Android folder on all platforms.
-        object platformStr = GetPlatformStr();
+        string platformStr = GetPlatformStr();
 
         return new Uri(platformStr + "/selectstage/wakuimage/nurie" + nurieNum + "_waku");
     }
@@ -112,7 +112,7 @@ public class AssetBundleDownloadManager : MonoBehaviour
     public Uri GetNurieNameUriFunc(string nurieNum)
     {
         string localizeName = StatusManager.Instance.GetLocalizeNameFunc();
-        object platformStr = GetPlatformStr();
+        string platformStr = GetPlatformStr();
 
         return new Uri(platformStr + "/selectstage/nuriename/" + localizeName + "/textnuriename" + nurieNum);
     }
@@ -120,12 +120,12 @@ public class AssetBundleDownloadManager : MonoBehaviour
     public Uri GetGalleryBtnUriFunc(string galleryTypeStr, string galleryNum)
     {
         string localizeName = StatusManager.Instance.GetLocalizeNameFunc();
-        object platformStr = GetPlatformStr();
+        string platformStr = GetPlatformStr();
 
         return new Uri(platformStr + "/selectstage/btngallery/" + galleryTypeStr + "/" + localizeName + "/btngallery" + galleryTypeStr + galleryNum + "_" + localizeName);
     }
 
-    private object GetPlatformStr()
+    private string GetPlatformStr()
     {
         return StatusManager.ServerBaseNurieURL + StatusManager.ServerDir + "/Android";
     }
