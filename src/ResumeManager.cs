@@ -119,15 +119,15 @@ public class ResumeManager : MonoBehaviour
 
         StatusManager.Instance.ShowNowLoadingFunc();
 
-        var autoCore = FindObjectOfType<DrarozaNCMBAutoLoginManager>();
+        var autoLoginManager = FindObjectOfType<DrarozaNCMBAutoLoginManager>();
         
         if(NCMBUser.CurrentUser == null)
         {
-            StartCoroutine(autoCore.AutoLoginFunc());
+            StartCoroutine(autoLoginManager.AutoLoginFunc());
         }
         else if (string.IsNullOrEmpty(NCMBUser.CurrentUser.SessionToken))
         {
-            StartCoroutine(autoCore.AutoLoginFunc());
+            StartCoroutine(autoLoginManager.AutoLoginFunc());
         }
 
         // Waits with no time limit; if login never produces a user, the loading screen stays up.
