@@ -22,7 +22,7 @@ public class DornelorNCMBManager : MonoBehaviour
     public static readonly string NCMBDeviceChangeOutputDate = "dvCngDate";
 
     private const int RETRY_COUNT = 10;
-    private const int LOGIN_RETRY_COUNT = 3;
+    private const int SAVE_RETRY_COUNT = 3;
 
     /// <summary>問い合わせキーでの検索の種類（リトライ回数の初期値として渡される）</summary>
     public enum SelectInquiryKeyType
@@ -78,22 +78,22 @@ public class DornelorNCMBManager : MonoBehaviour
 
         Instance = this;
 
-        var ncmb2 = GameObject.Find("NCMBSettings");
-        if (ncmb2)
+        var ncmbSettingsGo = GameObject.Find("NCMBSettings");
+        if (ncmbSettingsGo)
         {
-            if (!ncmb2.GetComponent<NCMBSettings>())
+            if (!ncmbSettingsGo.GetComponent<NCMBSettings>())
             {
-                _ncmbSettings = ncmb2.AddComponent<NCMBSettings>();
+                _ncmbSettings = ncmbSettingsGo.AddComponent<NCMBSettings>();
             }
             else
             {
-                _ncmbSettings = ncmb2.GetComponent<NCMBSettings>();
+                _ncmbSettings = ncmbSettingsGo.GetComponent<NCMBSettings>();
             }
         }
         else
         {
-            ncmb2 = new GameObject("NCMBSettings");
-            _ncmbSettings = ncmb2.AddComponent<NCMBSettings>();
+            ncmbSettingsGo = new GameObject("NCMBSettings");
+            _ncmbSettings = ncmbSettingsGo.AddComponent<NCMBSettings>();
         }
 
         // The settings object is parented here so that DontDestroyOnLoad below keeps it alive
@@ -644,7 +644,7 @@ public class DornelorNCMBManager : MonoBehaviour
 
     /// <summary>
     /// Saves obj with an ACL for the current user. A failed save is retried and awaited, and
-    /// retryCnt goes up once per try, so a first call with 0 tries at most LOGIN_RETRY_COUNT (3)
+    /// retryCnt goes up once per try, so a first call with 0 tries at most SAVE_RETRY_COUNT (3)
     /// times before the error dialog.
     /// </summary>
     public IEnumerator SaveAsyncDataFunc(NCMBObject obj, int retryCnt = 0)
@@ -652,7 +652,7 @@ public class DornelorNCMBManager : MonoBehaviour
         var isAsyncEnd = false;
         var isSuccess = false;
         retryCnt++;
-        if (retryCnt > LOGIN_RETRY_COUNT)
+        if (retryCnt > SAVE_RETRY_COUNT)
         {
             StatusManager.Instance.ShowCommonDialogFunc(
                 "通信エラー server error.\nnot sync save data.", true);
