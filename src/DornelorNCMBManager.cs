@@ -337,7 +337,7 @@ public class DornelorNCMBManager : MonoBehaviour
                 clearBlockPartsNumArr));
     }
 
-    public IEnumerator LoadNurieDataToServerFunc(int nurieNum,
+    public IEnumerator LoadNurieDataFromServerFunc(int nurieNum,
         Action<int[]> action)
     {
         yield return StartCoroutine(

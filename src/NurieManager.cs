@@ -643,7 +643,7 @@ public class NurieManager : MonoBehaviour {
 
 		// This runs asynchronously: the coroutine returns after one frame, before the server
 		// result arrives. Colours are applied only if the callback gets a non-null result.
-		StartCoroutine (DornelorNCMBManager.Instance.LoadNurieDataToServerFunc (StatusManager.SelectNurieAssetNum1St, (int[] result) => {
+		StartCoroutine (DornelorNCMBManager.Instance.LoadNurieDataFromServerFunc (StatusManager.SelectNurieAssetNum1St, (int[] result) => {
 			if (result == null) return;
 			blockPartsColorNumArr = result;
 			colorArr = _nurieColorManager.NurieColorArr;
