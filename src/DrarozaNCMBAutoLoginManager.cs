@@ -53,10 +53,10 @@ public class DrarozaNCMBAutoLoginManager : MonoBehaviour {
         //ID
         string id = DataManager.Instance.GetLoginIdFunc();
         Debug.Log("1 DrarozaNCMBAutoLogin id : " + id);
-        var idFunc = FindObjectOfType<DornelorNCMBInstallationIdManager>();
+        var installationIdManager = FindObjectOfType<DornelorNCMBInstallationIdManager>();
         // The installation id must be loaded before it is written to the new or existing user
         // below.
-        yield return StartCoroutine(idFunc.GetLocalInstallationIdFunc());
+        yield return StartCoroutine(installationIdManager.GetLocalInstallationIdFunc());
 
         //ゲームをロードした時に
         if (id == "") {

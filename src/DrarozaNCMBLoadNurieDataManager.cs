@@ -53,12 +53,12 @@ public class DrarozaNCMBLoadNurieDataManager : MonoBehaviour {
 
                         // The array comes back as an ArrayList, so each element must convert to
                         // an int or the conversion throws.
-                        ArrayList str = (ArrayList)objList[0]["clearBlockPartsArr"];
+                        ArrayList clearBlockPartsArrayList = (ArrayList)objList[0]["clearBlockPartsArr"];
 
-                        int[] clearBlockParts = new int[str.Count];
+                        int[] clearBlockParts = new int[clearBlockPartsArrayList.Count];
 
-                        for (int i=0; i< str.Count; i++) {
-                            clearBlockParts[i] = System.Convert.ToInt32(str[i]);
+                        for (int i=0; i< clearBlockPartsArrayList.Count; i++) {
+                            clearBlockParts[i] = System.Convert.ToInt32(clearBlockPartsArrayList[i]);
                         }
 
                         if (action != null) action(clearBlockParts);
