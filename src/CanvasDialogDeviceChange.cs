@@ -42,7 +42,7 @@ public class CanvasDialogDeviceChange : DornelorDialog {
         // caution dialog.
         _btnInput.onClick.RemoveAllListeners();
         _btnInput.onClick.AddListener(() => {
-            GameObject dialogCautionDeviceChangeInputPrefab = Instantiate(Resources.Load<GameObject>("Prefabs/Dialog/CanvasDialogCautionDeviceChangeInput") as GameObject);
+            GameObject dialogCautionDeviceChangeInputPrefab = Instantiate(Resources.Load<GameObject>("Prefabs/Dialog/CanvasDialogCautionDeviceChangeInput"));
             dialogCautionDeviceChangeInputPrefab.name = "CanvasDialogCationDeviceChangeInput";
             dialogCautionDeviceChangeInputPrefab.SetActive(true);
             Destroy(gameObject);
