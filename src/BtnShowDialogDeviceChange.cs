@@ -19,9 +19,8 @@ public class BtnShowDialogDeviceChange : MonoBehaviour {
             Destroy(_targetGo);
         });
 
-        var isShow = StatusManager.IsShowDeviceChangeBtn;
         // With the flag off the button hides itself, though its listener stays registered.
-        this.gameObject.SetActive(isShow);
+        this.gameObject.SetActive(StatusManager.IsShowDeviceChangeBtn);
     }
 
 }

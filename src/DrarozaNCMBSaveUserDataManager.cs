@@ -96,8 +96,7 @@ public class DrarozaNCMBSaveUserDataManager : MonoBehaviour {
 
 		DornelorNCMBManager.Instance.SetCommonDataFunc(dataClass);
 
-		int totalTicketNumInt = DataManager.Instance.GetTotalTicketNumFunc();
-		dataClass["gachaTicketNum"] = totalTicketNumInt;
+		dataClass["gachaTicketNum"] = DataManager.Instance.GetTotalTicketNumFunc();
 
 		dataClass.ACL = DornelorNCMBManager.Instance.GetACLFunc();
 
@@ -138,11 +137,9 @@ public class DrarozaNCMBSaveUserDataManager : MonoBehaviour {
 
 		// Saves the ticket total too, so a stamp save also brings the server's ticket count up to
 		// date.
-		int dailyBonusStampNumInt = DataManager.Instance.GetDailyBonusStampTotalNumFunc();
-		dataClass["dailyBonusStampNum"] = dailyBonusStampNumInt;
+		dataClass["dailyBonusStampNum"] = DataManager.Instance.GetDailyBonusStampTotalNumFunc();
 
-		int totalTicketNumInt = DataManager.Instance.GetTotalTicketNumFunc();
-		dataClass["gachaTicketNum"] = totalTicketNumInt;
+		dataClass["gachaTicketNum"] = DataManager.Instance.GetTotalTicketNumFunc();
 
 		dataClass.ACL = DornelorNCMBManager.Instance.GetACLFunc();
 
