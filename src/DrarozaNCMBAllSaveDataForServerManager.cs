@@ -109,9 +109,9 @@ public class DrarozaNCMBAllSaveDataForServerManager : MonoBehaviour {
 
                 } else if(className == DornelorNCMBManager.NCMBGachaNurieDataClassName) {
 
-                    // Only pictures of gallery type 2 get gacha records; other pictures are left
+                    // Only Premium gallery pictures get gacha records; other pictures are left
                     // out of the list and so are not waited for.
-                    if (nurieDataClass.QGalleryTypeNum == 2) {   //ガチャコレモードのみ
+                    if (nurieDataClass.QGalleryTypeNum == (int)StatusManager.GalleryNameEnum.Premium) {   //ガチャコレモードのみ
                         UpdateServerGachaNurieDataFunc(dataClass, nurieNum, nurieDataClass.QGalleryNum);
                         updateServerNurieDataQueList.Add(nurieNum);
                     }
