@@ -99,7 +99,7 @@ public class DornelorNCMBInstallationIdManager : MonoBehaviour {
 		Debug.Log ("GetInstallationIDFunc string.IsNullOrEmpty(installationObjectID): " + string.IsNullOrEmpty (installationObjectId));
 		Debug.Log ("GetInstallationIDFunc installationObjectID : " + installationObjectId);
 		if (string.IsNullOrEmpty (installationObjectId)) {
-			// NexCloudのInstallationIDと同様の形式のUUIDを生成し、PlayerPrefsに保存
+			// NIFCLOUDのInstallationIDと同様の形式のUUIDを生成し、PlayerPrefsに保存
 			installationObjectId = DornelorNCMBManager.Instance.GenUUIDFunc ();
 			DataManager.Instance.SetInstallationIdFunc (installationObjectId);
 			Debug.Log ("3 GetInstallationIDFunc installationObjectID : " + installationObjectId);
