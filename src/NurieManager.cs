@@ -227,7 +227,7 @@ public class NurieManager : MonoBehaviour {
 		IsCanTouchBlockParts = false;
 		SetBtnColorStartPosAndScaleFunc ();
 
-		GameObject nowLoadingGo = (GameObject) Instantiate ((GameObject)Resources.Load ("Prefabs/Common/CanvasNowLoading"));
+		GameObject nowLoadingGo = Instantiate ((GameObject)Resources.Load ("Prefabs/Common/CanvasNowLoading"));
 		nowLoadingGo.SetActive (true);
 
 		_soundManager = GameObject.Find("SoundManager").GetComponent<SoundManager>();
@@ -353,7 +353,7 @@ public class NurieManager : MonoBehaviour {
 		DefNurieCameraSize = NurieCamera.orthographicSize;
 
 		// クリア状態からの復帰の生成モードか判定
-		_isNurieClearImageGenMode = CheckRecovertyModeFunc();
+		_isNurieClearImageGenMode = CheckRecoveryModeFunc();
 
 		if (_isNurieClearImageGenMode == false) {
 			SetBtnColorStartScaleAnimationFunc ();
@@ -369,7 +369,7 @@ public class NurieManager : MonoBehaviour {
 		}
 
 		if (DataManager.Instance.GetIsStageClearFunc (StatusManager.SelectNurieAssetNum1St) && _isNurieClearImageGenMode == false) {
-			GameObject goNow = (GameObject)Instantiate ((GameObject)Resources.Load ("Prefabs/Dialog/CanvasDialogCleared"));
+			GameObject goNow = Instantiate ((GameObject)Resources.Load ("Prefabs/Dialog/CanvasDialogCleared"));
 			goNow.SetActive (true);
 			goNow.name = "CanvasDialogCleared";
 		}
@@ -392,8 +392,8 @@ public class NurieManager : MonoBehaviour {
 	/// <summary>
 	/// ぬり絵生成モードの場合はtrueを返す。
 	/// </summary>
-	/// <returns><c>true</c>, if recoverty mode func was checked, <c>false</c> otherwise.</returns>
-	public bool CheckRecovertyModeFunc ()
+	/// <returns><c>true</c>, if recovery mode func was checked, <c>false</c> otherwise.</returns>
+	public bool CheckRecoveryModeFunc ()
 	{
 		bool result = false;
 
@@ -433,7 +433,7 @@ public class NurieManager : MonoBehaviour {
 		for (int i = 0; i < _btnColorRootGo.transform.childCount; i++) {
 			// The buttons pop in one after another: button i starts after 0.5 + 0.25·i seconds, so
 			// the third button (i=2) starts at 1.0 s.
-			_btnColorRootGo.transform.GetChild (i).transform.DOScale (1.0f, 0.4f).SetEase (Ease.OutBounce).SetDelay (0.5f + (float)i * 0.25f);
+			_btnColorRootGo.transform.GetChild (i).transform.DOScale (1.0f, 0.4f).SetEase (Ease.OutBounce).SetDelay (0.5f + i * 0.25f);
 		}
 	}
 
@@ -577,7 +577,7 @@ public class NurieManager : MonoBehaviour {
 		// Each call adds one more clone tagged "IgnoreTap", and the array is rebuilt from every
 		// object with that tag. Calling this repeatedly, for example on each mode change, keeps
 		// adding clones.
-		GameObject tmpClone = (GameObject)Instantiate (_headerUITapBlockGo, _headerUITapBlockGo.transform.parent);
+		GameObject tmpClone = Instantiate (_headerUITapBlockGo, _headerUITapBlockGo.transform.parent);
 		tmpClone.transform.localPosition = _headerUITapBlockGo.transform.localPosition;
 		tmpClone.transform.localScale = _headerUITapBlockGo.transform.localScale;
 		tmpClone.tag = "IgnoreTap";
