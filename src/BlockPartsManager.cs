@@ -190,14 +190,14 @@ public class BlockPartsManager : MonoBehaviour
       {
         // Shifts from centre-origin to corner-origin so it can index the sprite texture; a 200x100
         // rect maps local (-100,-50) to pixel (0,0).
-        Vector2 localPointV2_2 = new Vector2(
+        Vector2 pixelPointV2 = new Vector2(
             localPointV2.x + rect.width / 2,
             localPointV2.y + rect.height / 2
         );
 
         Color col = _blockPartsClassArr[i].Image.sprite.texture.GetPixel(
-          (int)localPointV2_2.x,
-          (int)localPointV2_2.y
+          (int)pixelPointV2.x,
+          (int)pixelPointV2.y
         );
 
         // Only fully opaque pixels count, so taps on transparent areas fall through to the next
@@ -274,10 +274,10 @@ public class BlockPartsManager : MonoBehaviour
 
     for (int i = 0; i < blockPartsRootGo.transform.childCount; i++)
     {
-      int loopi = i + 1;
+      int blockPartsNum = i + 1;
       // Children are looked up by name "blockParts1".."blockPartsN", so the scene must use that
       // numbering with no gaps.
-      BlockPartsClass blockPartsClass = blockPartsRootGo.transform.Find("blockParts" + (loopi)).GetComponent<BlockPartsClass>();
+      BlockPartsClass blockPartsClass = blockPartsRootGo.transform.Find("blockParts" + blockPartsNum).GetComponent<BlockPartsClass>();
       _blockPartsClassArr[i] = blockPartsClass;
 
       if (StatusManager.IsDebug)
@@ -289,7 +289,7 @@ public class BlockPartsManager : MonoBehaviour
         Text text = _debugBlockPartsTextGo[i].AddComponent<Text>();
         text.font = font;
         text.fontSize = 40;
-        text.text = loopi.ToString();
+        text.text = blockPartsNum.ToString();
         text.color = Color.red;
         text.raycastTarget = false;
         text.GetComponent<RectTransform>().sizeDelta = new Vector2(100, 60);
@@ -326,8 +326,7 @@ public class BlockPartsManager : MonoBehaviour
   /// <returns></returns>
   public bool JudgeIsGameClearFunc()
   {
-    bool ret = false;
-    return ret;
+    return false;
   }
 
   /// <summary>
@@ -378,18 +377,18 @@ public class BlockPartsManager : MonoBehaviour
       }
 
       // 各行の:以降をさらに/ごとに分ける
-      string[] splitColonBeforeArr = blockPartsStrArr[y].Split(':')[1].Split('/');
+      string[] splitColonAfterArr = blockPartsStrArr[y].Split(':')[1].Split('/');
 
-      _blockPartsContactInfoArr[y] = new int[splitColonBeforeArr.Length];
-      for (int x = 0; x < splitColonBeforeArr.Length; x++)
+      _blockPartsContactInfoArr[y] = new int[splitColonAfterArr.Length];
+      for (int x = 0; x < splitColonAfterArr.Length; x++)
       {
         // Empty fields (such as a trailing '/') stay 0, which the blink code skips.
-        if (string.IsNullOrEmpty(splitColonBeforeArr[x]))
+        if (string.IsNullOrEmpty(splitColonAfterArr[x]))
         {
           continue;
         }
 
-        _blockPartsContactInfoArr[y][x] = System.Convert.ToInt32(splitColonBeforeArr[x]);
+        _blockPartsContactInfoArr[y][x] = System.Convert.ToInt32(splitColonAfterArr[x]);
       }
     }
 
