@@ -294,7 +294,7 @@ public class GameClearManager : MonoBehaviour
         this._particleManager.OffGameClearParticleFunc();
         this._gameClearRootGo.SetActive(false);
 
-        DataManager.Instance.SetNuriePlayingStatusFunc(this._nurieNum, 0);
+        DataManager.Instance.SetNuriePlayingStatusFunc(this._nurieNum, (int)DataManager.NuriePlayingStatus.None);
 
         // The announcement is requested only if colour-edit mode was already on before this clear.
         // The mode is then switched on in every case.
@@ -378,10 +378,10 @@ public class GameClearManager : MonoBehaviour
             else
             {
                 UM_iNativeSharingClient sharingClient = UM_SocialService.SharingClient;
-                var b = new UM_ShareDialogBuilder();
-                b.AddImage(tex);
+                var builder = new UM_ShareDialogBuilder();
+                builder.AddImage(tex);
 
-                sharingClient.ShareToInstagram(b, result => {
+                sharingClient.ShareToInstagram(builder, result => {
                     if (result.IsSucceeded)
                     {
                         Debug.Log("Sharing started ");
@@ -426,8 +426,7 @@ public class GameClearManager : MonoBehaviour
         {
             // The lock is released when the save result arrives, whether it succeeded or failed.
             this._canBtnTouch = false;
-            UM_GalleryService service = UM_Application.GalleryService;
-            service.SaveImage(tex, nurieName, SaveResult);
+            UM_Application.GalleryService.SaveImage(tex, nurieName, SaveResult);
         }));
     }
 
@@ -450,8 +449,8 @@ public class GameClearManager : MonoBehaviour
             var message = "画像を保存しました。";
 
             UM_iUIDialog dialog = null;
-            UM_NativeDialogBuilder builder_3 = new UM_NativeDialogBuilder(title, message);
-            builder_3.SetNegativeButton("Close", () => {
+            UM_NativeDialogBuilder builder = new UM_NativeDialogBuilder(title, message);
+            builder.SetNegativeButton("Close", () => {
                 Debug.Log("No button pressed");
                 if (dialog != null)
                 {
@@ -459,7 +458,7 @@ public class GameClearManager : MonoBehaviour
                 }
             });
 
-            dialog = builder_3.Build();
+            dialog = builder.Build();
             dialog.Show();
             this._canBtnTouch = true;
         }
@@ -522,8 +521,7 @@ public class GameClearManager : MonoBehaviour
         string fileName = "nurieClearImg" + this._nurieNum + ".png";
 
         // Save to a file
-        string filePath = "";
-        filePath = Application.persistentDataPath + "/" + fileName;
+        string filePath = Application.persistentDataPath + "/" + fileName;
 
         System.IO.File.WriteAllBytes(filePath, pngData);
         Debug.Log("path : " + filePath);
