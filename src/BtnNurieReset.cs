@@ -10,11 +10,11 @@ public class BtnNurieReset : MonoBehaviour
     
     void Start ()
     {
-        Canvas _canvas = gameObject.GetComponent<Canvas>();
+        Canvas canvas = gameObject.GetComponent<Canvas>();
         // Needs a scene object named "Camera_Dialog"; without it Find returns null and Start
         // throws.
-        Camera _canvasCamera_Dialog = GameObject.Find("Camera_Dialog").GetComponent<Camera>();
-        StatusManager.Instance.SetCanvasAcceptValFunc(_canvas, _canvasCamera_Dialog);
+        Camera cameraDialog = GameObject.Find("Camera_Dialog").GetComponent<Camera>();
+        StatusManager.Instance.SetCanvasAcceptValFunc(canvas, cameraDialog);
 
         gameObject.GetComponent<Button> ().onClick.AddListener (() => {
             Debug.Log ("BtnNurieReset");

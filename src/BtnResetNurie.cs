@@ -9,8 +9,8 @@ public class BtnResetNurie : MonoBehaviour
 
     void Start ()
     {
-        Button btnStartGame = GetComponent<Button> ();
-        btnStartGame.onClick.AddListener (() => {
+        Button btnResetNurie = GetComponent<Button> ();
+        btnResetNurie.onClick.AddListener (() => {
             SoundManager.Instance.PlayClickSeFunc ();
             GameObject goDialogResetNurie = Instantiate (Resources.Load<GameObject> ("Prefabs/Dialog/CanvasDialogResetNurie"));
             // Renamed so the object is not named with Unity's "(Clone)" suffix.

@@ -33,22 +33,22 @@ public class CanvasDialogCleared : DornelorDialog
         _nurieManager = GameObject.Find("NurieManager").GetComponent<NurieManager>();
 
         // カメラ移動の方が勝手にはしらないように停止
-        var camCanvasDialog = FindObjectOfType<MobileTouchCamera>();
+        var mobileTouchCamera = FindObjectOfType<MobileTouchCamera>();
         // The camera stays disabled until close or browse turns it back on; reset leaves it
         // disabled.
-        camCanvasDialog.enabled = false;
+        mobileTouchCamera.enabled = false;
 
         // ベストタイム
-        float bestTmAdjusted = DataManager.Instance.GetStageClearBestTimeFunc(StatusManager.SelectNurieAssetNum1St);
+        float bestTime = DataManager.Instance.GetStageClearBestTimeFunc(StatusManager.SelectNurieAssetNum1St);
         // A best time of zero or less is treated as no record yet.
-        if (bestTmAdjusted <= 0)
+        if (bestTime <= 0)
         {
             _textBestTime.text = "--:--:--";
         }
         else
         {
             // Fractions are dropped before formatting, e.g. 3725.8 seconds shows as 01:02:05.
-            _textBestTime.text = TimeSpan.FromSeconds((int)bestTmAdjusted).ToString();
+            _textBestTime.text = TimeSpan.FromSeconds((int)bestTime).ToString();
         }
 
         _btnClose.onClick.AddListener(() =>
@@ -56,7 +56,7 @@ public class CanvasDialogCleared : DornelorDialog
             SoundManager.Instance.PlayClickSeFunc();
 
             //cameraをoffにしたので、カメラ移動有効に
-            camCanvasDialog.enabled = true;
+            mobileTouchCamera.enabled = true;
 
             //ぬりえモードを立ち絵に
             _nurieManager.SetNurieBrowseModeFunc();
@@ -70,7 +70,7 @@ public class CanvasDialogCleared : DornelorDialog
             SoundManager.Instance.PlayClickSeFunc();
 
             //cameraをoffにしたので、カメラ移動有効に
-            camCanvasDialog.enabled = true;
+            mobileTouchCamera.enabled = true;
 
             //ぬりえモードを立ち絵に
             _nurieManager.SetNurieBrowseModeFunc();

@@ -31,8 +31,7 @@ public class CanvasDialogNurieClearTime : DornelorDialog {
         // The canvas is bound to the scene's main camera at runtime, so a "Main Camera" object
         // must exist.
         Canvas canvas = this.GetComponent<Canvas>();
-        Camera camera_ = GameObject.Find("Main Camera").GetComponent<Camera>();
-        canvas.worldCamera = camera_;
+        canvas.worldCamera = GameObject.Find("Main Camera").GetComponent<Camera>();
         /* ボタン */
         // 閉じるボタン
         _btnClose.onClick.AddListener(() => {

@@ -13,8 +13,7 @@ public class CanvasDialogUnlcokColorEditAnnounce : DornelorDialog {
     private void Start() {
         // Binds to the scene's "Main Camera", which must exist.
         Canvas canvas = this.GetComponent<Canvas>();
-        Camera camera_ = GameObject.Find("Main Camera").GetComponent<Camera>();
-        canvas.worldCamera = camera_;
+        canvas.worldCamera = GameObject.Find("Main Camera").GetComponent<Camera>();
         /* ボタン */
         // 閉じるボタン
         _btnClose.onClick.AddListener(() => {
