@@ -56,12 +56,12 @@ public class BlinkContactSameColorManager : MonoBehaviour
         _waitBlinkDeltaTime = 0;
         _blinkBlockPartsCnt++;
 
-        int cnt = _blinkBlockPartsCnt % 2 == 1 ? 1 : 0;
+        int alpha = _blinkBlockPartsCnt % 2 == 1 ? 1 : 0;
 
         for (int i = 0; i < _blinkBlockPartsGoArr.Length; i++)
         {
           Color col = _blinkBlockPartsGoArr[i].GetComponent<Image>().color;
-          _blinkBlockPartsGoArr[i].GetComponent<Image>().color = new Color(col.r, col.g, col.b, cnt);
+          _blinkBlockPartsGoArr[i].GetComponent<Image>().color = new Color(col.r, col.g, col.b, alpha);
         }
 
         // Stops after the third toggle, so the sequence is show, hide, show and the parts end

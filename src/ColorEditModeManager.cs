@@ -203,15 +203,15 @@ public class ColorEditModeManager : MonoBehaviour
     void SaveColorFunc ()
     {
         // This is a reference, so the whitening below also changes the live palette.
-        Color [] setCalorArr = _nurieColorManager.NurieColorArr;
+        Color [] setColorArr = _nurieColorManager.NurieColorArr;
         for (int i = 0; i < _btnColorArr.Length; i++) {
-            if (setCalorArr[i] == Color.white) {
+            if (setColorArr[i] == Color.white) {
                 // Pure white is saved as 254/255 grey, about 0.996 per channel, so it is not
                 // stored as exact white.
-                float dm = 254.0f / 255.0f;
-                setCalorArr[i] = new Color (dm, dm, dm, 1.0f);
+                float nearWhiteVal = 254.0f / 255.0f;
+                setColorArr[i] = new Color (nearWhiteVal, nearWhiteVal, nearWhiteVal, 1.0f);
             }
         }
-        DataManager.Instance.SetColorByEditModeColorFunc (StatusManager.SelectNurieAssetNum1St, setCalorArr);
+        DataManager.Instance.SetColorByEditModeColorFunc (StatusManager.SelectNurieAssetNum1St, setColorArr);
     }
 }

@@ -32,18 +32,18 @@ public class NuriePlayModeManager : MonoBehaviour {
 	/// ぬりえのゲーム終了後の、通常表示と色選択のモードの切り替え。
 	/// </summary>
 	public void ChangePlayModeFunc(){
-		Vector2 tmpV2 = new Vector2 (-430.0f, 430.0f);
-		Vector2 tmpV2Scale = new Vector2 (0.5f, 0.5f);
-		Vector3 tmpV3 = _nurieManager.DefNurieRootGoScaleV3;
-		Vector2 tmpV2fixed = Vector2.one;
+		Vector2 colorEditModePosV2 = new Vector2 (-430.0f, 430.0f);
+		Vector2 colorEditModeScaleV2 = new Vector2 (0.5f, 0.5f);
+		Vector3 defNurieRootGoScaleV3 = _nurieManager.DefNurieRootGoScaleV3;
+		Vector2 normalModePosV2 = Vector2.one;
 		// In edit mode the picture is shrunk to half size and moved to (-430, 430) to make room
 		// for the palette editor. Play time and camera gestures are paused, and the camera is put
 		// back to its default view.
 		if (_nurieManager.IsColorEditMode) {
 			_nurieManager.IsCountPlayTime = false;
 			_btnBackGo.SetActive (false);
-			_nurieManager.NurieRootGo.transform.localPosition = tmpV2;
-			_nurieManager.NurieRootGo.transform.localScale = tmpV2Scale;
+			_nurieManager.NurieRootGo.transform.localPosition = colorEditModePosV2;
+			_nurieManager.NurieRootGo.transform.localScale = colorEditModeScaleV2;
 			_normalModeRootGo.SetActive (false);
 			_colorEditModeRoot.SetActive (true);
 			// Any earlier editor coroutine is stopped so that two InitFunc runs cannot overlap.
@@ -56,8 +56,8 @@ public class NuriePlayModeManager : MonoBehaviour {
 			_btnBackGo.SetActive (true);
 			// Returning to normal mode puts the picture at (1, 1), restores its saved scale, and
 			// refreshes the colour buttons so they show any palette edits.
-			_nurieManager.NurieRootGo.transform.localPosition = tmpV2fixed;
-			_nurieManager.NurieRootGo.transform.localScale = tmpV3;
+			_nurieManager.NurieRootGo.transform.localPosition = normalModePosV2;
+			_nurieManager.NurieRootGo.transform.localScale = defNurieRootGoScaleV3;
 			_nurieColorManager.UpdateBtnImageFunc ();
 			_normalModeRootGo.SetActive (true);
 			_colorEditModeRoot.SetActive (false);
