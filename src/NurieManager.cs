@@ -363,9 +363,9 @@ public class NurieManager : MonoBehaviour {
 		// The loading screen stays up for at least 2.5 seconds in total, counted from
 		// initStartTime. For example, if loading took 1.8 s, the code waits another 0.7 s. If
 		// loading took 3 s, the value is negative and there is no wait.
-		float elapseTimeF = (float)(2.5 - (DateTime.Now - initStartTime).TotalSeconds);
-		if (elapseTimeF > 0.0f) {
-			yield return new WaitForSeconds (elapseTimeF);
+		float remainTimeF = (float)(2.5 - (DateTime.Now - initStartTime).TotalSeconds);
+		if (remainTimeF > 0.0f) {
+			yield return new WaitForSeconds (remainTimeF);
 		}
 
 		if (DataManager.Instance.GetIsStageClearFunc (StatusManager.SelectNurieAssetNum1St) && _isNurieClearImageGenMode == false) {
