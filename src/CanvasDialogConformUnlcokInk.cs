@@ -72,10 +72,10 @@ public class CanvasDialogConformUnlcokInk : DornelorDialog
 
         FindObjectOfType<InkManager>().ConsumeInkFunc(_inkNum);
 
-        GameObject unlockConsumeInke = Instantiate(Resources.Load("Prefabs/Dialog/CanvasDialogUnlockNurieConsumeInk") as GameObject);
-        unlockConsumeInke.name = "CanvasDialogUnlockNurieConsumeInk";
-        unlockConsumeInke.SetActive(true);
-        unlockConsumeInke.GetComponent<CanvasDialogUnlockNurieConsumeInk>().InitFunc(_nurieAssetNum);
+        GameObject dialogUnlockNurieConsumeInk = Instantiate(Resources.Load("Prefabs/Dialog/CanvasDialogUnlockNurieConsumeInk") as GameObject);
+        dialogUnlockNurieConsumeInk.name = "CanvasDialogUnlockNurieConsumeInk";
+        dialogUnlockNurieConsumeInk.SetActive(true);
+        dialogUnlockNurieConsumeInk.GetComponent<CanvasDialogUnlockNurieConsumeInk>().InitFunc(_nurieAssetNum);
 
         // Hides the object passed in as disableGo once the unlock has gone through.
         _disableTargetGo.SetActive(false);
@@ -101,12 +101,12 @@ public class CanvasDialogConformUnlcokInk : DornelorDialog
         // nurieimageをセット
         int selectGalleryTypeNum = StatusManager.Instance.ConvertSelectGalleryTypeToNumFunc();
         int selectNumInGallery = StatusManager.SelectNumInGalleryArr[StatusManager.SelectGalleryTypeName];
-        AssetBundle asb = AssetBundleDownloadManager.NurieImageLoadedAssetBundleDataArr[selectGalleryTypeNum][selectNumInGallery][_selectStageManager.UnlockGalleryInContentNum];
+        AssetBundle assetBundle = AssetBundleDownloadManager.NurieImageLoadedAssetBundleDataArr[selectGalleryTypeNum][selectNumInGallery][_selectStageManager.UnlockGalleryInContentNum];
         // Loops with no timeout, so this never finishes if the bundle is never loaded.
-        while (!asb)
+        while (!assetBundle)
         {
             yield return null;
-            asb = AssetBundleDownloadManager.NurieImageLoadedAssetBundleDataArr[selectGalleryTypeNum][selectNumInGallery][_selectStageManager.UnlockGalleryInContentNum];
+            assetBundle = AssetBundleDownloadManager.NurieImageLoadedAssetBundleDataArr[selectGalleryTypeNum][selectNumInGallery][_selectStageManager.UnlockGalleryInContentNum];
         }
         // Builds a name such as textnuriename12 from a QAssetName like nurie12 and looks up the
         // asset number from it.
@@ -114,9 +114,9 @@ public class CanvasDialogConformUnlcokInk : DornelorDialog
         int tmpSelectNurieAssetNum = _selectStageManager.GetQAssetNameFromNurieAssetNumFunc(tmpQAssetName);
         string spriteName = "nurie" + tmpSelectNurieAssetNum + "_waku";
 
-        if (_imageNurie.sprite != asb.LoadAsset<Sprite>(spriteName))
+        if (_imageNurie.sprite != assetBundle.LoadAsset<Sprite>(spriteName))
         {
-            _imageNurie.sprite = asb.LoadAsset<Sprite>(spriteName);
+            _imageNurie.sprite = assetBundle.LoadAsset<Sprite>(spriteName);
         }
     }
 }

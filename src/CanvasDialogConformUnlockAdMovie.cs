@@ -47,10 +47,10 @@ public class CanvasDialogConformUnlockAdMovie : DornelorDialog {
 
                 // The follow-up dialog is a new root object, so it survives this dialog being
                 // destroyed right after the ad is requested.
-                GameObject dialogUnlockNurieConsumeInkPrefab = Instantiate(Resources.Load<GameObject>("Prefabs/Dialog/CanvasDialogUnlockNurieConsumeInk")as GameObject);
-                dialogUnlockNurieConsumeInkPrefab.name = "CanvasDialogUnlockNurieConsumeInk";
-                dialogUnlockNurieConsumeInkPrefab.SetActive(true);
-                dialogUnlockNurieConsumeInkPrefab.GetComponent<CanvasDialogUnlockNurieConsumeInk>().InitFunc(_nurieAssetNum);
+                GameObject dialogUnlockNurieConsumeInk = Instantiate(Resources.Load<GameObject>("Prefabs/Dialog/CanvasDialogUnlockNurieConsumeInk"));
+                dialogUnlockNurieConsumeInk.name = "CanvasDialogUnlockNurieConsumeInk";
+                dialogUnlockNurieConsumeInk.SetActive(true);
+                dialogUnlockNurieConsumeInk.GetComponent<CanvasDialogUnlockNurieConsumeInk>().InitFunc(_nurieAssetNum);
 
                 // Every visible picture button refreshes its edit-colour state so the newly
                 // unlocked picture shows the change without a scene reload.
