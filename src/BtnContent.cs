@@ -98,10 +98,10 @@ public class BtnContent : MonoBehaviour
             _request.Abort();
         }
 
-        string spFileManePath = "gallery" + _galleryNum + "/nurie" + _nurieNum;
-        string spFileFolderPath = DataManager.PathGameDataRoot + DataManager.PathCache + DataManager.PathSelectStage + spFileManePath;
+        string spFileNamePath = "gallery" + _galleryNum + "/nurie" + _nurieNum;
+        string spFileFolderPath = DataManager.PathGameDataRoot + DataManager.PathCache + DataManager.PathSelectStage + spFileNamePath;
         // 保存されているか確認処理
-        Sprite mySpWaku = DataManager.Instance.GetSpriteFunc(spFileManePath, spFileFolderPath);
+        Sprite mySpWaku = DataManager.Instance.GetSpriteFunc(spFileNamePath, spFileFolderPath);
         if (mySpWaku)
         {
             _imageNurie.sprite = mySpWaku;
@@ -128,14 +128,14 @@ public class BtnContent : MonoBehaviour
                 if (resp.IsSuccess)
                 {
                     Texture2D tmpTex = resp.DataAsTexture2D;
-                    string spFileManePath = "gallery" + _galleryNum + "/nurie" + _nurieNum;
+                    string spFileNamePath = "gallery" + _galleryNum + "/nurie" + _nurieNum;
                     // sprite化して、表示する。
                     _imageNurie.sprite = Sprite.Create(tmpTex, new Rect(0, 0, tmpTex.width, tmpTex.height), Vector2.one * 0.5f);
                     // Spriteをセーブする
                     string spFileFolderPath = DataManager.PathGameDataRoot + DataManager.PathCache + DataManager.PathSelectStage + "gallery" + _galleryNum + "/nurie" + _nurieNum;
                     // Saving here means the next LoadTextureImageFunc for the same gallery and
                     // picture is served from the cache.
-                    DataManager.Instance.SaveSpriteFunc(spFileManePath, _imageNurie.sprite, spFileFolderPath);
+                    DataManager.Instance.SaveSpriteFunc(spFileNamePath, _imageNurie.sprite, spFileFolderPath);
                 }
                 else
                 {
