@@ -298,7 +298,7 @@ public class SelectStageManager : MonoBehaviour
             if (transitionSelectStageSceneCnt > 5)
             {
                 transitionSelectStageSceneCnt = 0;
-                AdManager.Instance.ShowInsteAdFunc();
+                AdManager.Instance.ShowInterstitialAdFunc();
             }
             else
             {
@@ -312,7 +312,7 @@ public class SelectStageManager : MonoBehaviour
             // set for a later return.
             if (StatusManager.Instance.OldSceneStr == StatusManager.SceneNameEnum.Game)
             {
-                AdManager.Instance.ShowInsteAdFunc();
+                AdManager.Instance.ShowInterstitialAdFunc();
 
                 yield return new WaitForSeconds(0.1f);
 

@@ -47,7 +47,7 @@ namespace Common.Manager
         /// <summary>
         /// インタースティシャル広告を表示する。読み込み前なら何もしない
         /// </summary>
-        public void ShowInsteAdFunc()
+        public void ShowInterstitialAdFunc()
         {
             if (_interstitialAd != null && _interstitialAd.IsLoaded())
             {
