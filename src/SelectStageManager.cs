@@ -79,8 +79,9 @@ public class SelectStageManager : MonoBehaviour
 
         Debug.LogWarning("1 SelectStageManager StatusManager.IsInit : " + StatusManager.IsInit);
         // The waits run in order: StatusManager, then the nurie data, then a non-empty reordered
-        // gallery list. Line 93 sizes an array from that list, so it must be filled first. While
-        // the list stays empty, this coroutine keeps waiting and IsInit stays false.
+        // gallery list. The gallery-button bundle array below is sized from that list, so it must
+        // be filled first. While the list stays empty, this coroutine keeps waiting and IsInit
+        // stays false.
         while (!StatusManager.IsInit)
         {
             yield return null;
@@ -186,9 +187,9 @@ public class SelectStageManager : MonoBehaviour
             btnSelectGalleryTrn.localPosition = Vector3.zero;
 
             var galleryIdStr = StatusManager.SelectReOrderGalleryDataArr[nowNum].GId;
-            // Gallery ids become numbers for comparison with MyGalleryNum; Convert.ToInt32 throws
-            // on a non-numeric result.
-            var myGalleryNum = Convert.ToInt32(StatusManager.Instance.ConvertGalleryIdToGalleryNumFunc(galleryIdStr));
+            // Gallery ids become numbers for comparison with MyGalleryNum;
+            // ConvertGalleryIdToGalleryNumFunc throws on a non-numeric result.
+            var myGalleryNum = StatusManager.Instance.ConvertGalleryIdToGalleryNumFunc(galleryIdStr);
             if (selectGalleryClasses[i].MyGalleryNum == myGalleryNum)
             {
                 btnSelectGalleryTrn.localPosition = Vector3.up * 30;
@@ -387,8 +388,8 @@ public class SelectStageManager : MonoBehaviour
         for (int i = 0; i < StatusManager.NurieAllDataClassArr.Length; i++)
         {
             // QAssetName must be "nurie" followed only by digits.
-            int nurierArrNum = Convert.ToInt32(StatusManager.NurieAllDataClassArr[i].QAssetName.Replace("nurie", ""));
-            if (DataManager.Instance.GetIsStageClearFunc(nurierArrNum)) clearCnt++;
+            int nurieNum = Convert.ToInt32(StatusManager.NurieAllDataClassArr[i].QAssetName.Replace("nurie", ""));
+            if (DataManager.Instance.GetIsStageClearFunc(nurieNum)) clearCnt++;
         }
 
         if (clearCnt > 10 && !DataManager.Instance.GetShowEndReviewFunc())
