@@ -55,7 +55,7 @@ public class SelectGalleryClass : MonoBehaviour
         Debug.LogWarning("MyGalleryNum : " + MyGalleryNum);
         Debug.LogWarning("tmpGalleryArrNum : " + tmpGalleryArrNum);
 
-        // AssetBundlebDownloadManager.GalleryBtnLoadedAssetBundleData配列にAssetBundleがダウンロードされるのを待つ
+        // AssetBundleDownloadManager.GalleryBtnLoadedAssetBundleData配列にAssetBundleがダウンロードされるのを待つ
         AssetBundle myAssetBundle = AssetBundleDownloadManager.GalleryBtnLoadedAssetBundleData[tmpGalleryArrNum];
         // Polls every frame until the bundle download fills the slot; a failed download leaves
         // this coroutine waiting until the object is disabled.
