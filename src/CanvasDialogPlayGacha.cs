@@ -50,7 +50,7 @@ public class CanvasDialogPlayGacha : DornelorDialog
     /// </summary>
     private void InitFunc()
     {
-        int gachaKeyInkNum = GachaManager.GachaPlayInkNum;
+        int gachaPlayInkNum = GachaManager.GachaPlayInkNum;
 
         _btnPlayGacha.onClick.RemoveAllListeners();
 
@@ -73,7 +73,7 @@ public class CanvasDialogPlayGacha : DornelorDialog
         {
             inkManagerGo.SetActive(true);
             _textGachaPlayInkNum.gameObject.SetActive(true);
-            _textGachaPlayInkNum.text = gachaKeyInkNum + "個";
+            _textGachaPlayInkNum.text = gachaPlayInkNum + "個";
 
             _btnPurchaseInk.gameObject.SetActive(true);
             Vector3 purchaseInkPos = _btnPurchaseInk.transform.localPosition;
@@ -166,28 +166,28 @@ public class CanvasDialogPlayGacha : DornelorDialog
 
     private void PlayGachaByInkFunc()
     {
-        int gachaKeyInkNum = GachaManager.GachaPlayInkNum;
+        int gachaPlayInkNum = GachaManager.GachaPlayInkNum;
 
         Debug.Log("inkを使用し　ガチャプレイ");
-        Debug.Log("gachaPlayInkNum : " + gachaKeyInkNum);
+        Debug.Log("gachaPlayInkNum : " + gachaPlayInkNum);
 
         // Without enough ink nothing is spent and no draw runs; only the shortage dialog opens.
-        if (DataManager.Instance.GetTotalInkNumFunc() < gachaKeyInkNum)
+        if (DataManager.Instance.GetTotalInkNumFunc() < gachaPlayInkNum)
         {
             GameObject dialogShortageInk = Instantiate(Resources.Load<GameObject>("Prefabs/Dialog/CanvasDialogShortageInkNum"));
             dialogShortageInk.name = "CanvasDialogShortageInkNum";
             dialogShortageInk.SetActive(true);
             return;
         }
-        DataManager.Instance.ConsumeInkNumFunc(gachaKeyInkNum);
+        DataManager.Instance.ConsumeInkNumFunc(gachaPlayInkNum);
 
         // Every ink counter on screen is refreshed so they all show the balance after spending.
-        InkManager[] dornelorAd = FindObjectsOfType<InkManager>();
-        if (dornelorAd.Length != 0)
+        InkManager[] inkManagerArr = FindObjectsOfType<InkManager>();
+        if (inkManagerArr.Length != 0)
         {
-            for(int i = 0; i < dornelorAd.Length; i ++)
+            for(int i = 0; i < inkManagerArr.Length; i ++)
             {
-                dornelorAd[i].UpdateInkNumFunc();
+                inkManagerArr[i].UpdateInkNumFunc();
             }
         }
 
@@ -212,7 +212,7 @@ public class CanvasDialogPlayGacha : DornelorDialog
     /// </summary>
     private void DEBUG_PlayGachaFunc()
     {
-        int gachaKeyInkNum = GachaManager.GachaPlayInkNum;
+        int gachaPlayInkNum = GachaManager.GachaPlayInkNum;
         GachaManager.Instance.IsDebugGachaAutoPlay = true;
 
         if (DataManager.Instance.GetTotalTicketNumFunc() > 0)
@@ -221,7 +221,7 @@ public class CanvasDialogPlayGacha : DornelorDialog
         }
         else
         {
-            if (DataManager.Instance.GetTotalInkNumFunc() < gachaKeyInkNum)
+            if (DataManager.Instance.GetTotalInkNumFunc() < gachaPlayInkNum)
             {
                 GameObject dialogShortageInk = Instantiate(Resources.Load<GameObject>("Prefabs/Dialog/CanvasDialogShortageInkNum"));
                 dialogShortageInk.name = "CanvasDialogShortageInkNum";

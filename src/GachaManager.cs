@@ -133,8 +133,8 @@ public class GachaManager : MonoBehaviour
     /// <summary>
     /// The argument sets the ink cost of a draw.
     /// </summary>
-    public void UpdateGachaDataFunc(int gachaPlayTicketNum)
+    public void UpdateGachaDataFunc(int gachaPlayInkNum)
     {
-        GachaPlayInkNum = gachaPlayTicketNum;
+        GachaPlayInkNum = gachaPlayInkNum;
     }
 }
