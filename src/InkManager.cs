@@ -65,9 +65,9 @@ public class InkManager : MonoBehaviour
         return DataManager.Instance.GetTotalInkNumFunc();
     }
 
-    public void ConsumeInkFunc(int consumeInkNnum)
+    public void ConsumeInkFunc(int consumeInkNum)
     {
-        DataManager.Instance.ConsumeInkNumFunc(consumeInkNnum);
+        DataManager.Instance.ConsumeInkNumFunc(consumeInkNum);
 
         // Every InkManager in the scene is refreshed so that all counters show the same total.
         InkManager[] _ims = FindObjectsOfType<InkManager>();

@@ -17,7 +17,7 @@ namespace Dornelor.Here18Nov21013227087.Grids
 		[SerializeField] SelectStageManager _selectStageManager;
 
 		bool _isStarted;
-		bool _isInitedGenGalleyBtn;
+		bool _isInitedGenGalleryBtn;
 
 		/// <summary>
 		/// Start must run before InitFunc can build items, because Data is created here and
@@ -29,7 +29,7 @@ namespace Dornelor.Here18Nov21013227087.Grids
 
 			// Calling this initializes internal data and prepares the adapter to handle item count changes
 			base.Start();
-			_isInitedGenGalleyBtn=false;
+			_isInitedGenGalleryBtn=false;
 			_isStarted=true;
 		}
 
@@ -61,7 +61,7 @@ namespace Dornelor.Here18Nov21013227087.Grids
 			Debug.Log("BasicGridAdapterSelectGallery InitFunc");
 			// Only the first call builds the grid; later calls end at once, so items are never
 			// added twice.
-			if(_isInitedGenGalleyBtn)yield break;
+			if(_isInitedGenGalleryBtn)yield break;
 			while(!_isStarted)
 			{
 				yield return null;
@@ -79,7 +79,7 @@ namespace Dornelor.Here18Nov21013227087.Grids
 				cloneCnt=Mathf.FloorToInt(DataManager.Instance.GetDailyBonusStampTotalNumFunc()/7f/10)+1;
 			}
 			RetrieveDataAndUpdate(cloneCnt,isSetLastPlayQPos);
-			_isInitedGenGalleyBtn=true;
+			_isInitedGenGalleryBtn=true;
 
 		}
 		private void RetrieveDataAndUpdate(int count,bool isSetLastPlayQPos)
