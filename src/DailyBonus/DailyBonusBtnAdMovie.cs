@@ -83,7 +83,7 @@ namespace DailyBonus
 			}
 			Debug.Log("4 BtnClearStatusAndAdMovie");
 
-			string adMovieTypeStr="CntRewordAdMovieInk";
+			string keyStr="CntRewordAdMovieInk";
 			int showAdMovieCnt = AdMovieManager.Instance.GetCntShowedRewordAdMovieFunc(AdMovieManager.AdMovieType.AddInk);
 			Debug.Log("1 showAdMovieCnt : " + showAdMovieCnt);
 
@@ -100,7 +100,7 @@ namespace DailyBonus
 					if(new DateTime(nowTime.Year,nowTime.Month,nowTime.Day,0,0,0)>lastPlayAdMovieDateTime)
 					{
 						showAdMovieCnt=0;
-						DataManager.Instance.SetCntNumFunc(adMovieTypeStr,0);
+						DataManager.Instance.SetCntNumFunc(keyStr,0);
 					}
 				})));
 			}
