@@ -47,12 +47,12 @@ public class BtnClearStatusAndAdMovie : MonoBehaviour {
 		}
 
         Debug.Log("4 BtnClearStatusAndAdMovie");
-        string str = "";
+        string keyStr = "";
 
 		if(adMovieType == AdMovieManager.AdMovieType.AddInk){
 			// Count key for the ink ad; other ad types leave it empty, so the daily reset would
 			// clear an empty key.
-			str = "CntRewordAdMovieInk";
+			keyStr = "CntRewordAdMovieInk";
 		}
 
 		int showAdMovieCnt = AdMovieManager.Instance.GetCntShowedRewordAdMovieFunc(AdMovieManager.AdMovieType.AddInk);
@@ -72,7 +72,7 @@ public class BtnClearStatusAndAdMovie : MonoBehaviour {
 				// goes back to 0.
 				if(todayMidnight > lastPlayAdMovieDateTime){
 					showAdMovieCnt = 0;
-					DataManager.Instance.SetCntNumFunc(str, 0);
+					DataManager.Instance.SetCntNumFunc(keyStr, 0);
 				}
 			}));
 		}
