@@ -18,7 +18,7 @@ public class DebugBtnAutoClear : MonoBehaviour
     [SerializeField]
     GameObject _blockPartsRootGO;
 
-    NurieColorManager _gamePuzzleColorList;
+    NurieColorManager _nurieColorManager;
     Color[] _colorArr;
     Button _button;
 
@@ -42,8 +42,8 @@ public class DebugBtnAutoClear : MonoBehaviour
     [SerializeField]
     int _cntLoop;
 
-    DateTime _startTmie;
-    DateTime _endTmie;
+    DateTime _startTime;
+    DateTime _endTime;
 
     int[] _checkCorrectCnt;
 
@@ -93,11 +93,11 @@ public class DebugBtnAutoClear : MonoBehaviour
         _blockNumArr = new int[30];
 
         _cntLoop = 0;
-        _startTmie = DateTime.Now;
+        _startTime = DateTime.Now;
 
         _blockPartsManager = FindObjectOfType<BlockPartsManager>();
 
-        _gamePuzzleColorList = FindObjectOfType<NurieColorManager>();
+        _nurieColorManager = FindObjectOfType<NurieColorManager>();
     }
 
     // Update is called once per frame
@@ -178,14 +178,14 @@ public class DebugBtnAutoClear : MonoBehaviour
         _blockPartsRootGO = GameObject.Find("BlockPartsRootGo");
         _blockPartsClassArr = _blockPartsManager.GetBlockPartsClassArrFunc();
 
-        _colorArr = _gamePuzzleColorList.GetNurieColorArrFunc();
+        _colorArr = _nurieColorManager.GetNurieColorArrFunc();
 
         _blockPartsContactInfoArr = _blockPartsManager.GetBlockPartsContactInfoArrFunc();
 
         int[] checkCorrectBlockPartsIntsArr = new int[0];
 
 
-        _startTmie = DateTime.Now;
+        _startTime = DateTime.Now;
 
         _blockPartsGOArr = new GameObject[0];
 
@@ -305,11 +305,11 @@ public class DebugBtnAutoClear : MonoBehaviour
 
             Debug.Log("CheckCorrectFunc 完了");
 
-            _endTmie = DateTime.Now;
+            _endTime = DateTime.Now;
 
-            TimeSpan elapseTime = _endTmie - _startTmie;
-            Debug.LogWarning("_startTmie : " + _startTmie);
-            Debug.LogWarning("_endTmie : " + _endTmie);
+            TimeSpan elapseTime = _endTime - _startTime;
+            Debug.LogWarning("_startTime : " + _startTime);
+            Debug.LogWarning("_endTime : " + _endTime);
             Debug.LogWarning("elapseTime : " + elapseTime);
             return;
         }
@@ -564,8 +564,8 @@ public class DebugBtnAutoClear : MonoBehaviour
 
         for (int i = 0; i < numArr.Length; i++)
         {
-            int targetNumer = numArr[i];
-            Transform targetTrans = _blockPartsRootGO.transform.Find("blockParts" + targetNumer);
+            int targetNumber = numArr[i];
+            Transform targetTrans = _blockPartsRootGO.transform.Find("blockParts" + targetNumber);
             Color color = targetTrans.GetComponent<Image>().color;
             Debug.Log("SearchColorNumFunc go / targetGO : " + go.name + " / " + targetTrans.name);
             if (colorGO == color)
