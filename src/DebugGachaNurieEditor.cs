@@ -39,9 +39,9 @@ public class DebugGachaNurieEditor : MonoBehaviour {
     void Start() {
         this._lockPanelGo.SetActive(false);
         // Logs each QId; _maxNurieCnt is the length of gallery 0, the gallery paging indexes.
-        for (int gallryNum = 0; gallryNum < StatusManager.NurieByPremiumGalleryDataArr.Length; gallryNum++) {
-            for (int nurieNumInGallery = 0; nurieNumInGallery < StatusManager.NurieByPremiumGalleryDataArr[gallryNum].Length; nurieNumInGallery++) {
-                Debug.Log("StatusManager.NurieByPremiumGalleryDataArr[" + gallryNum + "][" + nurieNumInGallery + "].QId: " + StatusManager.NurieByPremiumGalleryDataArr[gallryNum][nurieNumInGallery].QId);
+        for (int galleryNum = 0; galleryNum < StatusManager.NurieByPremiumGalleryDataArr.Length; galleryNum++) {
+            for (int nurieNumInGallery = 0; nurieNumInGallery < StatusManager.NurieByPremiumGalleryDataArr[galleryNum].Length; nurieNumInGallery++) {
+                Debug.Log("StatusManager.NurieByPremiumGalleryDataArr[" + galleryNum + "][" + nurieNumInGallery + "].QId: " + StatusManager.NurieByPremiumGalleryDataArr[galleryNum][nurieNumInGallery].QId);
             }
             this._maxNurieCnt = StatusManager.NurieByPremiumGalleryDataArr[0].Length;
         }
@@ -227,7 +227,7 @@ public class DebugGachaNurieEditor : MonoBehaviour {
             this._textExplain.text = "全解禁ずみです。";
         }
 
-        var asstBundle = AssetBundleDownloadManager.NurieImageLoadedAssetBundleDataArr[this._selectGalleryTypeNum][this._selectGalleryNum][this._galleryInArrNum];
+        var assetBundle = AssetBundleDownloadManager.NurieImageLoadedAssetBundleDataArr[this._selectGalleryTypeNum][this._selectGalleryNum][this._galleryInArrNum];
         string nurieNumStr = StatusManager.SelectTypeGalleryInNurieDataArr[this._selectGalleryNum][this._galleryInArrNum].QAssetName;
         // _nurieNum comes from QAssetName, as the tile state above; clicks and all-lock/unlock
         // use _nurieNum.
@@ -235,8 +235,8 @@ public class DebugGachaNurieEditor : MonoBehaviour {
         string assetName = "nurie" + this._nurieNum + "_waku";
 
         // The sprite is only reassigned when the loaded one differs.
-        if (this._imageNurie.sprite != asstBundle.LoadAsset<Sprite>(assetName)) {
-            this._imageNurie.sprite = asstBundle.LoadAsset<Sprite>(assetName);
+        if (this._imageNurie.sprite != assetBundle.LoadAsset<Sprite>(assetName)) {
+            this._imageNurie.sprite = assetBundle.LoadAsset<Sprite>(assetName);
         }
 
         this._textNurieAssetNum.text = "nurie asset num : " + this._nurieNum;
@@ -262,10 +262,10 @@ public class DebugGachaNurieEditor : MonoBehaviour {
             Debug.Log("uri : " + imageFileUri);
             // Copied to a local so the callback stores the bundle at the slot it was requested
             // for.
-            int nurieNum = i;
+            int nurieNumInGallery = i;
             // Waiting on each download in turn fetches the bundles one at a time.
             yield return StartCoroutine(AssetBundleDownloadManager.Instance.DownloadAssetBundle(imageFileUri, (assetBundle) => {
-                AssetBundleDownloadManager.NurieImageLoadedAssetBundleDataArr[this._selectGalleryTypeNum][this._selectGalleryNum][nurieNum] = assetBundle;
+                AssetBundleDownloadManager.NurieImageLoadedAssetBundleDataArr[this._selectGalleryTypeNum][this._selectGalleryNum][nurieNumInGallery] = assetBundle;
             }));
         }
 
