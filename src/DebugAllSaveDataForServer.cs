@@ -8,13 +8,13 @@ public class DebugAllSaveDataForServer : MonoBehaviour {
 
 	void Start () {
         GetComponent<Button>().onClick.AddListener(() => {
-            AllSaveDataForSaverFunc();
+            AllSaveDataForServerFunc();
         });
     }
 
-    void AllSaveDataForSaverFunc() {
-        Debug.Log("AllSaveDataForSaverFunc");
-        GameObject gObj = (GameObject)Instantiate(Resources.Load<GameObject>("Prefabs/Common/CanvasNowLoading"));
+    void AllSaveDataForServerFunc() {
+        Debug.Log("AllSaveDataForServerFunc");
+        GameObject gObj = Instantiate(Resources.Load<GameObject>("Prefabs/Common/CanvasNowLoading"));
         gObj.name = "CanvasNowLoading";
         gObj.SetActive(true);
 
@@ -29,7 +29,7 @@ public class DebugAllSaveDataForServer : MonoBehaviour {
                 DornelorNCMBManager.Instance.StartCoroutine(DornelorNCMBManager.Instance.SaveNurieDataToServerFunc(nurieNum, blockColorArr));
             }
 
-            if(StatusManager.NurieAllDataClassArr[i].QGalleryTypeNum == 2) {
+            if(StatusManager.NurieAllDataClassArr[i].QGalleryTypeNum == (int)StatusManager.GalleryNameEnum.Premium) {
                 DataManager.Instance.GetGachaUnlockPanelNumArrByNurieFunc(nurieNum);
             }
         }
