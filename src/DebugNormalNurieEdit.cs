@@ -117,7 +117,7 @@ public class DebugNormalNurieEdit : MonoBehaviour {
     /// <summary>
     /// 決定ボタン押した際のメソッド
     /// </summary>
-    private void NormalNurieDeciedeStateFunc() {
+    private void NormalNurieDecideStateFunc() {
         SoundManager.Instance.PlayClickSeFunc();
 
         // Throws if the input field does not hold a whole number.
@@ -130,13 +130,13 @@ public class DebugNormalNurieEdit : MonoBehaviour {
         DataManager.Instance.SetUnlockNurieNumFunc(nurieNum, isUnlock);
         DornelorNCMBManager.Instance.StartCoroutine(DornelorNCMBManager.Instance.SaveIsUnlockNurieToServerFunc(nurieNum , isUnlock));
 
-        var isIsEditColor = this._toggleIsColorEdit.isOn;
+        var isEditColor = this._toggleIsColorEdit.isOn;
 
         // The colour-edit toggle drives both the display flag and the unlock flag, so they are
         // always set to the same value.
-        DataManager.Instance.SetIsDspColorEditModeFunc(nurieNum , isIsEditColor);
-        DataManager.Instance.SetUnLockColorEditByNurieNumFunc(nurieNum, isIsEditColor);
-        Debug.Log("NormalNurieDeciedeStateFunc nurieNum , isEditColor : " + nurieNum + " , " +　isIsEditColor.ToString());
+        DataManager.Instance.SetIsDspColorEditModeFunc(nurieNum , isEditColor);
+        DataManager.Instance.SetUnLockColorEditByNurieNumFunc(nurieNum, isEditColor);
+        Debug.Log("NormalNurieDecideStateFunc nurieNum , isEditColor : " + nurieNum + " , " +　isEditColor.ToString());
 
     }
 
@@ -205,7 +205,7 @@ public class DebugNormalNurieEdit : MonoBehaviour {
 
         this._btnDeciedNurieNum.onClick.RemoveAllListeners();
         this._btnDeciedNurieNum.onClick.AddListener(() => {
-            this.NormalNurieDeciedeStateFunc();
+            this.NormalNurieDecideStateFunc();
         });
 
         this.UpdateStateFunc();
@@ -262,22 +262,22 @@ public class DebugNormalNurieEdit : MonoBehaviour {
         //色編集機能解禁状態おｋ
         bool isEditColor = DataManager.Instance.GetIsDspColorEditModeFunc(nurieNum);
 
-        string infoGalleryTypeNum = "normal";
+        string infoGalleryTypeStr = "normal";
         // A number with no data (nurieDataClass null) matches no type and shows "normal".
         if (nurieDataClass?.QGalleryTypeNum == (int)StatusManager.GalleryNameEnum.Special) {
-            infoGalleryTypeNum = "sp";
+            infoGalleryTypeStr = "sp";
         }
 
         else if (nurieDataClass?.QGalleryTypeNum == (int)StatusManager.GalleryNameEnum.Premium) {
-            infoGalleryTypeNum = "premium";
+            infoGalleryTypeStr = "premium";
         }
 
         else if (nurieDataClass?.QGalleryTypeNum == (int)StatusManager.GalleryNameEnum.Collaboration) {
-            infoGalleryTypeNum = "コラボ";
+            infoGalleryTypeStr = "コラボ";
         }
         Debug.Log("nurieDataClass.QGalleryTypeNum : " + nurieDataClass?.QGalleryTypeNum);
         this._textNurieStatus.text = "塗り絵番号 : " + nurieNum
-            +　"\nぬりえ種類 :  : " + infoGalleryTypeNum
+            +　"\nぬりえ種類 :  : " + infoGalleryTypeStr
             +　"\nクリア状態 : " + isClear
             + "\n解禁タイプ状態 : " + unlockTypeStr
             +　"\n解禁状態 : " + isUnlock
