@@ -197,13 +197,13 @@ public class DebugServerDataEdit : MonoBehaviour
                         user[DornelorNCMBManager.NCMBInquiryKey] = PurchaseManager.Instance.GetInquiryKey();
 
                         // installationobjectid を user に持たせても良い
-                        string instaciateId = DataManager.Instance.GetInstallationIdFunc();
+                        string installationId = DataManager.Instance.GetInstallationIdFunc();
                         // Creates and stores an installation id if none is saved yet, so the new
                         // user always gets one.
-                        if (string.IsNullOrEmpty(instaciateId))
+                        if (string.IsNullOrEmpty(installationId))
                         {
-                            instaciateId = DornelorNCMBManager.Instance.GenUUIDFunc();
-                            DataManager.Instance.SetInstallationIdFunc(instaciateId);
+                            installationId = DornelorNCMBManager.Instance.GenUUIDFunc();
+                            DataManager.Instance.SetInstallationIdFunc(installationId);
                         }
                         
                         user[DornelorNCMBManager.NCMBInstallationObjectId] = DataManager.Instance.GetInstallationIdFunc();
