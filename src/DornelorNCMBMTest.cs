@@ -36,9 +36,7 @@ public class DornelorNCMBMTest : MonoBehaviour {
 	public void SaveDataFunc(){
 		// Starts one save coroutine; the loop bound sets how many run at once.
 		for(int i = 0; i < 1; i++){
-			int forNum = i;
-
-			StartCoroutine(LoopSaveDataFunc(forNum));
+			StartCoroutine(LoopSaveDataFunc(i));
 		}
 	}
 
