@@ -111,7 +111,7 @@ public class CanvasDialogConformUnlcokInk : DornelorDialog
         // Builds a name such as textnuriename12 from a QAssetName like nurie12 and looks up the
         // asset number from it.
         string tmpQAssetName = "textnuriename" + StatusManager.SelectTypeGalleryInNurieDataArr[selectNumInGallery][_selectStageManager.UnlockGalleryInContentNum].QAssetName.Replace("nurie", "");
-        int tmpSelectNurieAssetNum = _selectStageManager.GetQAssetNameFromNurieAssetNumFunc(tmpQAssetName);
+        int tmpSelectNurieAssetNum = _selectStageManager.GetNurieAssetNumFromQAssetNameFunc(tmpQAssetName);
         string spriteName = "nurie" + tmpSelectNurieAssetNum + "_waku";
 
         if (_imageNurie.sprite != assetBundle.LoadAsset<Sprite>(spriteName))

@@ -100,7 +100,7 @@ public class CanvasDialogConformUnlockAdMovie : DornelorDialog {
         // For example, a QAssetName of "nurie12" gives "textnuriename12", which is then mapped to
         // the sprite name "nurieN_waku".
         string textNurieName = "textnuriename" + StatusManager.SelectTypeGalleryInNurieDataArr[selectNumInGallery][_selectStageManager.UnlockGalleryInContentNum].QAssetName.Replace("nurie", "");
-        int qAssetNum = _selectStageManager.GetQAssetNameFromNurieAssetNumFunc(textNurieName);
+        int qAssetNum = _selectStageManager.GetNurieAssetNumFromQAssetNameFunc(textNurieName);
         string textName = "nurie" + qAssetNum + "_waku";
 
         // LoadAsset runs twice here; the comparison only skips reassigning a sprite that is

@@ -87,7 +87,7 @@ public class CanvasDialogUnlockNurieConsumeInk : DornelorDialog {
         }
 
         string textNurieName = "textnuriename" + StatusManager.SelectTypeGalleryInNurieDataArr[selectNumInGallery][_selectStageManager.UnlockGalleryInContentNum].QAssetName.Replace("nurie", "");
-        int qAssetNum = _selectStageManager.GetQAssetNameFromNurieAssetNumFunc(textNurieName);
+        int qAssetNum = _selectStageManager.GetNurieAssetNumFromQAssetNameFunc(textNurieName);
         string textName = "nurie" + qAssetNum + "_waku";
 
         if (_imageNurie.sprite != assetBundle.LoadAsset<Sprite>(textName)) {

@@ -173,7 +173,7 @@ public class DebugGachaNurieEditor : MonoBehaviour {
         int unlockCnt = 0;
         // The tile state is keyed by the number in the asset name, e.g. "nurie12" gives 12, read
         // from gallery 0, the same key the clicks and the gacha itself use.
-        int nurieNum = this.GetQAssetNameFromNurieAssetNumFunc(StatusManager.NurieByPremiumGalleryDataArr[0][this._galleryInArrNum].QAssetName);
+        int nurieNum = this.GetNurieAssetNumFromQAssetNameFunc(StatusManager.NurieByPremiumGalleryDataArr[0][this._galleryInArrNum].QAssetName);
         int[] unlockArr = DataManager.Instance.GetGachaUnlockPanelNumArrByNurieFunc(nurieNum);
         // Tiles form a square grid; 25 tiles give 5 per row.
         float root = Mathf.Sqrt(StatusManager.GachaPanelMaxNum);
@@ -231,7 +231,7 @@ public class DebugGachaNurieEditor : MonoBehaviour {
         string nurieNumStr = StatusManager.SelectTypeGalleryInNurieDataArr[this._selectGalleryNum][this._galleryInArrNum].QAssetName;
         // _nurieNum comes from QAssetName, as the tile state above; clicks and all-lock/unlock
         // use _nurieNum.
-        this._nurieNum = this.GetQAssetNameFromNurieAssetNumFunc(nurieNumStr);
+        this._nurieNum = this.GetNurieAssetNumFromQAssetNameFunc(nurieNumStr);
         string assetName = "nurie" + this._nurieNum + "_waku";
 
         // The sprite is only reassigned when the loaded one differs.
@@ -274,7 +274,7 @@ public class DebugGachaNurieEditor : MonoBehaviour {
     /// <summary>
     ///     ぬりえアセット名からぬりえ番号取得するメソッド
     /// </summary>
-    public int GetQAssetNameFromNurieAssetNumFunc(string nurieAssetName) {
+    public int GetNurieAssetNumFromQAssetNameFunc(string nurieAssetName) {
         // Strips both prefixes, e.g. "textnuriename12" or "nurie12" gives 12; any other text makes
         // Convert throw.
         return System.Convert.ToInt32(nurieAssetName.Replace("textnuriename", "").Replace("nurie", ""));

@@ -289,7 +289,7 @@ public class SelectNurieClass : MonoBehaviour
         string imageAssetName = StatusManager.SelectTypeGalleryInNurieDataArr[selectNumInGallery][_contentNum].QAssetName;
         // From here on _nurieAssetNum comes from the data's asset name, not from the inspector
         // value.
-        _nurieAssetNum = this._selectStageManager.GetQAssetNameFromNurieAssetNumFunc(imageAssetName);
+        _nurieAssetNum = this._selectStageManager.GetNurieAssetNumFromQAssetNameFunc(imageAssetName);
 
         //------------------------------------------------------------------------
         // サーバ版
@@ -468,7 +468,7 @@ public class SelectNurieClass : MonoBehaviour
             "textnuriename" + StatusManager.SelectTypeGalleryInNurieDataArr[selectNumInGallery][_contentNum].QAssetName.Replace("nurie","");
         // The number is taken from the name-asset string, e.g. QAssetName "nurie12" gives
         // "textnuriename12".
-        _nurieAssetNum = this._selectStageManager.GetQAssetNameFromNurieAssetNumFunc(imageAssetName);
+        _nurieAssetNum = this._selectStageManager.GetNurieAssetNumFromQAssetNameFunc(imageAssetName);
 
         // 地名とかローカライズ処理入れる
         string countryNameJpOrCh = localizationStr == "jp" ? "" : "_ch";

@@ -361,7 +361,7 @@ public class SelectStageManager : MonoBehaviour
     /// "textnuriename12" and "nurie12" both give 12; any other leftover text makes Convert.ToInt32
     /// throw.
     /// </summary>
-    public int GetQAssetNameFromNurieAssetNumFunc(string nurieAssetName)
+    public int GetNurieAssetNumFromQAssetNameFunc(string nurieAssetName)
     {
         return Convert.ToInt32(nurieAssetName.Replace("textnuriename", "").Replace("nurie", ""));
     }
